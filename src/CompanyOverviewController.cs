@@ -1,0 +1,10 @@
+using UnityEngine;
+
+
+public class CompanyOverviewController : MenuBase {
+	
+	public CompanyOverviewController()
+	{
+	}
+
+}

@@ -1,0 +1,67 @@
+using UnityEngine;
+
+public class GPSAntiUTurnArea : MonoBehaviour {
+    
+    public bool affectLeftTurn;
+    public bool affectRightTurn;
+    public bool onTriggerStay;
+    public bool supressGPSTotaly;
+    
+    void OnTriggerEnter(Collider collider)
+    {
+        SetInAntiTurnArea(collider, true);
+    }
+    
+    void OnTriggerStay(Collider collider)
+    {
+        if (onTriggerStay)
+        {
+            SetInAntiTurnArea(collider, true);
+        }
+    }
+
+    void OnTriggerExit(Collider collider)
+    {
+        SetInAntiTurnArea(collider, false);
+        GameManager.Instance.gameplayScreen.CheckGPSConditions(false);
+    }
+    
+    private void SetInAntiTurnArea(Collider collider, bool inAntiTurnArea) {
+        PlayerTruck truck = null;
+
+        if (collider != null) {
+            truck = collider.GetComponent<PlayerTruck>();
+        }
+
+        if (truck != null)
+        {
+            if (supressGPSTotaly) {
+
+                GameManager.Instance.gameplayScreen.CheckGPSConditions(true);
+            } else {
+
+                if (affectLeftTurn) 
+                {
+                    truck.inAntiLeftTurnArea = inAntiTurnArea;
+                }
+
+                if (affectRightTurn) 
+                {
+                    truck.inAntiRightTurnArea = inAntiTurnArea;
+                }
+
+                truck.inAntiUTurnArea = inAntiTurnArea;
+            }
+        }
+    }
+
+    void OnDisable()
+    {
+        SetInAntiTurnArea(null, false);
+    }
+
+    void OnDestroy()
+    {
+        SetInAntiTurnArea(null, false);
+    }
+}

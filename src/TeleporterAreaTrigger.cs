@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class TeleporterAreaTrigger : MonoBehaviour
+{
+    public TeleporterArea Area { get; private set; }
+
+    public void Awake()
+    {
+        Area = transform.GetComponentInParents<TeleporterArea>();
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class TruckParts : MonoBehaviour
+{
+    public GameObject CockpitModel;
+    public GameObject TruckModel;
+}
