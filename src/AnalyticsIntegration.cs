@@ -119,7 +119,7 @@ public class AnalyticsIntegration : MonoBehaviour
 			handle.LogEvent(new EventHitBuilder().SetEventCategory(category).SetEventAction(action));
 	}
 
-	public static void PushEvent (string category, string action, string label, int value) 
+	public static void PushEvent (string category, string action, string label, int value = 0) 
 	{
 		// debug
 		if (!DebugHelper.IsDistributionBuild) 

@@ -216,9 +216,9 @@ public class CityData {
 		// Jobs between the cities with IDs 16 and 23, in either direction, pay a flat 1 instead of
 		// a generated salary.
 		bool SiloBugFix = (fromID == 16 && toID == 23) || (fromID == 23 && toID == 16);
-		float pay = (SiloBugFix) ? 1f : newCargo.GenerateSalary(matchingJob: true, doRandom: true);
+		float pay = (SiloBugFix) ? 1f : newCargo.GenerateSalary(true, true);
 		JobData job = new JobData(fromCity, toCity, newCargo,
-			pay, progressPerSec, newCargo.minLevel);
+			pay, progressPerSec, newCargo.minLevel, JobData.JobState.NONE);
 
 		return job;
 	}

@@ -262,7 +262,7 @@ public sealed class DataManager
 	/// <summary>
 	/// In presentation builds nothing is saved unless force is true.
 	/// </summary>
-	public void SaveCurrentGame(bool force)
+	public void SaveCurrentGame(bool force = false)
 	{
 		if (!DebugHelper.IsPresentationBuild || force)
 		{

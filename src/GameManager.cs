@@ -405,7 +405,7 @@ public class GameManager : MonoBehaviour {
 	}
 
 	public void InitGame() {
-		if(DataManager.Instance.playerData.tutorialState == PlayerData.TutorialState.NONE) {
+		if(DataManager.Instance.playerData.tutorialState == PlayerData.TutorialState.TUTORIAL) {
 			currentGameState = GameState.TUTORIAL_INTRO;
 			PlayerData.AddMoney(Props.GD_PLAYER_STARTMONEY, PlayerData.EARN_TYPE.NULL, PlayerData.WeeklyBillTransaction.UNDEFINED);
 		}

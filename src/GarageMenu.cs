@@ -1,3 +1,4 @@
+using MenuState = MenuManager.MenuState;
 using UnityEngine;
 using System.Collections.Generic;
 using SmartLocalization;

@@ -164,7 +164,7 @@ public class MapCity : MapElement
 
     public override void updateElement()
     {
-        if (DataManager.Instance.playerData.tutorialState == PlayerData.TutorialState.NONE)
+        if (DataManager.Instance.playerData.tutorialState == PlayerData.TutorialState.TUTORIAL)
         {
             stateUnlocked.gameObject.SetActive(false);
             stateLocked.gameObject.SetActive(true);

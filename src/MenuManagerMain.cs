@@ -9,7 +9,7 @@ public class MenuManagerMain : MenuManager
 	public ActionBar actionBar;
 	public MenuTitle titleMenu;
 	public MenuLicense licenseMenu;
-	public MenuIntroduction introductionMenu;
+	public IntroductionPopupMenu introductionMenu;
 	public MenuNewProfile newProfileMenu;
 	public MenuSettings settingsMenu;
 	public MenuCredits credits;
@@ -32,7 +32,7 @@ public class MenuManagerMain : MenuManager
 	public MainMenu mainMenu;
 	public ShopMenu shopMenu;
 	public StatusInfo statusInfo;
-	public JobSummaryPopup jobSummaryPopup;
+	public JobCompletedPopup jobSummaryPopup;
 	public BuyTruckPopup buyTruck;
 	
 	protected override void Start()

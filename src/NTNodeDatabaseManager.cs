@@ -688,7 +688,7 @@ public class NTNodeDatabaseManager : MonoBehaviour
                         mDB.SavedRoadConData.Add(toAddConData);
                     }
                 }
-                crossNode.nodeInfo.nodeType = crossNode.attachingNode ? NTNodeInfo.NodeType.CrossingAttachingNode : NTNodeInfo.NodeType.Crossing;
+                crossNode.nodeInfo.nodeType = crossNode.attachingNode ? NTNodeInfo.NodeType.CrossingAttachable : NTNodeInfo.NodeType.CrossingInterior;
             }
             TeleporterArea ta = intersection.GetComponent<TeleporterArea>();
             if (ta != null)

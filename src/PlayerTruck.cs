@@ -222,7 +222,7 @@ public class PlayerTruck : SplineProjector
                     PlayerData.PassedTrafficSign();
                     TrafficLight traffLight = foundTrafficObject.gameObject.GetComponent<TrafficLight>();
 
-                    if(traffLight.CurrentState == TrafficLight.LightState.RED)
+                    if(traffLight.CurrentState == TrafficLight.TrafficLightStates.Red)
                     {
                         if (Vector3.Dot(transform.forward, traffLight.transform.forward) < 0)
                         {

@@ -5,6 +5,8 @@ public static class Props
 {
   public const bool USE_TERRAIN_MESH = false;
   public const float ROAD_LANE_WIDTH = 6f;
+  public const float LANE_WIDTH = ROAD_LANE_WIDTH;
+  public const float HALF_STREET_BORDER_WIDTH = 0f;
 
   public static readonly Color[] COLOR_GRADIENT = { Color.cyan, Color.blue, Color.green, Color.yellow, Color.red };
   public static readonly Color COLOR_BUTTON_DISABLED = new Color(0.2f, 0.2f, 0.2f);

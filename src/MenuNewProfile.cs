@@ -1,0 +1,69 @@
+/*
+ * Company naming (MENU_NEW_PROFILE), opened once MapCity.ClickedChooseHeadquarter has set
+ * HeadQuarterKandidate. Confirming a name builds the headquarters in that city, creates the
+ * profile, saves and opens the map (MENU_GAME); an empty name is refused with the same popup the
+ * title menu shows. Back returns to choosing the headquarters.
+ */
+using UnityEngine;
+using SmartLocalization;
+
+public class MenuNewProfile : MenuBase
+{
+	public tk2dUIItem confirmButton;
+	public tk2dUITextInput companyNameInput;
+	public tk2dTextMesh titleText;
+	public tk2dTextMesh headquarterText;
+
+	[HideInInspector]public MapCity HeadQuarterKandidate;
+
+	protected override void Init()
+	{
+		base.Init();
+		menuState = MenuManager.MenuState.MENU_NEW_PROFILE;
+		confirmButton.OnClick += ClickedConfirm;
+	}
+
+	public override void updateElement()
+	{
+		base.updateElement();
+
+		titleText.text = LanguageManager.Instance.GetTextValue("Menu.NewProfile.Title");
+		titleText.Commit();
+
+		string cityName = HeadQuarterKandidate != null ? HeadQuarterKandidate.cityData.Name : string.Empty;
+		headquarterText.text = LanguageManager.Instance.GetTextValue("Menu.NewProfile.Headquarter").Replace("{0}", cityName);
+		headquarterText.Commit();
+	}
+
+	private void ClickedConfirm()
+	{
+		string companyName = companyNameInput.Text;
+		if (companyName.Length < 1)
+		{
+			ForgetNameNotification();
+			return;
+		}
+
+		// CreateProfile puts the truck at the headquarters, so that is built first.
+		GarageData.BuildHeadquarter(HeadQuarterKandidate.cityData);
+		PlayerData.CreateProfile(companyName);
+		DataManager.Instance.SaveCurrentGame(false);
+
+		menuManager.OpenMenu(MenuManager.MenuState.MENU_GAME);
+	}
+
+	private void ForgetNameNotification()
+	{
+		menuManager.genericPopup.InitWithCenterButton(LanguageManager.Instance.GetTextValue("Notification.ForgotToInsertName.Headline"), LanguageManager.Instance.GetTextValue("Notification.ForgotToInsertName.Message"), LanguageManager.Instance.GetTextValue("Button.Ok"), false);
+		menuManager.OpenSubMenu(MenuManager.MenuState.POPUP_GENERIC, MenuManager.MenuState.DEFAULT);
+	}
+
+	protected override void ClickBack()
+	{
+		if (menuManager.state == menuState)
+		{
+			DataManager.Instance.playerData.tutorialState = PlayerData.TutorialState.HEADQUARTER;
+			menuManager.OpenMenu(MenuManager.MenuState.MENU_CHOOSE_HEADQUARTER);
+		}
+	}
+}

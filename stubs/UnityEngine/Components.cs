@@ -1,0 +1,440 @@
+// Stand-in for the Unity engine's built-in components: physics (colliders, rigidbody, joints, raycasts), rendering
+// (renderers, materials, meshes, textures, fonts, cameras, lights, fog), audio, animation and terrain. There is no
+// physics engine, renderer or sound device: these hold their values, raycasts hit nothing and sounds are silent.
+// Camera projections are computed, since the map converts between screen and world with them.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public struct RaycastHit
+	{
+		public Vector3 point { get; set; }
+		public Vector3 normal { get; set; }
+		public float distance { get; set; }
+		public Collider collider { get; set; }
+		public Transform transform { get { return collider != null ? collider.transform : null; } }
+	}
+
+	public static class GeometryUtility
+	{
+		// The six planes (left, right, bottom, top, near, far) of a camera's view, facing inwards.
+		public static Plane[] CalculateFrustumPlanes(Camera cam)
+		{
+			Vector3[] c = new Vector3[8];
+			for (int i = 0; i < 8; i++)
+				c[i] = cam.ViewportToWorldPoint(new Vector3(i & 1, (i >> 1) & 1, (i & 4) == 0 ? cam.nearClipPlane : cam.farClipPlane));
+			return new[] { new Plane(c[0], c[2], c[4]), new Plane(c[1], c[5], c[3]), new Plane(c[0], c[4], c[1]),
+				new Plane(c[2], c[3], c[6]), new Plane(c[0], c[1], c[2]), new Plane(c[4], c[6], c[5]) };
+		}
+		public static bool TestPlanesAABB(Plane[] planes, Bounds b)
+		{
+			foreach (Plane p in planes)
+			{
+				Vector3 far = new Vector3(p.normal.x >= 0 ? b.max.x : b.min.x, p.normal.y >= 0 ? b.max.y : b.min.y, p.normal.z >= 0 ? b.max.z : b.min.z);
+				if (p.GetDistanceToPoint(far) < 0) return false;
+			}
+			return true;
+		}
+	}
+
+	public struct LayerMask
+	{
+		static readonly List<string> layers = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "" };
+		public int value;
+		public static implicit operator int(LayerMask m) { return m.value; }
+		public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
+		// Layers are named in the project's settings; here each new name gets the next free user layer.
+		public static int NameToLayer(string name)
+		{
+			int i = layers.IndexOf(name);
+			if (i >= 0) return i;
+			if (layers.Count >= 32) return -1;
+			layers.Add(name);
+			return layers.Count - 1;
+		}
+		public static string LayerToName(int layer) { return layer >= 0 && layer < layers.Count ? layers[layer] : ""; }
+	}
+
+	public static class Physics
+	{
+		static readonly HashSet<int> ignored = new HashSet<int>();
+		public static Vector3 gravity { get; set; } = new Vector3(0, -9.81f, 0);
+		public static bool Raycast(Vector3 origin, Vector3 dir) { return false; }
+		public static bool Raycast(Vector3 origin, Vector3 dir, float dist) { return false; }
+		public static bool Raycast(Vector3 origin, Vector3 dir, float dist, int mask) { return false; }
+		public static bool Raycast(Vector3 origin, Vector3 dir, out RaycastHit hit) { hit = default(RaycastHit); return false; }
+		public static bool Raycast(Vector3 origin, Vector3 dir, out RaycastHit hit, float dist) { hit = default(RaycastHit); return false; }
+		public static bool Raycast(Vector3 origin, Vector3 dir, out RaycastHit hit, float dist, int mask) { hit = default(RaycastHit); return false; }
+		public static bool Raycast(Ray ray, out RaycastHit hit) { hit = default(RaycastHit); return false; }
+		public static bool Raycast(Ray ray, out RaycastHit hit, float dist) { hit = default(RaycastHit); return false; }
+		public static bool Raycast(Ray ray, out RaycastHit hit, float dist, int mask) { hit = default(RaycastHit); return false; }
+		public static RaycastHit[] RaycastAll(Ray ray, float dist = Mathf.Infinity, int mask = -1) { return new RaycastHit[0]; }
+		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 dir, float dist = Mathf.Infinity, int mask = -1) { return new RaycastHit[0]; }
+		public static Collider[] OverlapSphere(Vector3 pos, float radius, int mask = -1) { return new Collider[0]; }
+		public static void IgnoreLayerCollision(int a, int b, bool ignore = true)
+		{
+			int key = Math.Min(a, b) * 32 + Math.Max(a, b);
+			if (ignore) ignored.Add(key); else ignored.Remove(key);
+		}
+		public static bool GetIgnoreLayerCollision(int a, int b) { return ignored.Contains(Math.Min(a, b) * 32 + Math.Max(a, b)); }
+	}
+
+	public class Collider : Component
+	{
+		public bool enabled { get; set; } = true;
+		public bool isTrigger { get; set; }
+		public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
+		public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
+	}
+	public class BoxCollider : Collider
+	{
+		public Vector3 center { get; set; }
+		public Vector3 size { get; set; } = Vector3.one;
+	}
+	public class SphereCollider : Collider
+	{
+		public Vector3 center { get; set; }
+		public float radius { get; set; } = 0.5f;
+	}
+	public class MeshCollider : Collider { public Mesh sharedMesh { get; set; } }
+
+	public enum RigidbodyConstraints
+	{
+		None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8,
+		FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64
+	}
+	public enum ForceMode { Force, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+
+	public class Rigidbody : Component
+	{
+		public Vector3 velocity { get; set; }
+		public Vector3 angularVelocity { get; set; }
+		public bool isKinematic { get; set; }
+		public bool useGravity { get; set; } = true;
+		public float mass { get; set; } = 1f;
+		public float drag { get; set; }
+		public float angularDrag { get; set; } = 0.05f;
+		public Vector3 centerOfMass { get; set; }
+		public RigidbodyConstraints constraints { get; set; }
+		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
+		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
+		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
+		{
+			if (isKinematic) return;
+			if (mode == ForceMode.VelocityChange) velocity += force;
+			else if (mode == ForceMode.Impulse) velocity += force / mass;
+		}
+		public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z)); }
+		public void Sleep() { velocity = angularVelocity = Vector3.zero; }
+		public void WakeUp() { }
+	}
+
+	public class Joint : Component
+	{
+		public Rigidbody connectedBody { get; set; }
+		public float breakForce { get; set; } = Mathf.Infinity;
+		public float breakTorque { get; set; } = Mathf.Infinity;
+	}
+	public struct SoftJointLimit { public float limit; }
+	public class CharacterJoint : Joint
+	{
+		public bool autoConfigureConnectedAnchor { get; set; } = true;
+		public Vector3 anchor { get; set; }
+		public Vector3 connectedAnchor { get; set; }
+		public SoftJointLimit lowTwistLimit { get; set; }
+		public SoftJointLimit highTwistLimit { get; set; }
+		public SoftJointLimit swing1Limit { get; set; }
+	}
+
+	public struct ContactPoint
+	{
+		public Vector3 point { get; set; }
+		public Vector3 normal { get; set; }
+		public Collider thisCollider { get; set; }
+		public Collider otherCollider { get; set; }
+	}
+
+	public class Collision
+	{
+		public Collider collider { get; set; }
+		public Vector3 relativeVelocity { get; set; }
+		public ContactPoint[] contacts { get; set; } = new ContactPoint[0];
+		public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
+		public Transform transform { get { return collider != null ? collider.transform : null; } }
+		public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
+	}
+
+	public class Shader : Object
+	{
+		public static Shader Find(string name) { return new Shader { name = name }; }
+	}
+
+	public class Texture : Object
+	{
+		public virtual int width { get; set; }
+		public virtual int height { get; set; }
+	}
+	public class Texture2D : Texture
+	{
+		public Texture2D() { }
+		public Texture2D(int w, int h) { width = w; height = h; }
+	}
+
+	public class Material : Object
+	{
+		readonly Dictionary<string, object> props = new Dictionary<string, object>();
+		public Material() { }
+		public Material(Shader shader) { this.shader = shader; }
+		public Material(Material source) { shader = source.shader; color = source.color; mainTexture = source.mainTexture; name = source.name; foreach (var p in source.props) props[p.Key] = p.Value; }
+		public Shader shader { get; set; }
+		public Color color { get; set; } = Color.white;
+		public Texture mainTexture { get; set; }
+		public void SetTexture(string prop, Texture t) { if (prop == "_MainTex") mainTexture = t; else props[prop] = t; }
+		public void SetTexture(int id, Texture t) { if (id == 0) mainTexture = t; else props["#" + id] = t; }
+		public Texture GetTexture(string prop) { object v; return prop == "_MainTex" ? mainTexture : props.TryGetValue(prop, out v) ? (Texture)v : null; }
+		public void SetColor(string prop, Color c) { if (prop == "_Color") color = c; else props[prop] = c; }
+		public Color GetColor(string prop) { object v; return prop == "_Color" ? color : props.TryGetValue(prop, out v) ? (Color)v : default(Color); }
+		public void SetFloat(string prop, float f) { props[prop] = f; }
+		public float GetFloat(string prop) { object v; return props.TryGetValue(prop, out v) ? (float)v : 0f; }
+		public bool HasProperty(string prop) { return true; }
+	}
+
+	public class Renderer : Component
+	{
+		Material[] mats = { new Material() };
+		public bool enabled { get; set; } = true;
+		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
+		public bool castShadows { get; set; }
+		public bool receiveShadows { get; set; }
+		public int sortingOrder { get; set; }
+		public Material material { get { return mats.Length > 0 ? mats[0] : null; } set { if (mats.Length == 0) mats = new Material[1]; mats[0] = value; } }
+		public Material sharedMaterial { get { return material; } set { material = value; } }
+		public Material[] materials { get { return mats; } set { mats = value; } }
+		public Material[] sharedMaterials { get { return mats; } set { mats = value; } }
+		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
+	}
+	public class MeshRenderer : Renderer { }
+	public class SkinnedMeshRenderer : Renderer { }
+	public class LineRenderer : Renderer { }
+
+	public class Mesh : Object
+	{
+		public Vector3[] vertices { get; set; } = new Vector3[0];
+		public int[] triangles { get; set; } = new int[0];
+		public Vector3[] normals { get; set; } = new Vector3[0];
+		public Vector2[] uv { get; set; } = new Vector2[0];
+		public Color[] colors { get; set; } = new Color[0];
+		public Bounds bounds { get; set; }
+		public void Clear() { vertices = new Vector3[0]; triangles = new int[0]; normals = new Vector3[0]; uv = new Vector2[0]; }
+		public void RecalculateBounds()
+		{
+			if (vertices.Length == 0) { bounds = new Bounds(); return; }
+			Bounds b = new Bounds(vertices[0], Vector3.zero);
+			foreach (Vector3 v in vertices) b.Encapsulate(v);
+			bounds = b;
+		}
+		public void RecalculateNormals() { }
+	}
+	public class MeshFilter : Component
+	{
+		public Mesh mesh { get; set; } = new Mesh();
+		public Mesh sharedMesh { get { return mesh; } set { mesh = value; } }
+	}
+
+	public class Font : Object { public Material material { get; set; } }
+
+	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+
+	public class Camera : Behaviour
+	{
+		public float fieldOfView { get; set; } = 60f;
+		public float orthographicSize { get; set; } = 5f;
+		public bool orthographic { get; set; }
+		public bool isOrthoGraphic { get { return orthographic; } set { orthographic = value; } }
+		public float nearClipPlane { get; set; } = 0.3f;
+		public float farClipPlane { get; set; } = 1000f;
+		public float depth { get; set; }
+		public int cullingMask { get; set; } = -1;
+		public Color backgroundColor { get; set; }
+		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
+		public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
+		public float[] layerCullDistances { get; set; } = new float[32];
+		public float aspect { get { return pixelWidth / pixelHeight; } set { } }
+		public float pixelWidth { get { return Screen.width * rect.width; } }
+		public float pixelHeight { get { return Screen.height * rect.height; } }
+		public Rect pixelRect { get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, pixelWidth, pixelHeight); } }
+
+		// The enabled camera tagged MainCamera.
+		public static Camera main
+		{
+			get
+			{
+				foreach (GameObject go in GameObject.FindGameObjectsWithTag("MainCamera"))
+				{
+					Camera c = go.GetComponent<Camera>();
+					if (c != null && c.enabled) return c;
+				}
+				return null;
+			}
+		}
+		public static Camera[] allCameras { get { return Array.ConvertAll(FindObjectsOfType(typeof(Camera)), o => (Camera)o); } }
+
+		// Viewport (0..1, depth in world units in front of the camera) to world, and back.
+		public Vector3 ViewportToWorldPoint(Vector3 v)
+		{
+			float hy = orthographic ? orthographicSize : v.z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+			float hx = hy * aspect;
+			Vector3 local = new Vector3((v.x * 2 - 1) * hx, (v.y * 2 - 1) * hy, v.z);
+			return transform.position + transform.rotation * local;
+		}
+		public Vector3 WorldToViewportPoint(Vector3 p)
+		{
+			Vector3 local = Quaternion.Inverse(transform.rotation) * (p - transform.position);
+			float hy = orthographic ? orthographicSize : local.z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+			if (hy == 0) hy = 1e-6f;
+			float hx = hy * aspect;
+			return new Vector3((local.x / hx + 1) * 0.5f, (local.y / hy + 1) * 0.5f, local.z);
+		}
+		public Vector3 ScreenToViewportPoint(Vector3 s) { Rect r = pixelRect; return new Vector3((s.x - r.x) / r.width, (s.y - r.y) / r.height, s.z); }
+		public Vector3 ViewportToScreenPoint(Vector3 v) { Rect r = pixelRect; return new Vector3(r.x + v.x * r.width, r.y + v.y * r.height, v.z); }
+		public Vector3 ScreenToWorldPoint(Vector3 s) { return ViewportToWorldPoint(ScreenToViewportPoint(s)); }
+		public Vector3 WorldToScreenPoint(Vector3 p) { return ViewportToScreenPoint(WorldToViewportPoint(p)); }
+		public Ray ViewportPointToRay(Vector3 v)
+		{
+			Vector3 near = ViewportToWorldPoint(new Vector3(v.x, v.y, nearClipPlane));
+			Vector3 far = ViewportToWorldPoint(new Vector3(v.x, v.y, nearClipPlane + 1));
+			return new Ray(near, far - near);
+		}
+		public Ray ScreenPointToRay(Vector3 s) { return ViewportPointToRay(ScreenToViewportPoint(s)); }
+	}
+
+	public enum LightType { Spot, Directional, Point }
+	public class Light : Behaviour
+	{
+		public LightType type { get; set; }
+		public Color color { get; set; } = Color.white;
+		public float intensity { get; set; } = 1f;
+		public float range { get; set; } = 10f;
+	}
+
+	public enum FogMode { Linear = 1, Exponential, ExponentialSquared }
+	public static class RenderSettings
+	{
+		public static bool fog { get; set; }
+		public static float fogStartDistance { get; set; }
+		public static float fogEndDistance { get; set; } = 300f;
+		public static float fogDensity { get; set; }
+		public static Color fogColor { get; set; }
+		public static Color ambientLight { get; set; }
+	}
+
+	public class AudioClip : Object
+	{
+		public float length { get; set; }
+	}
+	public enum AudioRolloffMode { Logarithmic, Linear, Custom }
+
+	// Keeps what would play; the clip never ends by itself, as nothing is heard.
+	public class AudioSource : Behaviour
+	{
+		public AudioClip clip { get; set; }
+		public float volume { get; set; } = 1f;
+		public float pitch { get; set; } = 1f;
+		public bool loop { get; set; }
+		public bool mute { get; set; }
+		public bool playOnAwake { get; set; } = true;
+		public float minDistance { get; set; } = 1f;
+		public float maxDistance { get; set; } = 500f;
+		public float time { get; set; }
+		public int priority { get; set; } = 128;
+		public float panLevel { get; set; }
+		public AudioRolloffMode rolloffMode { get; set; }
+		public bool isPlaying { get; private set; }
+		public void Play() { isPlaying = clip != null; }
+		public void Play(ulong delay) { Play(); }
+		public void PlayDelayed(float delay) { Play(); }
+		public void PlayOneShot(AudioClip c) { }
+		public void PlayOneShot(AudioClip c, float volumeScale) { }
+		public void Stop() { isPlaying = false; }
+		public void Pause() { isPlaying = false; }
+		public static void PlayClipAtPoint(AudioClip c, Vector3 pos) { }
+	}
+	public class AudioListener : Behaviour
+	{
+		public static float volume { get; set; } = 1f;
+		public static bool pause { get; set; }
+	}
+
+	public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public class AnimationState
+	{
+		public float speed { get; set; } = 1f;
+		public float time { get; set; }
+		public float normalizedTime { get; set; }
+		public float length { get; set; }
+		public WrapMode wrapMode { get; set; }
+	}
+	public class Animation : Behaviour
+	{
+		readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
+		string playing;
+		public AnimationClip clip { get; set; }
+		public WrapMode wrapMode { get; set; }
+		public bool playAutomatically { get; set; } = true;
+		public bool isPlaying { get { return playing != null; } }
+		public AnimationState this[string name] { get { AnimationState s; if (!states.TryGetValue(name, out s)) states[name] = s = new AnimationState(); return s; } }
+		public bool Play() { playing = clip != null ? clip.name : ""; return true; }
+		public bool Play(string name) { playing = name; return true; }
+		public void CrossFade(string name) { playing = name; }
+		public bool IsPlaying(string name) { return playing == name; }
+		public void Stop() { playing = null; }
+		public void Stop(string name) { if (playing == name) playing = null; }
+	}
+	public class AnimationClip : Object { public float length { get; set; } }
+
+	public class TerrainData : Object
+	{
+		public Vector3 size { get; set; } = new Vector3(1000, 600, 1000);
+		public int heightmapResolution { get; set; } = 33;
+		public float GetInterpolatedHeight(float x, float y) { return 0f; }
+		public Vector3 GetInterpolatedNormal(float x, float y) { return Vector3.up; }
+		public int alphamapWidth { get; set; } = 16;
+		public int alphamapHeight { get; set; } = 16;
+		public int alphamapLayers { get; set; } = 2;
+		float[,,] alphamaps;
+		public float[,,] GetAlphamaps(int x, int y, int w, int h)
+		{
+			if (alphamaps == null) alphamaps = new float[alphamapHeight, alphamapWidth, alphamapLayers];
+			float[,,] r = new float[h, w, alphamapLayers];
+			for (int j = 0; j < h; j++) for (int i = 0; i < w; i++) for (int c = 0; c < alphamapLayers; c++) r[j, i, c] = alphamaps[y + j, x + i, c];
+			return r;
+		}
+		public void SetAlphamaps(int x, int y, float[,,] map)
+		{
+			if (alphamaps == null) alphamaps = new float[alphamapHeight, alphamapWidth, alphamapLayers];
+			for (int j = 0; j < map.GetLength(0); j++) for (int i = 0; i < map.GetLength(1); i++) for (int c = 0; c < map.GetLength(2); c++) alphamaps[y + j, x + i, c] = map[j, i, c];
+		}
+	}
+	public class Terrain : Behaviour
+	{
+		public TerrainData terrainData { get; set; } = new TerrainData();
+		public float basemapDistance { get; set; }
+		public float heightmapPixelError { get; set; }
+		public int heightmapMaximumLOD { get; set; }
+		public float treeDistance { get; set; }
+		public float detailObjectDistance { get; set; }
+		public bool castShadows { get; set; }
+		public Terrain leftNeighbor { get; private set; }
+		public Terrain topNeighbor { get; private set; }
+		public Terrain rightNeighbor { get; private set; }
+		public Terrain bottomNeighbor { get; private set; }
+		public static Terrain activeTerrain { get { return FindObjectOfType<Terrain>(); } }
+		public float SampleHeight(Vector3 worldPos) { return 0f; }
+		public void SetNeighbors(Terrain left, Terrain top, Terrain right, Terrain bottom)
+		{
+			leftNeighbor = left; topNeighbor = top; rightNeighbor = right; bottomNeighbor = bottom;
+		}
+		public void Flush() { }
+	}
+}
