@@ -67,8 +67,6 @@ namespace UnityEngine
 				return dataPath;
 			}
 		}
-		// Tests point the data folder elsewhere; null goes back to $GAME_DATA_PATH.
-		public static void SetPersistentDataPath(string path) { dataPath = path; }
 
 		public static void LoadLevel(string name) { EngineLoop.LoadLevel(name, false); }
 		public static AsyncOperation LoadLevelAsync(string name) { return EngineLoop.LoadLevel(name, false); }

@@ -4,11 +4,27 @@ using Xunit;
 
 public class StartTests
 {
+	// J1: the first start sets up the tables, services and graphics settings and asks for the title menu; the
+	// next start keeps what the player changed.
 	[Fact]
 	public void FirstStartWritesSettingsOnceAndKeepsChangedSettings()
 	{
 		TestGame.Reset();
 		TestGame.Start();
-		Assert.True(File.Exists(TestGame.SettingsFile));
+
+		Assert.Equal("TitleMenu", Application.loadedLevelName);
+		Assert.Equal(6, DataManager.Instance.cities.Count);
+		Assert.NotNull(OSServicesManager.Inst.StoreManager);
+		Assert.NotNull(OSServicesManager.Inst.ScoreManager);
+		string first = File.ReadAllText(TestGame.SettingsFile);
+		Assert.Contains("\"initialSetup\":true", first);
+
+		DataManager.Instance.settings.graphicQuality = SettingData.GraphicQuality.High;
+		DataManager.Instance.SaveConfigurationSettings();
+		TestGame.Reset(false);
+		TestGame.Start();
+
+		Assert.Equal(SettingData.GraphicQuality.High, DataManager.Instance.settings.graphicQuality);
+		Assert.Contains("\"graphicsHigh\":2", File.ReadAllText(TestGame.SettingsFile));
 	}
 }
