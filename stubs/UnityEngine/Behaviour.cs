@@ -344,6 +344,7 @@ namespace UnityEngine
 			fixedAccumulator = 0;
 			Time.Reset();
 			Application.loadedLevelName = "";
+			Resources.Clear();
 		}
 
 		internal static MethodInfo FindMethod(Type type, string name, object value)

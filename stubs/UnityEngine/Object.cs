@@ -139,7 +139,8 @@ namespace UnityEngine
 		public bool isStatic { get; set; }
 		public bool CompareTag(string t) { return tag == t; }
 		public bool activeSelf { get { return selfActive; } }
-		public bool activeInHierarchy { get { return selfActive && !destroyed && (tr.parent == null || tr.parent.gameObject.activeInHierarchy); } }
+		// A prefab (an object loaded from Resources, and what hangs below it) is not in the scene, so never active there.
+		public bool activeInHierarchy { get { return selfActive && !destroyed && (tr.parent == null ? inScene : tr.parent.gameObject.activeInHierarchy); } }
 		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }

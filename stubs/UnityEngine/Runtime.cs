@@ -119,6 +119,8 @@ namespace UnityEngine
 			return null;
 		}
 
+		internal static void Clear() { loaded.Clear(); }
+
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { done = true }; }
 	}
 
