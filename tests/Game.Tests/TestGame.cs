@@ -118,7 +118,7 @@ public class Scene
 				Type ft = f.FieldType;
 				bool hidden = f.GetCustomAttribute<HideInInspector>() != null;
 				if (ft == typeof(string)) f.SetValue(c, "");
-				else if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+				else if (ft.IsArray) f.SetValue(c, Elements(c, f.Name, ft.GetElementType(), hidden));
 				else if (typeof(IList).IsAssignableFrom(ft) && !ft.IsAbstract && !ft.IsInterface) f.SetValue(c, Activator.CreateInstance(ft));
 				else if (hidden) continue;
 				else if (ft == typeof(GameObject)) f.SetValue(c, Child(c, f.Name).gameObject);
@@ -131,6 +131,21 @@ public class Scene
 				else if (ft.IsClass && ft.IsSerializable && ft.GetConstructor(Type.EmptyTypes) != null && ft.Assembly != typeof(object).Assembly)
 					f.SetValue(c, Activator.CreateInstance(ft));
 			}
+	}
+
+	// An array of engine or library objects holds ArraySize of them, as the scene's arrays of icons, labels and spawn
+	// points do; other arrays start empty.
+	public const int ArraySize = 4;
+	static Array Elements(Component owner, string name, Type type, bool hidden)
+	{
+		bool engine = type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type) && type.Assembly != gameAssembly && !Concrete(type).IsAbstract;
+		Array a = Array.CreateInstance(type, engine && !hidden ? ArraySize : 0);
+		for (int i = 0; i < a.Length; i++)
+		{
+			Transform t = Child(owner, name + i);
+			a.SetValue(type == typeof(GameObject) ? (object)t.gameObject : type == typeof(Transform) ? t : t.gameObject.AddComponent(Concrete(type)), i);
+		}
+		return a;
 	}
 
 	static Transform Child(Component owner, string name)
