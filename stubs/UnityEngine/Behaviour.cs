@@ -343,6 +343,7 @@ namespace UnityEngine
 			QuitRequested = false;
 			fixedAccumulator = 0;
 			Time.Reset();
+			Input.Touches.Clear();
 			Application.loadedLevelName = "";
 			Resources.Clear();
 		}

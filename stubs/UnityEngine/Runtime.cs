@@ -216,9 +216,10 @@ namespace UnityEngine
 		public int tapCount { get; set; }
 	}
 
-	// No input device: nothing is pressed or touched.
+	// No input device: nothing is pressed; the host may put fingers on the screen (Touches).
 	public static class Input
 	{
+		public static readonly List<Touch> Touches = new List<Touch>();
 		public static bool GetKey(KeyCode k) { return false; }
 		public static bool GetKeyDown(KeyCode k) { return false; }
 		public static bool GetKeyUp(KeyCode k) { return false; }
@@ -234,9 +235,9 @@ namespace UnityEngine
 		public static bool GetMouseButtonUp(int b) { return false; }
 		public static Vector3 mousePosition { get { return Vector3.zero; } }
 		public static Vector3 acceleration { get { return Vector3.zero; } }
-		public static int touchCount { get { return 0; } }
-		public static Touch[] touches { get { return new Touch[0]; } }
-		public static Touch GetTouch(int i) { throw new ArgumentException("Index out of bounds."); }
+		public static int touchCount { get { return Touches.Count; } }
+		public static Touch[] touches { get { return Touches.ToArray(); } }
+		public static Touch GetTouch(int i) { if (i < 0 || i >= Touches.Count) throw new ArgumentException("Index out of bounds."); return Touches[i]; }
 		public static bool multiTouchEnabled { get; set; }
 	}
 
