@@ -180,7 +180,7 @@ public class AchievementManager
         CheckMoneyEarned();
         CheckMoneySpend();
 
-        CheckAccidents();
+        CheckAccidents(0);
         CheckTimeWithoutAccident();
 
         CheckDrivenKilometers(DataManager.Instance.playerData.DrivenKilometers);
@@ -302,10 +302,10 @@ public class AchievementManager
         }
     }
 
-    public void CheckAccidents()
+    public void CheckAccidents(int accidents = 1)
     {
         float val = achievementLocalData[(int)AchievementManager.ID.DRIVEN_ACCIDENTS_1000].currentValue;
-        val++;
+        val += accidents;
 
         if (achievementLocalData[(int)AchievementManager.ID.DRIVEN_ACCIDENTS_10].updateAchievement(val) == true)
         {

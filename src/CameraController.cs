@@ -250,7 +250,7 @@ public class CameraController : MonoBehaviour {
     }
 
     public void SwitchCamera(CameraType type) {
-        toggleIndex = Array.IndexOf(cameraTypes, type);
+        if (Array.IndexOf(cameraTypes, type) >= 0) toggleIndex = Array.IndexOf(cameraTypes, type);
         GameManager.Instance.gameplayScreen.UpdateCameraButton();
 
         if (truck == null) {

@@ -195,7 +195,7 @@ public sealed class DataManager
 			Debug.LogWarning("Debug Mode. Disable for milestones and distribution.");
 		}
 
-		if(!DebugHelper.IsCheatsEnabled)
+		if(DebugHelper.IsCheatsEnabled)
 		{
 			Debug.LogWarning("Cheat Mode. Disable for distribution.");
 		}

@@ -158,7 +158,7 @@ public class DriverSelectMenu : RightSidedMenu {
 	}
 	
 	private void OnConfirm(){
-		var price = Props.GD_DRIVER_HIRE_COST[selectedDriver.experienceLevel - 1];
+		var price = selectedDriver.HireCost;
 		if(PlayerData.HasMoney(price)){
 			((MenuManagerMain)menuManager).genericPopup.InitWithLeftRightButtons
 			(SmartLocalization.LanguageManager.Instance.GetTextValue("Driver.ConfirmHireTitle"),

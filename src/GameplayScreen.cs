@@ -75,7 +75,7 @@ public class GameplayScreen : MenuBase
 		buttonReset.OnClick += ClickResetTruck;
 		buttonCheatsSwitch.OnClick += ClickCheats;
 
-		cheats.SetActive(!DebugHelper.IsCheatsEnabled);
+		cheats.SetActive(DebugHelper.IsCheatsEnabled);
 
 		// check tutorial state
 		if (DataManager.Instance.playerData.tutorialState == PlayerData.TutorialState.COMPLETE) {

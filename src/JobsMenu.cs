@@ -127,7 +127,6 @@ public class JobsMenu : RightSidedMenu
         DataManager.Instance.playerData.isAttached = false;
         if(DataManager.Instance.playerData.currentJob != null)
         {
-            PlayerData.TakeMoney(DataManager.Instance.playerData.currentJob.FiendForCancel, PlayerData.SPEND_TYPE.NULL, PlayerData.WeeklyBillTransaction.OTHER_EXPENCES);
             DataManager.Instance.playerData.currentJob.CancelJob(true);
         }
         

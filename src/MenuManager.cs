@@ -156,7 +156,7 @@ public abstract class MenuManager : MonoBehaviour
         }
 
         // enter state before last state list entry
-        EnterMenuState(menuStates[menuStates.Count-1], false);
+        EnterMenuState(state, false);
 
         DebugMenuStack();
     }
@@ -261,7 +261,7 @@ public abstract class MenuManager : MonoBehaviour
         {
             str += menuStates[i].ToString() + " - ";
         }
-        str += menuStates[menuStates.Count-1].ToString();
+        str += state.ToString();
 
         Debug.Log(debugStr + " MenuStack: " + str);
     }    

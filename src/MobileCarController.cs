@@ -239,7 +239,7 @@ public class MobileCarController : CarController
 			} else if( currentVelo < tempomatSpeed )
 			{
 				throttleInput = percentage ;
-			} else if( currentVelo + 5 > tempomatSpeed ) //set as kinda dead zone to prevent ruckeliness
+			} else if( currentVelo - 5 > tempomatSpeed ) //set as kinda dead zone to prevent ruckeliness
 			{
 				brakeInput = percentage ;
 			}

@@ -233,11 +233,11 @@ public class PlayerData
 		}
 
 		int balance1 = DataManager.Instance.playerData.money;
-		// The amount is added to money and the result is clamped to zero. For example, a balance
-		// of 30 plus -50 becomes 0.
-		DataManager.Instance.playerData.money += amount;
+		// The amount is taken from money and the result is clamped to zero. For example, a balance
+		// of 30 less 50 becomes 0.
+		DataManager.Instance.playerData.money -= amount;
 		DataManager.Instance.playerData.money = Mathf.Max(DataManager.Instance.playerData.money, 0);
-		int balance2 = balance1 + DataManager.Instance.playerData.money;
+		int balance2 = balance1 - DataManager.Instance.playerData.money;
 
 		// Add transaction to Weekly bill
 		PlayerData pData = DataManager.Instance.playerData;

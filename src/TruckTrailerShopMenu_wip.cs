@@ -133,7 +133,7 @@ public class TruckTrailerShopMenu_wip : MenuBase {
 		}
 		
 		foreach (TruckTrailerShopListItem_wip item in listItems) {
-			if (item.itemType == TruckTrailerShopListItem_wip.ItemType.TRUCK && item.trailerData.name == "ContainerTrailer") {
+			if (item.itemType == TruckTrailerShopListItem_wip.ItemType.TRAILER && item.trailerData.name == "ContainerTrailer") {
 				item.trailerData.bought = true;
 			}
 		}
