@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -10,9 +11,14 @@ public class StartTests
 	public void FirstStartWritesSettingsOnceAndKeepsChangedSettings()
 	{
 		TestGame.Reset();
-		TestGame.Start();
+		StringWriter log = new StringWriter();
+		TextWriter console = Console.Out;
+		Console.SetOut(log);
+		try { TestGame.Start(); } finally { Console.SetOut(console); }
 
 		Assert.Equal("TitleMenu", Application.loadedLevelName);
+		// The cheat warning shows only in a cheat build.
+		Assert.Equal(DebugHelper.IsCheatsEnabled, log.ToString().Contains("Cheat Mode"));
 		Assert.Equal(6, DataManager.Instance.cities.Count);
 		Assert.NotNull(OSServicesManager.Inst.StoreManager);
 		Assert.NotNull(OSServicesManager.Inst.ScoreManager);
