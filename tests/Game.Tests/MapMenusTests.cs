@@ -24,6 +24,10 @@ public class MapMenusTests
 		truck.truckButton.gameObject.AddComponent<tk2dSprite>();
 		map.truckPrefab = truck.gameObject;
 		s.Get<DriverSelectMenu>().itemPrefab = Scene.Prefab<DriverSelectItem>("Map/DriverSelectItem").gameObject;
+		s.Get<TruckTrailerShopMenu_wip>().itemPrefab = Scene.Prefab<TruckTrailerShopListItem_wip>("Map/ShopItem").gameObject;
+		ShopMenu shop = s.Get<ShopMenu>();
+		shop.shopItemPrefab = BankShopItem();
+		shop.shopItemSprites = new[] { "coins_1", "coins_2", "coins_3", "coins_4" };
 		ActionBar bar = s.Get<ActionBar>();
 		bar.driveButton.gameObject.AddComponent<ButtonPulsar>();
 		bar.menuButton.gameObject.AddComponent<ButtonPulsar>();
@@ -33,6 +37,17 @@ public class MapMenusTests
 		s.Activate();
 		TestGame.Frames(2);
 		return mm;
+	}
+
+	// A coin pack of the bank shop: picture, name, label, price and the button that buys it.
+	static GameObject BankShopItem()
+	{
+		GameObject item = Resources.Load<GameObject>("Map/BankShopItem");
+		new GameObject("Picture").AddComponent<tk2dSprite>().transform.SetParent(item.transform, false);
+		foreach (string name in new[] { "Name", "Label", "Price" })
+			new GameObject(name).AddComponent<tk2dTextMesh>().transform.SetParent(item.transform, false);
+		new GameObject("Button").AddComponent<tk2dUIItem>().transform.SetParent(item.transform, false);
+		return item;
 	}
 
 	// The settings page's volume and tilt sliders, each 4 units wide from x -2 to 2, seen through the GUI camera.
@@ -136,5 +151,66 @@ public class MapMenusTests
 		Assert.Equal("0%", mm.settingsMenu.GetComponentInChildren<SettingsSliderController>().progressLabel.text);
 		Assert.Equal("300%", mm.settingsMenu.GetComponentInChildren<TiltSensitivitySlider>().sensitivityLabel.text);
 		Assert.Equal(0f, DataManager.Instance.settings.volume);
+	}
+
+	// J15: the map's menu button opens the main menu, whose buttons open the company overview (showing the
+	// profile's figures), settings, truck shop and bank shop, each returning to the main menu; closing it returns to
+	// the map.
+	[Fact]
+	public void MainMenuOpensItsScreensAndTheOverviewShowsTheProfile()
+	{
+		MenuManagerMain mm = Map();
+		DataManager.Instance.playerData.name = "Anna";
+		DataManager.Instance.playerData.money = 0;
+		PlayerData.AddMoney(12000, PlayerData.EARN_TYPE.NULL);
+		PlayerData.TakeMoney(2000, PlayerData.SPEND_TYPE.NULL);
+		GarageData.BuildGarage(CityData.Get(1));
+		TestGame.Click(mm.actionBar.menuButton);
+		Assert.Equal(MenuManager.MenuState.MENU_MAIN_MENU, mm.state);
+		Assert.False(mm.gameMenu.gameObject.activeSelf);
+
+		TestGame.Click(mm.mainMenu.companyButton);
+		CompanyOverviewMenu overview = mm.companyOverviewMenu;
+		Assert.True(overview.gameObject.activeSelf);
+		Assert.Equal("Anna\nAcme", overview.playerCompanyName.text);
+		Assert.Equal("10,000 $", overview.balance.text);
+		Assert.Equal("12,000 $", overview.moneyEarned.text);
+		Assert.Equal("2,000 $", overview.moneySpent.text);
+		Assert.Equal("2/" + Props.GD_MAX_GARAGES, overview.garages.text);
+		TestGame.Click(overview.closeButton);
+		Assert.Equal(MenuManager.MenuState.MENU_MAIN_MENU, mm.state);
+		Assert.False(overview.gameObject.activeSelf);
+
+		MainMenu main = mm.mainMenu;
+		foreach ((tk2dUIItem button, MenuBase screen) in new (tk2dUIItem, MenuBase)[] {
+			(main.settingsButton, mm.settingsMenu), (main.truckShopButton, mm.truckTrailerShopMenu), (main.shopButton, mm.shopMenu) })
+		{
+			TestGame.Click(button);
+			Assert.True(screen.gameObject.activeSelf);
+			TestGame.Click(mm.actionBar.backButton);
+			Assert.False(screen.gameObject.activeSelf);
+			Assert.Equal(MenuManager.MenuState.MENU_MAIN_MENU, mm.state);
+		}
+		Assert.True(mm.mainMenu.gameObject.activeSelf);
+		TestGame.Click(mm.mainMenu.closeButton);
+		Assert.Equal(MenuManager.MenuState.MENU_GAME, mm.state);
+		Assert.True(mm.gameMenu.gameObject.activeSelf);
+	}
+
+	// J15: with miles chosen the overview gives the distance in miles; a finished job of the player counts as done.
+	[Fact]
+	public void OverviewGivesMilesWhenChosenAndCountsDoneJobs()
+	{
+		MenuManagerMain mm = Map();
+		DataManager.Instance.settings.useKilometer = false;
+		DataManager.Instance.playerData.DrivenKilometers = 100000; // metres, as the truck reports them
+		JobData job = new JobData(CityData.Get(0), CityData.Get(2), CargoData.Get(1), 500f, 0f, 1, JobData.JobState.NONE, 0f, 0, 0, 0f);
+		job.AcceptJob();
+		job.CompleteJob();
+		TestGame.Click(mm.actionBar.menuButton);
+		TestGame.Click(mm.mainMenu.companyButton);
+
+		Assert.Equal("62 miles", mm.companyOverviewMenu.distanceDriven.text);
+		Assert.Equal("1", mm.companyOverviewMenu.jobs.text);
 	}
 }
