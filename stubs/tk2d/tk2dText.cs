@@ -6,6 +6,7 @@ using UnityEngine;
 public class tk2dFontData : MonoBehaviour {
 }
 
+[RequireComponent(typeof(MeshRenderer))]
 public class tk2dTextMesh : MonoBehaviour {
 	public string text = "";
 	public Color color = Color.white;

@@ -213,4 +213,26 @@ public class MapMenusTests
 		Assert.Equal("62 miles", mm.companyOverviewMenu.distanceDriven.text);
 		Assert.Equal("1", mm.companyOverviewMenu.jobs.text);
 	}
+
+	// J14: the credits open from the settings page with the credits text, scroll, and close back to the settings.
+	[Fact]
+	public void CreditsOpenFromSettingsScrollAndClose()
+	{
+		MenuManagerMain mm = Map();
+		TestGame.Click(mm.actionBar.menuButton);
+		TestGame.Click(mm.mainMenu.settingsButton);
+		TestGame.Click(mm.settingsMenu.creditsButton);
+		MenuCredits credits = mm.credits;
+		Assert.Equal(MenuManager.MenuState.MENU_CREDITS, mm.state);
+		TestGame.Frames(1);
+		float start = credits.content.transform.localPosition.y;
+		TestGame.Frames(10);
+
+		Assert.StartsWith("^C000000ffGame^C000000ff", credits.creditsText.text);
+		Assert.True(credits.content.transform.localPosition.y > start);
+		TestGame.Click(credits.closeButton);
+		Assert.Equal(MenuManager.MenuState.MENU_SETTINGS, mm.state);
+		Assert.False(credits.gameObject.activeSelf);
+		Assert.True(mm.settingsMenu.gameObject.activeSelf);
+	}
 }
