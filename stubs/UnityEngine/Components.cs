@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's built-in components: physics (colliders, rigidbody, joints, raycasts), rendering
 // (renderers, materials, meshes, textures, fonts, cameras, lights, fog), audio, animation and terrain. There is no
-// physics engine, renderer or sound device: these hold their values, raycasts hit nothing and sounds are silent.
+// physics engine, renderer or sound device: these hold their values, raycasts hit the colliders' bounds and sounds are silent.
 // Camera projections are computed, since the map converts between screen and world with them.
 using System;
 using System.Collections.Generic;
@@ -60,17 +60,42 @@ namespace UnityEngine
 	{
 		static readonly HashSet<int> ignored = new HashSet<int>();
 		public static Vector3 gravity { get; set; } = new Vector3(0, -9.81f, 0);
-		public static bool Raycast(Vector3 origin, Vector3 dir) { return false; }
-		public static bool Raycast(Vector3 origin, Vector3 dir, float dist) { return false; }
-		public static bool Raycast(Vector3 origin, Vector3 dir, float dist, int mask) { return false; }
-		public static bool Raycast(Vector3 origin, Vector3 dir, out RaycastHit hit) { hit = default(RaycastHit); return false; }
-		public static bool Raycast(Vector3 origin, Vector3 dir, out RaycastHit hit, float dist) { hit = default(RaycastHit); return false; }
-		public static bool Raycast(Vector3 origin, Vector3 dir, out RaycastHit hit, float dist, int mask) { hit = default(RaycastHit); return false; }
-		public static bool Raycast(Ray ray, out RaycastHit hit) { hit = default(RaycastHit); return false; }
-		public static bool Raycast(Ray ray, out RaycastHit hit, float dist) { hit = default(RaycastHit); return false; }
-		public static bool Raycast(Ray ray, out RaycastHit hit, float dist, int mask) { hit = default(RaycastHit); return false; }
-		public static RaycastHit[] RaycastAll(Ray ray, float dist = Mathf.Infinity, int mask = -1) { return new RaycastHit[0]; }
-		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 dir, float dist = Mathf.Infinity, int mask = -1) { return new RaycastHit[0]; }
+		public static bool Raycast(Vector3 origin, Vector3 dir) { RaycastHit h; return Raycast(new Ray(origin, dir), out h); }
+		public static bool Raycast(Vector3 origin, Vector3 dir, float dist) { RaycastHit h; return Raycast(new Ray(origin, dir), out h, dist); }
+		public static bool Raycast(Vector3 origin, Vector3 dir, float dist, int mask) { RaycastHit h; return Raycast(new Ray(origin, dir), out h, dist, mask); }
+		public static bool Raycast(Vector3 origin, Vector3 dir, out RaycastHit hit) { return Raycast(new Ray(origin, dir), out hit); }
+		public static bool Raycast(Vector3 origin, Vector3 dir, out RaycastHit hit, float dist) { return Raycast(new Ray(origin, dir), out hit, dist); }
+		public static bool Raycast(Vector3 origin, Vector3 dir, out RaycastHit hit, float dist, int mask) { return Raycast(new Ray(origin, dir), out hit, dist, mask); }
+		public static bool Raycast(Ray ray, out RaycastHit hit) { return Raycast(ray, out hit, Mathf.Infinity); }
+		public static bool Raycast(Ray ray, out RaycastHit hit, float dist) { return Raycast(ray, out hit, dist, -1); }
+		public static bool Raycast(Ray ray, out RaycastHit hit, float dist, int mask)
+		{
+			hit = default(RaycastHit);
+			foreach (RaycastHit h in RaycastAll(ray, dist, mask)) if (hit.collider == null || h.distance < hit.distance) hit = h;
+			return hit.collider != null;
+		}
+		// A ray hits the enabled colliders of active objects on the masked layers, each taken as its axis-aligned bounds.
+		public static RaycastHit[] RaycastAll(Ray ray, float dist = Mathf.Infinity, int mask = -1)
+		{
+			List<RaycastHit> hits = new List<RaycastHit>();
+			foreach (Collider c in Object.FindObjectsOfType<Collider>())
+			{
+				if (!c.enabled || (mask & (1 << c.gameObject.layer)) == 0) continue;
+				Bounds b = c.bounds;
+				float near = 0f, far = dist;
+				for (int i = 0; i < 3 && near <= far; i++)
+				{
+					float o = ray.origin[i], d = ray.direction[i];
+					if (d == 0f) { if (o < b.min[i] || o > b.max[i]) far = -1f; continue; }
+					float t1 = (b.min[i] - o) / d, t2 = (b.max[i] - o) / d;
+					near = Mathf.Max(near, Mathf.Min(t1, t2));
+					far = Mathf.Min(far, Mathf.Max(t1, t2));
+				}
+				if (near <= far) hits.Add(new RaycastHit { point = ray.GetPoint(near), distance = near, collider = c });
+			}
+			return hits.ToArray();
+		}
+		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 dir, float dist = Mathf.Infinity, int mask = -1) { return RaycastAll(new Ray(origin, dir), dist, mask); }
 		public static Collider[] OverlapSphere(Vector3 pos, float radius, int mask = -1) { return new Collider[0]; }
 		public static void IgnoreLayerCollision(int a, int b, bool ignore = true)
 		{
@@ -85,12 +110,13 @@ namespace UnityEngine
 		public bool enabled { get; set; } = true;
 		public bool isTrigger { get; set; }
 		public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
-		public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
+		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 	}
 	public class BoxCollider : Collider
 	{
 		public Vector3 center { get; set; }
 		public Vector3 size { get; set; } = Vector3.one;
+		public override Bounds bounds { get { return new Bounds(transform.TransformPoint(center), Vector3.Scale(size, transform.lossyScale)); } }
 	}
 	public class SphereCollider : Collider
 	{

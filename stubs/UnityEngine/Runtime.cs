@@ -92,7 +92,7 @@ namespace UnityEngine
 		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 		public static Object Load(string path, Type type)
 		{
-			string key = path + "|" + (type == null ? "" : type.Name);
+			string key = path + "|" + (type == null || type == typeof(Object) || type == typeof(GameObject) ? "" : type.Name); // one prefab however asked
 			Object o;
 			if (loaded.TryGetValue(key, out o) && o != null) return o;
 			string file = FindFile(path);

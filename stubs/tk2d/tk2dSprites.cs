@@ -12,6 +12,7 @@ public class tk2dSpriteDefinition {
 	}
 }
 
+[RequireComponent(typeof(MeshRenderer))]
 public class tk2dBaseSprite : MonoBehaviour {
 	public Color color = Color.white;
 	public Vector3 scale = Vector3.one;
