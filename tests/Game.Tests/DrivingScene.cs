@@ -40,6 +40,14 @@ public class DrivingScene
 			c.gameObject.AddComponent<ButtonPulsar>();
 		foreach (Component c in new Component[] { hud.speedmeter, hud.accidentMeter, hud.gpsController, hud.tempomat, hud.steeringSlider, hud.speedTrapFlash, hud.statusInfo.transform })
 			c.transform.SetParent(hud.transform, false);
+		hud.tempomat.tempoButtons = new Tempomat.TempomatButton[4];
+		for (int i = 0; i < 4; i++)
+		{
+			GameObject b = Child(hud.tempomat.transform, "ButtonTempo" + (i + 1), Vector3.zero);
+			hud.tempomat.tempoButtons[i] = new Tempomat.TempomatButton { button = b.AddComponent<tk2dUIItem>(), buttonSprite = b.AddComponent<tk2dSprite>(),
+				text = Child(b.transform, "Text", Vector3.zero).AddComponent<tk2dTextMesh>(), speed = new[] { 30, 50, 80, 100 }[i] };
+		}
+		hud.jobDestination.transform.SetParent(Child(hud.transform, "JobPanel", Vector3.zero).transform, false);
 		Gear = Child(hud.transform, "Gear", Vector3.zero).AddComponent<tk2dTextMesh>();
 		Gear.gameObject.AddComponent<displayGear>();
 		hud.accidentMeter.foreground.gameObject.AddComponent<Animation>();
@@ -91,9 +99,10 @@ public class DrivingScene
 		Scene.Prefab<CarDynamics>(path);
 		Scene.Prefab<TruckParts>(path).TruckModel.AddComponent<MeshRenderer>();
 		Transform t = Scene.Prefab<TrailerController>(path).transform;
-		PlayerTruck truck = Scene.Prefab<PlayerTruck>(path);
-		truck.mMainPointTransform.gameObject.AddComponent<TruckSplineObject>();
 		Scene.Prefab<TruckGameLogic>(path);
+		PlayerTruck truck = Scene.Prefab<PlayerTruck>(path);
+		foreach (Transform p in truck.mExtraTransforms) p.gameObject.AddComponent<TruckSplineObject>();
+		truck.mMainPointTransform.gameObject.AddComponent<TruckSplineObject>();
 		Scene.Prefab<MobileCarController>(path);
 		Scene.Prefab<AccidentDetector>(path);
 		Scene.Prefab<RescueTruck>(path);
