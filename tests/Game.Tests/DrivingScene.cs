@@ -51,6 +51,7 @@ public class DrivingScene
 		Gear = Child(hud.transform, "Gear", Vector3.zero).AddComponent<tk2dTextMesh>();
 		Gear.gameObject.AddComponent<displayGear>();
 		hud.accidentMeter.foreground.gameObject.AddComponent<Animation>();
+		hud.speedTrapFlash.gameObject.AddComponent<MeshRenderer>();
 		Scene.Get<FineController>().GetComponent<TimedTextStack>().TextBG = Scene.Get<TextBackgroundResizer>();
 		Scene.Get<TerrainManager>();
 		Scene.Get<TruckSpawner>();

@@ -89,4 +89,189 @@ public class DrivingTests
 		Assert.False(tempomat.isEnabled);
 		Assert.True(tempomat.showButton.gameObject.activeSelf);
 	}
+
+	// J25: hitching the trailer in the start city's company area starts the job and the GPS leads along the road
+	// network; unhitching in the destination's cargo zone books salary, time bonus and experience (a level up here),
+	// unlocks the city, and going on leads to the map with the completed job saved for its summary.
+	[Fact]
+	public void JobDrivenByThePlayerIsPaidAndLeadsToTheMap()
+	{
+		TestGame.Reset();
+		TestGame.Start();
+		PlayerData p = DrivingScene.Profile();
+		p.experience = Props.GD_LEVELUP_XP[0] - 10;
+		JobData job = new JobData(CityData.Get(0), CityData.Get(2), CargoData.Get(1), 25f, 0.5f, 1, JobData.JobState.ACCEPTED);
+		p.currentJob = job;
+		DrivingScene d = new DrivingScene(0, 2).Run();
+		PopupGenericMenu popup = d.Menus.genericPopup;
+		Assert.Equal("Get the trailer in Frankfurt.", popup.messageText.text);
+		TestGame.Click(popup.buttonCenter);
+
+		GameObject truck = d.Truck;
+		AttachableTrailer trailer = Object.FindObjectOfType<AttachableTrailer>();
+		Assert.Equal(job, trailer.jobData);
+		CompanyArea.Get(0).SendMessage("OnTriggerEnter", truck.collider);
+		truck.transform.Find("Hitch").SendMessage("OnTriggerEnter", trailer.supportCollider);
+		TestGame.Click(d.Hud.detachTrailerButton);
+		Assert.Equal(JobData.JobState.STARTED, job.jobState);
+		Assert.Equal("Deliver the trailer to Riverton.", popup.messageText.text);
+		TestGame.Click(popup.buttonCenter);
+
+		CompanyArea.Get(0).SendMessage("OnTriggerExit", truck.collider);
+		GPSController gps = d.Hud.gpsController;
+		truck.transform.rotation = Quaternion.Euler(0, 233f, 0);
+		TestGame.Frames(150);
+		Assert.Equal(GPSController.GPSDirection.Back, gps.CurrentDirection);
+		truck.transform.rotation = Quaternion.Euler(0, 53f, 0);
+		truck.GetComponent<Drivetrain>().velo = 20f;
+		TestGame.Frames(150);
+		Assert.Equal(GPSController.GPSDirection.Forward, gps.CurrentDirection);
+		Assert.InRange(float.Parse(gps.TextMesh.text.Split(' ')[0]), job.distance * 0.95f, job.distance * 1.05f);
+
+		truck.GetComponent<Drivetrain>().velo = 0f;
+		truck.transform.position = new Vector3(7200, 1, 2100);
+		CompanyArea.Get(2).SendMessage("OnTriggerEnter", truck.collider);
+		Assert.True(CityData.Get(2).unlocked);
+		Assert.Equal("You unlocked Riverton.", popup.messageText.text);
+		TestGame.Click(popup.buttonCenter);
+		CompanyArea.Get(2).transform.Find("CargoZone").SendMessage("OnTriggerEnter", trailer.cargoCollider);
+		int money = p.money;
+		TestGame.Click(d.Hud.detachTrailerButton);
+
+		Assert.Equal(JobData.JobState.COMPLETED, job.jobState);
+		Assert.Equal(550, job.TimeBonus);
+		Assert.Equal(money + job.JobResult, p.money);
+		Assert.Equal(2, p.level);
+		Assert.Equal(job.JobExperience - 10, p.experience);
+		Assert.Equal("Job completed", popup.headlineLabel.text);
+		TestGame.Click(popup.buttonCenter);
+		TestGame.Frames(5);
+		Assert.Equal(LoadingManager.LoadState.BOTH, LoadingManager.Instance.currentState);
+		Assert.False(d.Scene.Root.activeSelf);
+		Assert.Contains("\"jobState\":3", System.IO.File.ReadAllText(System.IO.Path.Combine(TestGame.DataPath, "savegame_1.save")));
+	}
+
+	// J25: a trailer standing across the truck is not offered for hitching, and a cargo zone of another city than
+	// the destination does not offer to drop it.
+	[Fact]
+	public void TheTrailerIsHitchedAndDroppedOnlyWhereTheJobSays()
+	{
+		TestGame.Reset();
+		TestGame.Start();
+		PlayerData p = DrivingScene.Profile();
+		JobData job = new JobData(CityData.Get(0), CityData.Get(2), CargoData.Get(1), 25f, 0.5f, 1, JobData.JobState.ACCEPTED);
+		p.currentJob = job;
+		DrivingScene d = new DrivingScene(0, 1).Run();
+		PopupGenericMenu popup = d.Menus.genericPopup;
+		TestGame.Click(popup.buttonCenter);
+		GameObject truck = d.Truck;
+		GameObject button = d.Hud.detachTrailerButton.gameObject;
+		AttachableTrailer trailer = Object.FindObjectOfType<AttachableTrailer>();
+		CompanyArea.Get(0).SendMessage("OnTriggerEnter", truck.collider);
+		trailer.transform.rotation = Quaternion.Euler(0, 90, 0);
+		truck.transform.Find("Hitch").SendMessage("OnTriggerEnter", trailer.supportCollider);
+		Assert.False(button.activeSelf);
+		trailer.transform.rotation = Quaternion.identity;
+		truck.transform.Find("Hitch").SendMessage("OnTriggerEnter", trailer.supportCollider);
+		TestGame.Click(d.Hud.detachTrailerButton);
+		TestGame.Click(popup.buttonCenter);
+		Assert.Equal(JobData.JobState.STARTED, job.jobState);
+
+		CompanyArea.Get(0).SendMessage("OnTriggerExit", truck.collider);
+		truck.transform.position = new Vector3(1800, 1, 3900);
+		CompanyArea.Get(1).SendMessage("OnTriggerEnter", truck.collider);
+		TestGame.Click(popup.buttonCenter);
+		CompanyArea.Get(1).transform.Find("CargoZone").SendMessage("OnTriggerEnter", trailer.cargoCollider);
+		Assert.False(button.activeSelf);
+		Assert.Equal(JobData.JobState.STARTED, job.jobState);
+	}
+
+	// Moves the truck along a lane of the road (positions the physics would give), step by step from t0 to t1.
+	static void DriveAlong(GameObject truck, NTRoadInfo road, int lane, float t0, float t1)
+	{
+		for (int i = 0; i <= 10; i++)
+		{
+			float t = Mathf.Lerp(t0, t1, i / 10f);
+			truck.transform.position = road.spline.Interp(t, EasingType.Linear, true, true) + road.GetLanePerpendicularOnRoad(lane, t);
+			truck.transform.rotation = road.GetRotationIn(t, t1 > t0 ? 1 : -1);
+			TestGame.Frames(1);
+		}
+	}
+
+	// A traffic spot as the level holds it, on a lane of the road at t, facing the way given.
+	static T Spot<T>(DrivingScene d, NTRoadInfo road, int lane, float t, float facing) where T : NTSpot
+	{
+		T spot = d.Scene.Get<T>();
+		spot.transform.position = road.spline.Interp(t, EasingType.Linear, true, true) + road.GetLanePerpendicularOnRoad(lane, t);
+		spot.transform.rotation = road.GetRotationIn(t, facing);
+		return spot;
+	}
+
+	static void Crash(GameObject truck, float speed)
+	{
+		truck.SendMessage("OnCollisionEnter", new Collision { relativeVelocity = Vector3.forward * speed, contacts = new[] { new ContactPoint { normal = Vector3.back } } });
+	}
+
+	// J26: passing a speed trap too fast, a red light, a crash, and a crash with cargo on board each take the fine
+	// FineController names and show its message.
+	[Fact]
+	public void FinesAreTakenAndShown()
+	{
+		DrivingScene d = Drive();
+		GameObject truck = d.Truck;
+		PlayerData p = DataManager.Instance.playerData;
+		tk2dTextMesh message = d.Scene.Get<TextBackgroundResizer>().TextMesh;
+		NTRoadInfo road = NTNodeDatabaseManager.Inst.RoadsFetched.Find(r => System.Array.Exists(r.Nodes, n => n.ID == 111));
+		float dir = road.GetDirection(0) ? 1f : -1f;
+		Spot<SpeedTrap>(d, road, 0, 0.5f + 0.04f * dir, -dir).speedLimit = 50;
+		TrafficLight light = Spot<TrafficLight>(d, road, 0, 0.5f + 0.12f * dir, -dir);
+		light.initialState = TrafficLight.TrafficLightStates.Red;
+		light.timeToChangeRGY[0] = 60f;
+		TestGame.Frames(2);
+		truck.GetComponent<Drivetrain>().velo = 60f / 3.6f;
+
+		DriveAlong(truck, road, 0, 0.5f - 0.01f * dir, 0.5f + 0.09f * dir);
+		Assert.Equal(10000 - 300, p.money);
+		Assert.Equal("Too fast: 300 $", message.text);
+		TestGame.Frames(260);
+		DriveAlong(truck, road, 0, 0.5f + 0.09f * dir, 0.5f + 0.15f * dir);
+		Assert.Equal(10000 - 600, p.money);
+		Assert.Equal("Red light: 300 $", message.text);
+		TestGame.Frames(260);
+		Crash(truck, 10f);
+		Assert.Equal(10000 - 650, p.money);
+		Assert.Equal("Crash: 50 $", message.text);
+		TestGame.Frames(260);
+		JobData job = new JobData(CityData.Get(0), CityData.Get(2), CargoData.Get(1), 25f, 0.5f, 1, JobData.JobState.STARTED);
+		p.currentJob = job;
+		Crash(truck, 10f);
+		Assert.Equal(10000 - 650, p.money);
+		Assert.Equal("Cargo damaged: 0 $", message.text);
+		Assert.True(job.accidents > 0);
+	}
+
+	// J26: at the speed limit, past a green light and in a light bump nothing is fined; the signs count as kept in
+	// the job and the bump as an accident.
+	[Fact]
+	public void NoFineWhileTheRulesAreKept()
+	{
+		DrivingScene d = Drive();
+		GameObject truck = d.Truck;
+		PlayerData p = DataManager.Instance.playerData;
+		JobData job = new JobData(CityData.Get(0), CityData.Get(2), CargoData.Get(1), 25f, 0.5f, 1, JobData.JobState.STARTED);
+		p.currentJob = job;
+		NTRoadInfo road = NTNodeDatabaseManager.Inst.RoadsFetched.Find(r => System.Array.Exists(r.Nodes, n => n.ID == 111));
+		float dir = road.GetDirection(0) ? 1f : -1f;
+		Spot<SpeedTrap>(d, road, 0, 0.5f + 0.04f * dir, -dir).speedLimit = 50;
+		Spot<TrafficLight>(d, road, 0, 0.5f + 0.12f * dir, -dir).initialState = TrafficLight.TrafficLightStates.Green;
+		TestGame.Frames(2);
+		truck.GetComponent<Drivetrain>().velo = 50f / 3.6f;
+		DriveAlong(truck, road, 0, 0.5f - 0.01f * dir, 0.5f + 0.15f * dir);
+		Crash(truck, 2.5f);
+
+		Assert.Equal(10000, p.money);
+		Assert.Equal(2, job.trafficRulesTotal);
+		Assert.Equal(2, job.trafficRulesOk);
+		Assert.Equal(1, job.accidents);
+	}
 }
