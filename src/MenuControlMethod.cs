@@ -55,6 +55,7 @@ public class MenuControlMethod : MenuBase
 
 	private void ClickedConfirm()
 	{
+		DataManager.Instance.SaveConfigurationSettings();
 		this.menuManager.CloseMenu(this.menuState, false);
 	}
 

@@ -32,7 +32,13 @@ public class DrivingScene
 
 		Scene.Get<IntroductionPopupMenu>();
 		Scene.Get<GameManager>();
-		Scene.Get<MenuManagerIngame>().blackBlendScreen.gameObject.AddComponent<MeshRenderer>();
+		MenuManagerIngame menus = Scene.Get<MenuManagerIngame>();
+		menus.blackBlendScreen.gameObject.AddComponent<MeshRenderer>();
+		IconPopUpMenu icon = menus.iconPopUp;
+		foreach (Component c in new Component[] { icon.centerBG, icon.leftBG, icon.rightBG, icon.allCenterBG, icon.allLeftBG, icon.allRightBG,
+			menus.controlPopup.buttonArrows, menus.controlPopup.buttonSlider, menus.controlPopup.buttonTilt })
+			c.gameObject.AddComponent<tk2dSprite>();
+		menus.controlPopup.buttonConfirm.transform.SetParent(menus.controlPopup.transform, false);
 		GameplayScreen hud = Scene.Get<GameplayScreen>();
 		hud.statusInfo = Scene.Get<StatusInfo>().gameObject;
 		foreach (tk2dUIItem item in hud.GetComponentsInChildren<tk2dUIItem>(true)) item.gameObject.AddComponent<ButtonPulsar>();

@@ -90,6 +90,82 @@ public class DrivingTests
 		Assert.True(tempomat.showButton.gameObject.activeSelf);
 	}
 
+	// J24: the tutorial leads from the greeting through the views, the choice of steering (kept in settings.cfg),
+	// the pedals, hitching, the GPS and the accident meter to dropping the trailer at the company area; then the
+	// tutorial's experience is booked and the map opens for choosing the headquarters.
+	[Fact]
+	public void TutorialStepsFollowEachOther()
+	{
+		TestGame.Reset();
+		TestGame.Start();
+		PlayerData.StartTutorial();
+		DrivingScene d = new DrivingScene(0, 2).Run();
+		MenuManagerIngame menus = d.Menus;
+		IconPopUpMenu icon = menus.iconPopUp;
+		Assert.Equal("Welcome, Player! Here is 15,000 $ to start your company.", ((IntroductionPopupMenu)menus.introductionPopup).textMesh.text);
+		TestGame.Click(menus.introductionPopup.closeButton);
+		Assert.Equal("Choose the view you like.", icon.messageText.text);
+		TestGame.Click(icon.closeButton);
+		Assert.Equal("Tap the camera button to change the view.", icon.messageText.text);
+		TestGame.Click(icon.closeButton);
+		Assert.Equal(MenuManager.MenuState.DM_CONTROLMETHOD, menus.state);
+		MenuControlMethod control = menus.controlPopup;
+		TestGame.Click(control.buttonConfirm.uiitem);
+		Assert.Equal(MenuManager.MenuState.DM_CONTROLMETHOD, menus.state);
+		TestGame.Click(control.buttonSlider);
+		TestGame.Click(control.buttonConfirm.uiitem);
+		Assert.Contains("\"steeringType\":1", System.IO.File.ReadAllText(TestGame.SettingsFile));
+		Assert.True(d.Hud.steeringSlider.gameObject.activeSelf);
+		Assert.Equal("Drive to the trailer and pick it up.", icon.messageText.text);
+		TestGame.Click(icon.closeButton);
+
+		GameObject truck = d.Truck;
+		AttachableTrailer trailer = Object.FindObjectOfType<AttachableTrailer>();
+		CompanyArea.Get(0).SendMessage("OnTriggerEnter", truck.collider);
+		truck.transform.Find("Hitch").SendMessage("OnTriggerEnter", trailer.supportCollider);
+		Assert.Equal("Tap the button to attach the trailer.", icon.messageText.text);
+		TestGame.Click(icon.closeButton);
+		TestGame.Click(d.Hud.detachTrailerButton);
+		Assert.Equal("Follow the arrows of the GPS.", icon.messageText.text);
+		TestGame.Click(icon.closeButton);
+		CompanyArea.Get(0).SendMessage("OnTriggerExit", truck.collider);
+		Assert.Equal("Every crash damages the cargo and costs money.", icon.messageText.text);
+		TestGame.Click(icon.closeButton);
+		Assert.Equal("Tap reset to put the truck back on the road.", icon.messageText.text);
+		TestGame.Click(icon.closeButton);
+
+		truck.transform.position = new Vector3(7200, 1, 2100);
+		CompanyArea.Get(2).SendMessage("OnTriggerEnter", truck.collider);
+		Assert.Equal("Drive into the company area to drop the trailer.", menus.genericPopup.messageText.text);
+		TestGame.Click(menus.genericPopup.buttonCenter);
+		CompanyArea.Get(2).transform.Find("CargoZone").SendMessage("OnTriggerEnter", trailer.cargoCollider);
+		Assert.Equal("Stop and tap the button to detach the trailer.", icon.messageText.text);
+		TestGame.Click(icon.closeButton);
+		TestGame.Click(d.Hud.detachTrailerButton);
+		Assert.Equal("Tutorial done! You got 400 XP.", menus.genericPopup.messageText.text);
+		TestGame.Click(menus.genericPopup.buttonCenter);
+		TestGame.Frames(3);
+
+		PlayerData p = DataManager.Instance.playerData;
+		Assert.Equal(PlayerData.TutorialState.HEADQUARTER, p.tutorialState);
+		Assert.Null(p.currentJob);
+		Assert.Equal(2, p.level);
+		Assert.Equal("StreetmapViewer", Application.loadedLevelName);
+	}
+
+	// J24: coming back to driving mode, the tutorial goes on at the first step not yet seen.
+	[Fact]
+	public void TutorialResumesAtTheFirstStepNotSeen()
+	{
+		TestGame.Reset();
+		TestGame.Start();
+		PlayerData.StartTutorial();
+		NotificationsDrivingmode.tutorialNotifications.AddRange(new[] { NotificationsDrivingmode.TutorialNotifications.INTRO,
+			NotificationsDrivingmode.TutorialNotifications.COCKPIT, NotificationsDrivingmode.TutorialNotifications.CAMERA });
+		DrivingScene d = new DrivingScene(0).Run();
+		Assert.Equal(MenuManager.MenuState.DM_CONTROLMETHOD, d.Menus.state);
+	}
+
 	// J25: hitching the trailer in the start city's company area starts the job and the GPS leads along the road
 	// network; unhitching in the destination's cargo zone books salary, time bonus and experience (a level up here),
 	// unlocks the city, and going on leads to the map with the completed job saved for its summary.
