@@ -91,8 +91,8 @@ public class DrivingTests
 	}
 
 	// J24: the tutorial leads from the greeting through the views, the choice of steering (kept in settings.cfg),
-	// the pedals, hitching, the GPS and the accident meter to dropping the trailer at the company area; then the
-	// tutorial's experience is booked and the map opens for choosing the headquarters.
+	// the pedals, hitching, the GPS, the accident meter and a free reset to dropping the trailer at the company
+	// area; then the tutorial's experience is booked and the map opens for choosing the headquarters.
 	[Fact]
 	public void TutorialStepsFollowEachOther()
 	{
@@ -133,6 +133,10 @@ public class DrivingTests
 		TestGame.Click(icon.closeButton);
 		Assert.Equal("Tap reset to put the truck back on the road.", icon.messageText.text);
 		TestGame.Click(icon.closeButton);
+		TestGame.Click(d.Hud.buttonReset);
+		Assert.Equal("Put your truck back on the road for free?", menus.genericPopup.messageText.text);
+		TestGame.Click(menus.genericPopup.buttonLeft);
+		Assert.Equal(Props.GD_PLAYER_STARTMONEY, DataManager.Instance.playerData.money);
 
 		truck.transform.position = new Vector3(7200, 1, 2100);
 		CompanyArea.Get(2).SendMessage("OnTriggerEnter", truck.collider);
@@ -349,5 +353,117 @@ public class DrivingTests
 		Assert.Equal(2, job.trafficRulesTotal);
 		Assert.Equal(2, job.trafficRulesOk);
 		Assert.Equal(1, job.accidents);
+	}
+
+	// J27: the reset button offers a tow back to the street for the level's fee; the truck stands again on the lane
+	// it last drove on.
+	[Fact]
+	public void ResetTowsTheTruckBackToTheRoadForAFee()
+	{
+		DrivingScene d = Drive();
+		PlayerData p = DataManager.Instance.playerData;
+		p.level = 2;
+		GameObject truck = d.Truck;
+		NTRoadInfo road = NTNodeDatabaseManager.Inst.RoadsFetched.Find(r => System.Array.Exists(r.Nodes, n => n.ID == 111));
+		DriveAlong(truck, road, 0, 0.4f, 0.5f);
+		truck.transform.position += new Vector3(30, -0.5f, 0);
+		TestGame.Frames(2);
+		PopupGenericMenu popup = d.Menus.genericPopup;
+		TestGame.Click(d.Hud.buttonReset);
+		Assert.Equal("Back to the street for 100 $ or to your headquarters? You have 10,000 $.", popup.messageText.text);
+		TestGame.Click(popup.buttonLeft);
+
+		Assert.Equal(10000 - 2 * Props.GD_FINE_RESET_POSITION, p.money);
+		Vector3 lane = road.spline.Interp(0.5f, EasingType.Linear, true, true) + road.GetLanePerpendicularOnRoad(0, 0.5f);
+		Assert.InRange(Vector3.Distance(lane, truck.transform.position), 0f, 1f);
+	}
+
+	// J27: without the trailer of the job, the reset offers a tow back to it, priced by the distance; the truck is
+	// then loaded again in the start city's garage.
+	[Fact]
+	public void TowToTheTrailerIsPricedByDistanceAndReloadsAtTheCompany()
+	{
+		TestGame.Reset();
+		TestGame.Start();
+		PlayerData p = DrivingScene.Profile();
+		p.currentJob = new JobData(CityData.Get(0), CityData.Get(2), CargoData.Get(1), 25f, 0.5f, 1, JobData.JobState.ACCEPTED);
+		DrivingScene d = new DrivingScene(0).Run();
+		PopupGenericMenu popup = d.Menus.genericPopup;
+		TestGame.Click(popup.buttonCenter);
+		d.Truck.transform.position = new Vector3(2400, 1, 2550);
+		CompanyArea.Get(0).SendMessage("OnTriggerExit", d.Truck.collider);
+		TestGame.Click(d.Hud.buttonReset);
+		Assert.Equal("Back to the street for 50 $ or to the trailer for 42 $? You have 10,000 $.", popup.messageText.text);
+		TestGame.Click(popup.buttonRight);
+
+		Assert.Equal(10000 - 42, p.money);
+		Assert.True(p.isInGarage);
+		Assert.Equal(0, p.currentCity.ID);
+		Assert.Equal("DrivingMode", Application.loadedLevelName);
+	}
+
+	// J27: a truck fallen off the world is offered a rescue to the headquarters; it costs nothing, drops the job
+	// and leads to the map.
+	[Fact]
+	public void RescueBringsAFallenTruckToTheHeadquarters()
+	{
+		TestGame.Reset();
+		TestGame.Start();
+		PlayerData p = DrivingScene.Profile(0, 20);
+		p.currentCity = CityData.Get(2);
+		DrivingScene d = new DrivingScene(2).Run();
+		p.currentJob = new JobData(CityData.Get(2), CityData.Get(3), CargoData.Get(1), 25f, 0.5f, 1, JobData.JobState.STARTED);
+		d.Truck.transform.position = new Vector3(7200, -5, 2100);
+		TestGame.Frames(1);
+		Assert.Equal("Your truck is stuck. Tow it to your headquarters?", d.Menus.genericPopup.messageText.text);
+		TestGame.Click(d.Menus.genericPopup.buttonLeft);
+		TestGame.Frames(2);
+
+		Assert.Equal(20, p.money);
+		Assert.Equal(0, p.currentCity.ID);
+		Assert.True(p.isInGarage);
+		Assert.Null(p.currentJob);
+		Assert.Equal("StreetmapViewer", Application.loadedLevelName);
+	}
+
+	// J27: without the money for a tow, the reset offers the headquarters instead, for free.
+	[Fact]
+	public void ResetWithoutMoneyOffersTheHeadquarters()
+	{
+		TestGame.Reset();
+		TestGame.Start();
+		PlayerData p = DrivingScene.Profile(0, 20);
+		p.currentCity = CityData.Get(2);
+		DrivingScene d = new DrivingScene(2).Run();
+		TestGame.Click(d.Hud.buttonReset);
+		Assert.Equal("Tow the truck to your headquarters for 50 $? You have 20.", d.Menus.genericPopup.messageText.text);
+		TestGame.Click(d.Menus.genericPopup.buttonLeft);
+		Assert.Equal(20, p.money);
+		Assert.Equal(0, p.currentCity.ID);
+	}
+
+	// J27: driving into a ferry terminal offers the crossing to the other city; taking it loads driving mode again
+	// with the truck in that city's garage.
+	[Fact]
+	public void FerryTakesTheTruckToTheOtherCity()
+	{
+		TestGame.Reset();
+		TestGame.Start();
+		PlayerData p = DrivingScene.Profile(4);
+		DrivingScene d = new DrivingScene(4).Run();
+		GameObject terminal = CompanyArea.Get(4).gameObject;
+		terminal.AddComponent<TeleporterArea>();
+		GameObject trigger = new GameObject("Ferry");
+		trigger.transform.SetParent(terminal.transform, false);
+		trigger.AddComponent<BoxCollider>().isTrigger = true;
+		trigger.AddComponent<TeleporterAreaTrigger>();
+		TestGame.Frames(1);
+		d.Truck.SendMessage("OnTriggerEnter", trigger.collider);
+		Assert.Equal("Take the ferry to Lakeview?", d.Menus.genericPopup.messageText.text);
+		TestGame.Click(d.Menus.genericPopup.buttonLeft);
+
+		Assert.Equal(5, p.currentCity.ID);
+		Assert.True(p.isInGarage);
+		Assert.Equal("DrivingMode", Application.loadedLevelName);
 	}
 }
