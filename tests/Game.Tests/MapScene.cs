@@ -7,15 +7,11 @@ public static class MapScene
 	{
 		Scene s = new Scene("StreetmapViewer");
 		MapMenu map = s.Get<MapMenu>();
-		map.gameObject.AddComponent<MapControllerTouch>();
 		map.cityPrefab = Scene.Prefab<MapCity>("Map/City").gameObject;
 		map.driverPrefab = Scene.Prefab<MapDriver>("Map/Driver").gameObject;
-		MapTruck truck = Scene.Prefab<MapTruck>("Map/Truck");
-		truck.truckButton.gameObject.AddComponent<tk2dSprite>();
-		map.truckPrefab = truck.gameObject;
+		map.truckPrefab = Scene.Prefab<MapTruck>("Map/Truck").gameObject;
 		s.Get<DriverSelectMenu>().itemPrefab = Scene.Prefab<DriverSelectItem>("Map/DriverSelectItem").gameObject;
 		s.Get<MenuManagerMain>();
-		s.Get<CloseApplicationOnClick>().gameObject.AddComponent<tk2dUIItem>();
 		s.Activate();
 		TestGame.Frames(2);
 		return s;

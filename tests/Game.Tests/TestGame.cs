@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Reflection.Emit;
 using UnityEngine;
 using Xunit;
 
@@ -51,8 +52,9 @@ public static class TestGame
 // Builds the objects a scene would hold, wired as the inspector would wire them: every inspector field of an engine or
 // library type that is empty gets a child object carrying what it asks for; a field of one of the game's own types gets
 // the scene's one object of that type (made the same way when there is none yet); lists, arrays, strings and
-// serializable classes start empty, as the engine's serializer leaves them. Menus start hidden, the others wake when the
-// root is activated.
+// serializable classes start empty, as the engine's serializer leaves them. An object also carries the components the
+// game's code asks of it (GetComponent<T> on itself, or on a field's object, read from the compiled code). Menus start
+// hidden, the others wake when the root is activated.
 public class Scene
 {
 	readonly Dictionary<Type, Component> shared = new Dictionary<Type, Component>();
@@ -80,9 +82,7 @@ public class Scene
 	// types stay empty, as a prefab cannot point into a scene.
 	public static T Prefab<T>(string path) where T : Component
 	{
-		T c = Resources.Load<GameObject>(path).AddComponent<T>();
-		new Scene().Wire(c, true);
-		return c;
+		return (T)new Scene().Add(Resources.Load<GameObject>(path), typeof(T), true);
 	}
 
 	Component Get(Type type)
@@ -92,9 +92,18 @@ public class Scene
 		GameObject go = new GameObject(type.Name);
 		go.transform.SetParent(root.transform, false);
 		if (typeof(MenuBase).IsAssignableFrom(type)) go.SetActive(false);
-		Component c = go.AddComponent(Concrete(type));
-		shared[c.GetType()] = c;
-		Wire(c, false);
+		return Add(go, Concrete(type), false, true);
+	}
+
+	// Adds a component to an object with its fields wired and the components the code asks of it beside it.
+	Component Add(GameObject go, Type type, bool prefab, bool isShared = false)
+	{
+		Component c = go.GetComponent(type);
+		if (c != null) return c;
+		c = go.AddComponent(type);
+		if (isShared) shared[type] = c;
+		if (!type.Namespace?.StartsWith("UnityEngine") ?? true) Wire(c, prefab);
+		foreach (Type t in Asked(type)) Add(go, t, prefab);
 		return c;
 	}
 
@@ -121,12 +130,12 @@ public class Scene
 				else if (ft.IsArray) f.SetValue(c, Elements(c, f.Name, ft.GetElementType(), hidden));
 				else if (typeof(IList).IsAssignableFrom(ft) && !ft.IsAbstract && !ft.IsInterface) f.SetValue(c, Activator.CreateInstance(ft));
 				else if (hidden) continue;
-				else if (ft == typeof(GameObject)) f.SetValue(c, Child(c, f.Name).gameObject);
-				else if (ft == typeof(Transform)) f.SetValue(c, Child(c, f.Name));
+				else if (ft == typeof(GameObject)) f.SetValue(c, Child(c, f, prefab).gameObject);
+				else if (ft == typeof(Transform)) f.SetValue(c, Child(c, f, prefab));
 				else if (typeof(Component).IsAssignableFrom(ft))
 				{
 					if (ft.Assembly == gameAssembly) { if (!prefab) f.SetValue(c, Get(ft)); }
-					else if (!Concrete(ft).IsAbstract) f.SetValue(c, Child(c, f.Name).gameObject.AddComponent(Concrete(ft)));
+					else if (!Concrete(ft).IsAbstract) f.SetValue(c, Add(Child(c, f, prefab).gameObject, Concrete(ft), prefab));
 				}
 				else if (ft.IsClass && ft.IsSerializable && ft.GetConstructor(Type.EmptyTypes) != null && ft.Assembly != typeof(object).Assembly)
 					f.SetValue(c, Activator.CreateInstance(ft));
@@ -153,5 +162,87 @@ public class Scene
 		GameObject go = new GameObject(name);
 		go.transform.SetParent(owner.transform, false);
 		return go.transform;
+	}
+
+	// A field's object, carrying what the code asks of it.
+	Transform Child(Component owner, FieldInfo f, bool prefab)
+	{
+		Transform t = Child(owner, f.Name);
+		foreach (Type a in Asked(f)) Add(t.gameObject, a, prefab);
+		return t;
+	}
+
+	// The component types the game's code asks of an object: key a game type (asked of its own object) or a field (asked
+	// of the object it points at); found where the compiled code loads `this` or a field, maybe takes its gameObject or
+	// transform, and calls GetComponent<T> or GetComponentInChildren<T> on it. A field set straight from another field
+	// (driveButton = actionBar.driveButton) passes what is asked of it on to that one.
+	static Dictionary<MemberInfo, List<Type>> asked;
+
+	static IEnumerable<Type> Asked(MemberInfo key)
+	{
+		if (asked == null) asked = ScanAsked();
+		List<Type> own = new List<Type>();
+		for (Type t = key as Type; t != null && t.Assembly == gameAssembly; t = t.BaseType)
+			if (asked.TryGetValue(t, out List<Type> l)) own.AddRange(l);
+		if (!(key is Type) && asked.TryGetValue(key, out List<Type> lf)) own.AddRange(lf);
+		return own.FindAll(a => !Concrete(a).IsAbstract && !a.IsInterface).ConvertAll(Concrete);
+	}
+
+	static Dictionary<MemberInfo, List<Type>> ScanAsked()
+	{
+		Dictionary<short, OpCode> ops = new Dictionary<short, OpCode>();
+		foreach (FieldInfo f in typeof(OpCodes).GetFields()) { var o = (OpCode)f.GetValue(null); ops[o.Value] = o; }
+		var found = new Dictionary<MemberInfo, List<Type>>();
+		var copies = new List<KeyValuePair<MemberInfo, MemberInfo>>();
+		const BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+		foreach (Type type in gameAssembly.GetTypes())
+			foreach (MethodInfo m in type.GetMethods(all))
+			{
+				byte[] il = m.GetMethodBody()?.GetILAsByteArray();
+				if (il == null) continue;
+				Type[] ta = type.IsGenericType ? type.GetGenericArguments() : null, ma = m.IsGenericMethod ? m.GetGenericArguments() : null;
+				MemberInfo src = null;
+				for (int i = 0; i < il.Length;)
+				{
+					var op = il[i] == 0xFE ? ops[(short)(0xFE00 | il[i + 1])] : ops[il[i]];
+					i += op.Size;
+					int token = i + 4 <= il.Length ? BitConverter.ToInt32(il, i) : 0;
+					MemberInfo next = null;
+					if (op == OpCodes.Ldarg_0 && !m.IsStatic) next = type;
+					else if (op == OpCodes.Ldfld)
+					{
+						FieldInfo f = m.Module.ResolveField(token, ta, ma);
+						next = f.Name == "<>4__this" ? f.FieldType : f;
+					}
+					else if (op == OpCodes.Stfld && src is FieldInfo from) copies.Add(new KeyValuePair<MemberInfo, MemberInfo>(m.Module.ResolveField(token, ta, ma), from));
+					else if (op.OperandType == OperandType.InlineMethod)
+					{
+						MethodBase called = m.Module.ResolveMethod(token, ta, ma);
+						if (src != null && (called.Name == "get_gameObject" || called.Name == "get_transform")) next = src;
+						else if (src != null && called.IsGenericMethod && (called.Name == "GetComponent" || called.Name == "GetComponentInChildren"))
+						{
+							if (!found.TryGetValue(src, out List<Type> l)) found[src] = l = new List<Type>();
+							l.Add(called.GetGenericArguments()[0]);
+						}
+					}
+					i += op.OperandType switch
+					{
+						OperandType.InlineNone => 0,
+						OperandType.ShortInlineBrTarget or OperandType.ShortInlineI or OperandType.ShortInlineVar => 1,
+						OperandType.InlineVar => 2,
+						OperandType.InlineI8 or OperandType.InlineR => 8,
+						OperandType.InlineSwitch => 4 + 4 * token,
+						_ => 4,
+					};
+					src = next;
+				}
+			}
+		foreach (var c in copies)
+			if (found.TryGetValue(c.Key, out List<Type> l))
+			{
+				if (!found.ContainsKey(c.Value)) found[c.Value] = new List<Type>();
+				found[c.Value].AddRange(l);
+			}
+		return found;
 	}
 }
