@@ -70,6 +70,9 @@ public class Scene
 	// Makes (or returns) the scene's object of type T, with its fields wired.
 	public T Get<T>() where T : Component { return (T)Get(typeof(T)); }
 
+	// Adds T to an object of the scene, wired, with what the code asks of it beside it.
+	public T Add<T>(GameObject go) where T : Component { return (T)Add(go, typeof(T), false); }
+
 	// Uses an existing object for every field of its type.
 	public void Use(Component c) { shared[c.GetType()] = c; }
 

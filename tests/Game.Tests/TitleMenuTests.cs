@@ -1,0 +1,60 @@
+using UnityEngine;
+using Xunit;
+
+public class TitleMenuTests
+{
+	// The title screen's scene (TitleMenu, no menu manager): MenuTitle with three profile slots, each a button and a delete
+	// button sending their clicks to it, the name input, the popup, the loading screen and the terms screen.
+	static MenuTitle Title()
+	{
+		Scene s = new Scene("TitleMenu");
+		MenuTitle title = s.Get<MenuTitle>();
+		title.gameObject.SetActive(true);
+		title.profileButtons = new MenuTitle.ProfileButton[3];
+		for (int i = 0; i < 3; i++)
+			title.profileButtons[i] = new MenuTitle.ProfileButton { Button = Slot(s, title, i + 1, "OnClickStartGame"), DeleteButton = Slot(s, title, i + 1, "OnClickDeleteGame") };
+		Send(title.InputProfileName.GetComponent<TitleMenuInputField>().acceptButton, title, "OnClickAccept");
+		s.Activate();
+		TestGame.Frames(1);
+		return title;
+	}
+
+	static ProfileID Slot(Scene s, MenuTitle title, int number, string method)
+	{
+		GameObject go = new GameObject(method + number);
+		go.transform.SetParent(title.transform, false);
+		Send(s.Add<tk2dUIItem>(go), title, method);
+		ProfileID id = s.Add<ProfileID>(go);
+		id.ProfileNumber = number;
+		return id;
+	}
+
+	static void Send(tk2dUIItem item, MenuTitle title, string method)
+	{
+		item.sendMessageTarget = title.gameObject;
+		item.SendMessageOnClickMethodName = method;
+	}
+
+	static tk2dUIItem Item(Component c) { return c.GetComponent<tk2dUIItem>(); }
+
+	// J5: on a first start the terms screen covers the title menu; accepting it closes it, and a profile slot then
+	// opens the name input.
+	[Fact]
+	public void TermsScreenShowsWithoutProfileAndAcceptingLeavesTheSlotsUsable()
+	{
+		TestGame.Reset();
+		TestGame.Start();
+		MenuTitle title = Title();
+		MenuLicense license = title.menuLicense;
+
+		Assert.True(license.gameObject.activeInHierarchy);
+		Assert.Equal("Terms of use", license.titleText.text);
+		TestGame.Click(license.acceptButton);
+		Assert.False(license.gameObject.activeInHierarchy);
+
+		Assert.Equal("New game", title.profileButtons[0].Button.GetComponent<tk2dTextMesh>().text);
+		TestGame.Click(Item(title.profileButtons[0].Button));
+		Assert.True(title.InputProfileName.activeInHierarchy);
+		Assert.False(title.profileButtons[1].Button.gameObject.activeInHierarchy);
+	}
+}
