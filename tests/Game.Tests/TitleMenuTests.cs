@@ -57,4 +57,33 @@ public class TitleMenuTests
 		Assert.True(title.InputProfileName.activeInHierarchy);
 		Assert.False(title.profileButtons[1].Button.gameObject.activeInHierarchy);
 	}
+
+	// J2: New Game on an empty slot asks for a name; without one the popup says so and nothing starts; with one the
+	// profile gets the name, the tutorial starts and the driving level is loaded.
+	[Fact]
+	public void NewGameAsksForANameAndStartsTheTutorialInTheDrivingLevel()
+	{
+		TestGame.Reset();
+		TestGame.Start();
+		DataManager.Instance.settings.graphicQuality = SettingData.GraphicQuality.High; // no graphics advice on any machine
+		MenuTitle title = Title();
+		TestGame.Click(Item(title.profileButtons[1].Button));
+		TitleMenuInputField field = title.InputProfileName.GetComponent<TitleMenuInputField>();
+
+		TestGame.Click(field.acceptButton);
+		Assert.True(title.genericPopup.gameObject.activeInHierarchy);
+		Assert.Equal("Name missing", title.genericPopup.headlineLabel.text);
+		TestGame.Click(title.genericPopup.buttonCenter);
+		Assert.False(title.genericPopup.gameObject.activeInHierarchy);
+		Assert.Null(DataManager.Instance.playerData.currentJob);
+
+		title.InputProfileName.GetComponent<tk2dUITextInput>().Text = "Anna";
+		TestGame.Click(field.acceptButton);
+		TestGame.Frames(2);
+
+		Assert.Equal("Anna", DataManager.Instance.playerData.name);
+		Assert.Equal(PlayerData.TutorialState.TUTORIAL, DataManager.Instance.playerData.tutorialState);
+		Assert.NotNull(DataManager.Instance.playerData.currentJob);
+		Assert.Equal("DrivingMode", Application.loadedLevelName);
+	}
 }
