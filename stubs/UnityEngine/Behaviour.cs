@@ -189,9 +189,8 @@ namespace UnityEngine
 		static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
 		static readonly HashSet<MonoBehaviour> invokers = new HashSet<MonoBehaviour>();
 		static readonly Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
-		static string pendingLevel;
-		static bool pendingAdditive;
-		static AsyncOperation pendingOp;
+		// Levels asked for this frame, loaded in turn at its end (a level and then an additive one both arrive).
+		static readonly Queue<(string level, bool additive, AsyncOperation op)> pendingLevels = new Queue<(string, bool, AsyncOperation)>();
 		static float fixedAccumulator;
 
 		public static bool QuitRequested { get; internal set; }
@@ -229,7 +228,7 @@ namespace UnityEngine
 			StepCoroutines(1);
 			foreach (KeyValuePair<Object, float> d in destroyQueue.ToArray())
 				if (d.Value <= Time.time) { destroyQueue.Remove(d); Object.DestroyImmediate(d.Key); }
-			if (pendingLevel != null) FinishLevelLoad();
+			while (pendingLevels.Count > 0) FinishLevelLoad(pendingLevels.Dequeue());
 		}
 
 		static void RunStarts()
@@ -289,17 +288,14 @@ namespace UnityEngine
 
 		internal static AsyncOperation LoadLevel(string name, bool additive)
 		{
-			pendingLevel = name;
-			pendingAdditive = additive;
-			pendingOp = new AsyncOperation();
-			return pendingOp;
+			AsyncOperation op = new AsyncOperation();
+			pendingLevels.Enqueue((name, additive, op));
+			return op;
 		}
 
-		static void FinishLevelLoad()
+		static void FinishLevelLoad((string level, bool additive, AsyncOperation op) load)
 		{
-			string level = pendingLevel;
-			AsyncOperation op = pendingOp;
-			pendingLevel = null;
+			(string level, bool pendingAdditive, AsyncOperation op) = load;
 			if (!pendingAdditive)
 			{
 				foreach (GameObject go in objects.ToArray())
@@ -339,7 +335,7 @@ namespace UnityEngine
 			startQueue.Clear();
 			destroyQueue.Clear();
 			invokers.Clear();
-			pendingLevel = null;
+			pendingLevels.Clear();
 			QuitRequested = false;
 			fixedAccumulator = 0;
 			Time.Reset();

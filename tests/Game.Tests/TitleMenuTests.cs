@@ -1,3 +1,5 @@
+using System.IO;
+using MiniJSON;
 using UnityEngine;
 using Xunit;
 
@@ -33,6 +35,32 @@ public class TitleMenuTests
 	{
 		item.sendMessageTarget = title.gameObject;
 		item.SendMessageOnClickMethodName = method;
+	}
+
+	// A profile as the game saves it in a slot: headquarters in the second city, a garage with a hired driver in the
+	// fourth, some money and a level.
+	static void SaveProfile(int slot, string name)
+	{
+		DataManager.SetCurrentProfile(slot);
+		PlayerData p = DataManager.Instance.playerData;
+		p.name = name;
+		p.money = 12345;
+		p.level = 4;
+		GarageData.BuildHeadquarter(CityData.Get(1));
+		PlayerData.CreateProfile(name + " Haulage");
+		CityData.Get(3).unlocked = true;
+		DataManager.Instance.drivers[2].HireDriver(GarageData.BuildGarage(CityData.Get(3)));
+		DataManager.Instance.SaveCurrentGame();
+	}
+
+	static string SaveFile(int slot) { return Path.Combine(TestGame.DataPath, "savegame_" + slot + ".save"); }
+
+	// Rewrites one top-level entry of a save file.
+	static void EditSave(string file, string key, object value)
+	{
+		JSONDict<string, object> d = (JSONDict<string, object>)Json.Deserialize(File.ReadAllText(file));
+		d[key] = value;
+		File.WriteAllText(file, Json.Serialize(d));
 	}
 
 	static tk2dUIItem Item(Component c) { return c.GetComponent<tk2dUIItem>(); }
@@ -85,5 +113,54 @@ public class TitleMenuTests
 		Assert.Equal(PlayerData.TutorialState.TUTORIAL, DataManager.Instance.playerData.tutorialState);
 		Assert.NotNull(DataManager.Instance.playerData.currentJob);
 		Assert.Equal("DrivingMode", Application.loadedLevelName);
+	}
+
+	// J3: a slot with a save shows its name (and no terms screen); choosing it brings the saved company back and loads
+	// the map.
+	[Fact]
+	public void ResumingASlotLoadsItsSave()
+	{
+		TestGame.Reset();
+		TestGame.Start();
+		SaveProfile(2, "Bert");
+		TestGame.Reset(false);
+		TestGame.Start();
+		MenuTitle title = Title();
+
+		Assert.False(title.menuLicense.gameObject.activeInHierarchy);
+		Assert.Equal("Bert", title.profileButtons[1].Button.GetComponent<tk2dTextMesh>().text);
+		TestGame.Click(Item(title.profileButtons[1].Button));
+		TestGame.Frames(2);
+
+		PlayerData p = DataManager.Instance.playerData;
+		Assert.Equal(("Bert", 12345, 4, "Bert Haulage"), (p.name, p.money, p.level, p.company));
+		Assert.Same(CityData.Get(1), p.headquarter.city);
+		Assert.True(CityData.Get(3).unlocked);
+		Assert.Equal(2, DataManager.Instance.garages.Count);
+		Assert.True(DataManager.Instance.drivers[2].hired);
+		Assert.Same(CityData.Get(3), DataManager.Instance.drivers[2].Garage.city);
+		Assert.Equal("AppStart", Application.loadedLevelName);
+	}
+
+	// J3: a save whose name shows but which does not load (written by another version) sends the player back to the
+	// title menu instead of the map.
+	[Fact]
+	public void ASaveThatCannotBeLoadedLeadsBackToTheTitleMenu()
+	{
+		TestGame.Reset();
+		TestGame.Start();
+		SaveProfile(1, "Cleo");
+		EditSave(SaveFile(1), "version", 5.0);
+		TestGame.Reset(false);
+		TestGame.Start();
+		MenuTitle title = Title();
+
+		Assert.Equal("Cleo", title.profileButtons[0].Button.GetComponent<tk2dTextMesh>().text);
+		TestGame.Click(Item(title.profileButtons[0].Button));
+		TestGame.Frames(2);
+
+		Assert.True(title.loaderGO == null); // the scene was left
+		Assert.Equal("TitleMenu", Application.loadedLevelName);
+		Assert.Null(Object.FindObjectOfType<ProfileLoader>());
 	}
 }
