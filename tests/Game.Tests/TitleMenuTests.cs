@@ -163,4 +163,31 @@ public class TitleMenuTests
 		Assert.Equal("TitleMenu", Application.loadedLevelName);
 		Assert.Null(Object.FindObjectOfType<ProfileLoader>());
 	}
+
+	// J4: the delete button asks with the profile's name; No keeps the save, Yes removes it and its backup and the slot
+	// offers a new game again.
+	[Fact]
+	public void DeletingAProfileAsksFirstAndRemovesSaveAndBackup()
+	{
+		TestGame.Reset();
+		TestGame.Start();
+		SaveProfile(3, "Dora");
+		DataManager.Instance.BackUpSaveGame();
+		TestGame.Reset(false);
+		TestGame.Start();
+		MenuTitle title = Title();
+		MenuTitle.ProfileButton slot = title.profileButtons[2];
+
+		TestGame.Click(Item(slot.DeleteButton));
+		Assert.Equal("Delete the profile Dora?", title.genericPopup.messageText.text);
+		TestGame.Click(title.genericPopup.buttonRight);
+		Assert.False(title.genericPopup.gameObject.activeInHierarchy);
+		Assert.True(File.Exists(SaveFile(3)) && File.Exists(SaveFile(3) + "backup"));
+
+		TestGame.Click(Item(slot.DeleteButton));
+		TestGame.Click(title.genericPopup.buttonLeft);
+		Assert.False(File.Exists(SaveFile(3)) || File.Exists(SaveFile(3) + "backup"));
+		Assert.Equal("New game", slot.Button.GetComponent<tk2dTextMesh>().text);
+		Assert.False(slot.DeleteButton.gameObject.activeSelf);
+	}
 }
