@@ -63,6 +63,12 @@ public class TitleMenuTests
 		File.WriteAllText(file, Json.Serialize(d));
 	}
 
+	static int SavedMoney(string file)
+	{
+		JSONDict<string, object> d = (JSONDict<string, object>)Json.Deserialize(File.ReadAllText(file));
+		return ((JSONDict<string, object>)d["player"]).GetInt("money");
+	}
+
 	static tk2dUIItem Item(Component c) { return c.GetComponent<tk2dUIItem>(); }
 
 	// J5: on a first start the terms screen covers the title menu; accepting it closes it, and a profile slot then
@@ -189,5 +195,52 @@ public class TitleMenuTests
 		Assert.False(File.Exists(SaveFile(3)) || File.Exists(SaveFile(3) + "backup"));
 		Assert.Equal("New game", slot.Button.GetComponent<tk2dTextMesh>().text);
 		Assert.False(slot.DeleteButton.gameObject.activeSelf);
+	}
+
+	// J21: while the game runs it copies the current slot's save to its backup and later saves the slot again; another
+	// slot's save is left as it was.
+	[Fact]
+	public void TheRunningGameSavesAndBacksUpTheCurrentSlotOnly()
+	{
+		TestGame.Reset();
+		TestGame.Start();
+		SaveProfile(1, "Anna");
+		string otherSlot = File.ReadAllText(SaveFile(1));
+		TestGame.Reset(false);
+		TestGame.Start();
+		SaveProfile(2, "Bert");
+		new GameObject("GameManager").AddComponent<GameManager>();
+		Time.timeScale = 60f; // 1.2 seconds of play a frame: backup after 8 minutes, save after 14
+
+		TestGame.Frames(450);
+		Assert.Equal(12345, SavedMoney(SaveFile(2) + "backup"));
+		DataManager.Instance.playerData.money = 500;
+		TestGame.Frames(350);
+
+		Assert.Equal(500, SavedMoney(SaveFile(2)));
+		Assert.Equal(12345, SavedMoney(SaveFile(2) + "backup"));
+		Assert.Equal(otherSlot, File.ReadAllText(SaveFile(1)));
+		Assert.False(File.Exists(SaveFile(1) + "backup"));
+	}
+
+	// J21: a broken save is dropped; the slot still shows its name and loads from the backup.
+	[Fact]
+	public void ABrokenSaveFallsBackToTheBackup()
+	{
+		TestGame.Reset();
+		TestGame.Start();
+		SaveProfile(1, "Anna");
+		DataManager.Instance.BackUpSaveGame();
+		File.WriteAllText(SaveFile(1), "{\"player\":");
+		TestGame.Reset(false);
+		TestGame.Start();
+		MenuTitle title = Title();
+
+		Assert.Equal("Anna", title.profileButtons[0].Button.GetComponent<tk2dTextMesh>().text);
+		TestGame.Click(Item(title.profileButtons[0].Button));
+		TestGame.Frames(2);
+
+		Assert.Equal(12345, DataManager.Instance.playerData.money);
+		Assert.Equal("AppStart", Application.loadedLevelName);
 	}
 }
