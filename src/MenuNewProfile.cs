@@ -1,8 +1,8 @@
 /*
  * Company naming (MENU_NEW_PROFILE), opened once MapCity.ClickedChooseHeadquarter has set
  * HeadQuarterKandidate. Confirming a name builds the headquarters in that city, creates the
- * profile, saves and opens the map (MENU_GAME); an empty name is refused with the same popup the
- * title menu shows. Back returns to choosing the headquarters.
+ * profile, saves and opens the map (MENU_GAME); an empty name is refused with the notification
+ * kept for it. Back returns to choosing the headquarters.
  */
 using UnityEngine;
 using SmartLocalization;
@@ -40,7 +40,7 @@ public class MenuNewProfile : MenuBase
 		string companyName = companyNameInput.Text;
 		if (companyName.Length < 1)
 		{
-			ForgetNameNotification();
+			Notifications.ForgotToInsertNameNotification();
 			return;
 		}
 
@@ -50,12 +50,6 @@ public class MenuNewProfile : MenuBase
 		DataManager.Instance.SaveCurrentGame(false);
 
 		menuManager.OpenMenu(MenuManager.MenuState.MENU_GAME);
-	}
-
-	private void ForgetNameNotification()
-	{
-		menuManager.genericPopup.InitWithCenterButton(LanguageManager.Instance.GetTextValue("Notification.ForgotToInsertName.Headline"), LanguageManager.Instance.GetTextValue("Notification.ForgotToInsertName.Message"), LanguageManager.Instance.GetTextValue("Button.Ok"), false);
-		menuManager.OpenSubMenu(MenuManager.MenuState.POPUP_GENERIC, MenuManager.MenuState.DEFAULT);
 	}
 
 	protected override void ClickBack()

@@ -2,6 +2,7 @@ using System.IO;
 using MiniJSON;
 using UnityEngine;
 using Xunit;
+using State = MenuManager.MenuState;
 
 public class TitleMenuTests
 {
@@ -63,11 +64,13 @@ public class TitleMenuTests
 		File.WriteAllText(file, Json.Serialize(d));
 	}
 
-	static int SavedMoney(string file)
+	static JSONDict<string, object> SavedPlayer(string file)
 	{
 		JSONDict<string, object> d = (JSONDict<string, object>)Json.Deserialize(File.ReadAllText(file));
-		return ((JSONDict<string, object>)d["player"]).GetInt("money");
+		return (JSONDict<string, object>)d["player"];
 	}
+
+	static int SavedMoney(string file) { return SavedPlayer(file).GetInt("money"); }
 
 	static tk2dUIItem Item(Component c) { return c.GetComponent<tk2dUIItem>(); }
 
@@ -242,5 +245,41 @@ public class TitleMenuTests
 
 		Assert.Equal(12345, DataManager.Instance.playerData.money);
 		Assert.Equal("AppStart", Application.loadedLevelName);
+	}
+
+	// J6: back from the driving tutorial the map asks for the headquarters; choosing a city opens the company naming,
+	// which refuses an empty name and with a name builds the headquarters there, completes the profile, saves it and
+	// opens the map.
+	[Fact]
+	public void ChoosingHeadquartersAndNamingTheCompanyCompletesTheProfile()
+	{
+		TestGame.Reset();
+		TestGame.Start();
+		DataManager.SetCurrentProfile(1);
+		PlayerData p = DataManager.Instance.playerData;
+		p.name = "Anna";
+		p.tutorialState = PlayerData.TutorialState.HEADQUARTER;
+		MenuManagerMain menus = MapScene.Build().Get<MenuManagerMain>();
+		Assert.Equal(State.MENU_CHOOSE_HEADQUARTER, menus.state);
+
+		TestGame.Click(menus.mapViewer.GetMapCity(CityData.Get(3)).stateUnlocked);
+		TestGame.Click(menus.mapInteractionButton.centerButton);
+		MenuNewProfile naming = menus.newProfileMenu;
+		Assert.Equal(State.MENU_NEW_PROFILE, menus.state);
+		Assert.Equal("Headquarters: Millbrook", naming.headquarterText.text);
+
+		TestGame.Click(naming.confirmButton);
+		Assert.Equal(State.POPUP_GENERIC, menus.state);
+		Assert.Equal("Name missing", menus.genericPopup.headlineLabel.text);
+		TestGame.Click(menus.genericPopup.buttonCenter);
+		Assert.Null(p.headquarter);
+
+		naming.companyNameInput.Text = "Anna Haulage";
+		TestGame.Click(naming.confirmButton);
+		Assert.Same(CityData.Get(3), p.headquarter.city);
+		Assert.Same(p.headquarter, DataManager.Instance.garages[0]);
+		Assert.True(PlayerData.CompletedTutorial);
+		Assert.Equal("Anna Haulage", SavedPlayer(SaveFile(1)).GetStr("company"));
+		Assert.Equal(State.MENU_GAME, menus.menuStates[0]);
 	}
 }
