@@ -282,4 +282,32 @@ public class TitleMenuTests
 		Assert.Equal("Anna Haulage", SavedPlayer(SaveFile(1)).GetStr("company"));
 		Assert.Equal(State.MENU_GAME, menus.menuStates[0]);
 	}
+
+	// J22: back on the map after a delivered job, the job summary shows the route, what the job paid and what was
+	// booked, and its button closes it.
+	[Fact]
+	public void TheMapShowsTheSummaryOfACompletedJob()
+	{
+		TestGame.Reset();
+		TestGame.Start();
+		GarageData.BuildHeadquarter(CityData.Get(1));
+		PlayerData.CreateProfile("Anna Haulage");
+		Notifications.AlreadyDoneWelcomeNotification = true;
+		PlayerData p = DataManager.Instance.playerData;
+		p.currentJob = new JobData(CityData.Get(1), CityData.Get(3), CargoData.Get(1), 2f, 0.5f, 1, JobData.JobState.ACCEPTED);
+		p.currentJob.StartDelivering(true);
+		int before = p.money;
+		p.currentJob.CompleteJob();
+
+		MenuManagerMain menus = MapScene.Build().Get<MenuManagerMain>();
+		JobCompletedPopup summary = menus.jobSummaryPopup;
+		Assert.Equal(State.POPUP_JOB_SUMMARY, menus.state);
+		Assert.Equal(("Oakridge - Millbrook", "336 $", "1,672 $"), (summary.route.text, summary.payment.text, summary.result.text));
+		Assert.Equal(before + 1672, p.money);
+
+		TestGame.Click(summary.closeButton);
+		Assert.False(summary.gameObject.activeSelf);
+		Assert.Equal(State.MENU_GAME, menus.state);
+		Assert.Null(p.currentJob); // the summary ends the job: the map does not show it again
+	}
 }
