@@ -98,7 +98,8 @@ public class Scene
 		return Add(go, Concrete(type), false, true);
 	}
 
-	// Adds a component to an object with its fields wired and the components the code asks of it beside it.
+	// Adds a component to an object with its fields wired (a library object's too, as a text input's label; the engine's
+	// own objects stay as made) and the components the code asks of it beside it.
 	Component Add(GameObject go, Type type, bool prefab, bool isShared = false)
 	{
 		Component c = go.GetComponent(type);
