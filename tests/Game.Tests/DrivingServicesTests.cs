@@ -1,0 +1,59 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Jobs J28-J34: the services around driving (traffic, terrain, pause, sound, language, analytics, cheats).
+public class DrivingServicesTests
+{
+	// The hits the game sent, as "category/action/label" or "screen:name".
+	static List<string> Hits(AnalyticsIntegration analytics)
+	{
+		return analytics.GAv3.hits.Select(h => h.fields.ContainsKey("screenName") ? "screen:" + h.fields["screenName"]
+			: string.Join("/", new[] { "category", "action", "label" }.Where(h.fields.ContainsKey).Select(k => h.fields[k]))).ToList();
+	}
+
+	// J31: ambient sound plays on the general channel and effects on the SFX channel, each scaled by its volume setting;
+	// moving the effects slider in the settings rescales the playing effects and leaves the rest.
+	[Fact]
+	public void SoundChannelsFollowVolumeSettingsAndTheSettingsSlider()
+	{
+		TestGame.Reset();
+		DataManager.Instance.settings.volume = 0.5f;
+		DataManager.Instance.settings.volumeFX = 0.8f;
+		Scene scene = new Scene();
+		SoundCreator ambient = scene.Get<SoundCreator>();
+		ambient.createThis = SoundManager.Sounds.Background_City;
+		ambient.isLoop = true;
+		SoundCreator chicken = new GameObject("Chicken").AddComponent<SoundCreator>();
+		chicken.createThis = SoundManager.Sounds.Chicken;
+		chicken.useUserSettings = chicken.isSFX = true;
+		chicken.volume = 0.5f;
+		MenuSettings settingsMenu = scene.Get<MenuSettings>();
+		SettingsSliderController slider = scene.Get<SettingsSliderController>();
+		slider.targetValue = SettingsSliderController.TargetValue.VolumeFX;
+		new GameObject("bounds_left").transform.SetParent(slider.Bar, false);
+		Transform right = new GameObject("bounds_right").transform;
+		right.SetParent(slider.Bar, false);
+		right.localPosition = new Vector3(4, 0, 0);
+		new GameObject("GUICam").AddComponent<Camera>().tag = "StreetMapGUICam";
+		scene.Activate();
+		TestGame.Frames(2);
+
+		Assert.True(ambient.myAudio.isPlaying && ambient.myAudio.loop);
+		Assert.Equal(0.5f, ambient.myAudio.volume, 4);
+		Assert.Equal(0.4f, chicken.myAudio.volume, 4);
+		Assert.Equal(3.2f, slider.Progress.transform.position.x, 4);
+
+		foreach (System.Reflection.FieldInfo f in typeof(MenuSettings).GetFields())
+			if (f.FieldType == typeof(tk2dUIItem)) ((tk2dUIItem)f.GetValue(settingsMenu)).gameObject.AddComponent<tk2dSprite>();
+		settingsMenu.Open();
+		slider.Progress.transform.position = new Vector3(1, 0, 0);
+		TestGame.Frames(1);
+
+		Assert.Equal(0.25f, DataManager.Instance.settings.volumeFX, 4);
+		Assert.Equal("25%", slider.progressLabel.text);
+		Assert.Equal(0.125f, chicken.myAudio.volume, 4);
+		Assert.Equal(0.5f, ambient.myAudio.volume, 4);
+	}
+}
