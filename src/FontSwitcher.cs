@@ -62,6 +62,7 @@ public class FontSwitcher : MonoBehaviour
 			Instance = this;
 
 			DontDestroyOnLoad(this);
+			Init(LocalizationInitializer.GetLanguageCode());
 		}
 		else if (_instance != this)
 		{

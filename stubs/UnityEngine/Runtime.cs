@@ -92,6 +92,8 @@ namespace UnityEngine
 		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 		public static Object Load(string path, Type type)
 		{
+			// A path that is no text file names a prefab however it is asked for.
+			if ((type == null || type == typeof(Object)) && FindFile(path) == null) type = typeof(GameObject);
 			string key = path + "|" + (type == null ? "" : type.Name);
 			Object o;
 			if (loaded.TryGetValue(key, out o) && o != null) return o;

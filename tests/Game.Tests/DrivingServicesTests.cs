@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -55,5 +57,60 @@ public class DrivingServicesTests
 		Assert.Equal("25%", slider.progressLabel.text);
 		Assert.Equal(0.125f, chicken.myAudio.volume, 4);
 		Assert.Equal(0.5f, ambient.myAudio.volume, 4);
+	}
+
+	// The first scene's font switcher and language check on a device with the given locale, then a text mesh of a
+	// later scene that takes the font; support names the event the check raised.
+	static tk2dTextMesh StartOnDevice(string locale, out string support)
+	{
+		TestGame.Reset();
+		CultureInfo was = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = new CultureInfo(locale);
+		foreach (string font in new[] { "default/default", "chinese_traditional/chinese_traditional" })
+			Scene.Prefab<tk2dFontData>("Fonts/" + font + "_fontData");
+		Scene app = new Scene("AppStart");
+		app.Get<FontSwitcher>();
+		LanguageSupportEvent check = app.Get<LanguageSupportEvent>();
+		string said = null;
+		foreach (string e in new[] { "Supported", "NotSupported" })
+			((UnityEngine.Events.UnityEvent)typeof(LanguageSupportEvent).GetField("onSystemLanguage" + e, BindingFlags.NonPublic | BindingFlags.Instance)
+				.GetValue(check)).AddListener(() => said = e);
+		app.Activate();
+		TestGame.Frames(1);
+		Scene menu = new Scene("TitleMenu");
+		tk2dTextMesh text = menu.Get<tk2dTextMesh>();
+		text.gameObject.AddComponent<Tk2dFontSwitchSubscriber>();
+		menu.Activate();
+		CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = was;
+		support = said;
+		return text;
+	}
+
+	// J32: on a Hong Kong device the game counts the language as supported and its texts take the traditional Chinese
+	// font, enlarged; the texts themselves stay English, the only language shipped.
+	[Fact]
+	public void TextsTakeTheFontOfTheDeviceLanguage()
+	{
+		string support;
+		tk2dTextMesh text = StartOnDevice("zh-HK", out support);
+
+		Assert.Equal("Supported", support);
+		Assert.Equal("chinese_traditional_fontData", text.font.name);
+		Assert.Equal(1.3f, text.scale.x, 4);
+		Assert.Equal("{0}%", SmartLocalization.LanguageManager.Instance.GetTextValue("Percent"));
+	}
+
+	// A language without texts is not supported and gets the default font; English is supported.
+	[Fact]
+	public void UnsupportedLanguagesFallBackToTheDefaultFont()
+	{
+		string support;
+		tk2dTextMesh text = StartOnDevice("de-DE", out support);
+		Assert.Equal("NotSupported", support);
+		Assert.Equal("default_fontData", text.font.name);
+		Assert.Equal(1f, text.scale.x);
+
+		StartOnDevice("en-GB", out support);
+		Assert.Equal("Supported", support);
 	}
 }
