@@ -113,4 +113,74 @@ public class DrivingServicesTests
 		StartOnDevice("en-GB", out support);
 		Assert.Equal("Supported", support);
 	}
+
+	// The driving HUD's cheat panel for a profile past the tutorial: a release-hidden object holding the cheat widgets,
+	// woken a frame ago.
+	static Scene CheatPanel(out CheatMoney money, out CheatLevel level, out CheatResetNewJobCD coolDown)
+	{
+		TestGame.Reset();
+		DataManager.Instance.playerData.tutorialState = PlayerData.TutorialState.COMPLETE;
+		Scene panel = new Scene("cheats");
+		panel.Root.AddComponent<HideOnRelease>();
+		money = panel.Get<CheatMoney>();
+		money.amount = 1000;
+		level = panel.Get<CheatLevel>();
+		level.amount = 400;
+		coolDown = panel.Get<CheatResetNewJobCD>();
+		panel.Activate();
+		TestGame.Frames(1);
+		return panel;
+	}
+
+#if ENABLE_CHEATS
+	// J34 (cheat build): the cheat buttons give and take money, give experience up to a level-up and reset the job
+	// cool-down.
+	[Fact]
+	public void CheatWidgetsChangeMoneyLevelAndJobCoolDown()
+	{
+		CheatMoney money; CheatLevel level; CheatResetNewJobCD coolDown;
+		CheatPanel(out money, out level, out coolDown);
+		PlayerData player = DataManager.Instance.playerData;
+
+		TestGame.Click(money.myButtonPlus);
+		TestGame.Click(money.myButtonPlus);
+		TestGame.Click(money.myButtonMinus);
+		TestGame.Click(level.myButtonPlus);
+		player.newJobCoolDown = 9;
+		UnityEngine.Random.seed = 1;
+		TestGame.Click(coolDown.myButton);
+
+		Assert.Equal(1000, player.money);
+		Assert.Equal(2, player.level);
+		Assert.Equal(4, player.experience);
+		Assert.Equal(0, player.newJobCoolDown);
+	}
+
+	// A long cool-down is refused five times and reset on the sixth click; at level 10 no experience is given.
+	[Fact]
+	public void CheatsRefuseALongCoolDownFiveTimesAndStopAtLevelTen()
+	{
+		CheatMoney money; CheatLevel level; CheatResetNewJobCD coolDown;
+		CheatPanel(out money, out level, out coolDown);
+		PlayerData player = DataManager.Instance.playerData;
+		player.newJobCoolDown = 45;
+		player.level = 10;
+
+		for (int i = 0; i < 5; i++) TestGame.Click(coolDown.myButton);
+		Assert.Equal(45, player.newJobCoolDown);
+		TestGame.Click(coolDown.myButton);
+		Assert.Equal(0, player.newJobCoolDown);
+		TestGame.Click(level.myButtonPlus);
+		Assert.Equal(0, player.experience);
+	}
+#else
+	// J34 (default build): the cheat panel removes itself with its widgets.
+	[Fact]
+	public void CheatPanelRemovesItselfInADefaultBuild()
+	{
+		CheatMoney money; CheatLevel level; CheatResetNewJobCD coolDown;
+		Scene panel = CheatPanel(out money, out level, out coolDown);
+		Assert.True(panel.Root == null && money == null);
+	}
+#endif
 }
