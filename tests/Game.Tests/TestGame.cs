@@ -141,7 +141,7 @@ public class Scene
 					if (ft.Assembly == gameAssembly) { if (!prefab) f.SetValue(c, Get(ft)); }
 					else if (!Concrete(ft).IsAbstract) f.SetValue(c, Add(Child(c, f, prefab).gameObject, Concrete(ft), prefab));
 				}
-				else if (ft.IsClass && ft.IsSerializable && ft.GetConstructor(Type.EmptyTypes) != null && ft.Assembly != typeof(object).Assembly)
+				else if (ft.IsClass && !ft.IsAbstract && ft.IsSerializable && ft.GetConstructor(Type.EmptyTypes) != null && ft.Assembly != typeof(object).Assembly)
 					f.SetValue(c, Activator.CreateInstance(ft));
 			}
 	}
