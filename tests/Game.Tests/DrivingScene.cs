@@ -13,10 +13,11 @@ public class DrivingScene
 	public GameObject Truck { get { return GameManager.Instance.Truck; } }
 	public readonly tk2dTextMesh Gear;
 
-	// A profile past the tutorial with its headquarters and truck in the given city; started after TestGame.Start.
+	// A profile in slot 1 past the tutorial with its headquarters and truck in the given city; after TestGame.Start.
 	public static PlayerData Profile(int city = 0, int money = 10000)
 	{
 		PlayerData p = DataManager.Instance.playerData;
+		DataManager.SetCurrentProfile(1);
 		GarageData.BuildHeadquarter(CityData.Get(city));
 		PlayerData.CreateProfile("Haulers");
 		p.money = money;

@@ -1,8 +1,17 @@
 using UnityEngine;
 using Xunit;
 
+// Driving mode: jobs J23-J27 through the DrivingMode scene's objects, fed with what the physics would give.
 public class DrivingTests
 {
+	// A job of the given state, cities and furniture cargo, as the player's current job.
+	static JobData TakeJob(int from, int to, JobData.JobState state)
+	{
+		JobData job = new JobData(CityData.Get(from), CityData.Get(to), CargoData.Get(1), 25f, 0.5f, 1, state);
+		DataManager.Instance.playerData.currentJob = job;
+		return job;
+	}
+
 	static DrivingScene Drive(int city = 0)
 	{
 		TestGame.Reset();
@@ -48,7 +57,7 @@ public class DrivingTests
 		Assert.Equal(0f, car.steering);
 	}
 
-	// A saved profile outside a garage starts where the truck was left.
+	// J23: a saved profile outside a garage starts where the truck was left.
 	[Fact]
 	public void TruckStartsAtItsSavedPositionOutsideAGarage()
 	{
@@ -180,8 +189,7 @@ public class DrivingTests
 		TestGame.Start();
 		PlayerData p = DrivingScene.Profile();
 		p.experience = Props.GD_LEVELUP_XP[0] - 10;
-		JobData job = new JobData(CityData.Get(0), CityData.Get(2), CargoData.Get(1), 25f, 0.5f, 1, JobData.JobState.ACCEPTED);
-		p.currentJob = job;
+		JobData job = TakeJob(0, 2, JobData.JobState.ACCEPTED);
 		DrivingScene d = new DrivingScene(0, 2).Run();
 		PopupGenericMenu popup = d.Menus.genericPopup;
 		Assert.Equal("Get the trailer in Frankfurt.", popup.messageText.text);
@@ -238,9 +246,8 @@ public class DrivingTests
 	{
 		TestGame.Reset();
 		TestGame.Start();
-		PlayerData p = DrivingScene.Profile();
-		JobData job = new JobData(CityData.Get(0), CityData.Get(2), CargoData.Get(1), 25f, 0.5f, 1, JobData.JobState.ACCEPTED);
-		p.currentJob = job;
+		DrivingScene.Profile();
+		JobData job = TakeJob(0, 2, JobData.JobState.ACCEPTED);
 		DrivingScene d = new DrivingScene(0, 1).Run();
 		PopupGenericMenu popup = d.Menus.genericPopup;
 		TestGame.Click(popup.buttonCenter);
@@ -322,8 +329,7 @@ public class DrivingTests
 		Assert.Equal(10000 - 650, p.money);
 		Assert.Equal("Crash: 50 $", message.text);
 		TestGame.Frames(260);
-		JobData job = new JobData(CityData.Get(0), CityData.Get(2), CargoData.Get(1), 25f, 0.5f, 1, JobData.JobState.STARTED);
-		p.currentJob = job;
+		JobData job = TakeJob(0, 2, JobData.JobState.STARTED);
 		Crash(truck, 10f);
 		Assert.Equal(10000 - 650, p.money);
 		Assert.Equal("Cargo damaged: 0 $", message.text);
@@ -338,8 +344,7 @@ public class DrivingTests
 		DrivingScene d = Drive();
 		GameObject truck = d.Truck;
 		PlayerData p = DataManager.Instance.playerData;
-		JobData job = new JobData(CityData.Get(0), CityData.Get(2), CargoData.Get(1), 25f, 0.5f, 1, JobData.JobState.STARTED);
-		p.currentJob = job;
+		JobData job = TakeJob(0, 2, JobData.JobState.STARTED);
 		NTRoadInfo road = NTNodeDatabaseManager.Inst.RoadsFetched.Find(r => System.Array.Exists(r.Nodes, n => n.ID == 111));
 		float dir = road.GetDirection(0) ? 1f : -1f;
 		Spot<SpeedTrap>(d, road, 0, 0.5f + 0.04f * dir, -dir).speedLimit = 50;
@@ -386,7 +391,7 @@ public class DrivingTests
 		TestGame.Reset();
 		TestGame.Start();
 		PlayerData p = DrivingScene.Profile();
-		p.currentJob = new JobData(CityData.Get(0), CityData.Get(2), CargoData.Get(1), 25f, 0.5f, 1, JobData.JobState.ACCEPTED);
+		TakeJob(0, 2, JobData.JobState.ACCEPTED);
 		DrivingScene d = new DrivingScene(0).Run();
 		PopupGenericMenu popup = d.Menus.genericPopup;
 		TestGame.Click(popup.buttonCenter);
@@ -412,7 +417,7 @@ public class DrivingTests
 		PlayerData p = DrivingScene.Profile(0, 20);
 		p.currentCity = CityData.Get(2);
 		DrivingScene d = new DrivingScene(2).Run();
-		p.currentJob = new JobData(CityData.Get(2), CityData.Get(3), CargoData.Get(1), 25f, 0.5f, 1, JobData.JobState.STARTED);
+		TakeJob(2, 3, JobData.JobState.STARTED);
 		d.Truck.transform.position = new Vector3(7200, -5, 2100);
 		TestGame.Frames(1);
 		Assert.Equal("Your truck is stuck. Tow it to your headquarters?", d.Menus.genericPopup.messageText.text);
