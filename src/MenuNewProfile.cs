@@ -44,8 +44,10 @@ public class MenuNewProfile : MenuBase
 			return;
 		}
 
-		// CreateProfile puts the truck at the headquarters, so that is built first.
+		// CreateProfile puts the truck at the headquarters, so that is built first. The headquarters'
+		// city is open from the start: the map's tutorial asks the player to select it.
 		GarageData.BuildHeadquarter(HeadQuarterKandidate.cityData);
+		HeadQuarterKandidate.cityData.unlocked = true;
 		PlayerData.CreateProfile(companyName);
 		DataManager.Instance.SaveCurrentGame(false);
 

@@ -5,37 +5,27 @@ using Xunit;
 // Jobs J13-J20 on the map screen: settings, credits, main menu, player menu, bank shop, achievements, rate-us, map.
 public class MapMenusTests
 {
-	// A profile past the tutorial with its headquarters in the first city, on the map screen (MENU_GAME).
+	// A profile as MenuNewProfile makes it, with its headquarters in the first city and 50,000 to spend, on the map
+	// screen (MENU_GAME) with the bank shop's coin packs and the settings page's sliders.
 	static MenuManagerMain Map(bool wipeFiles = true)
 	{
 		TestGame.Reset(wipeFiles);
 		TestGame.Start();
 		GarageData.BuildHeadquarter(CityData.Get(0));
+		CityData.Get(0).unlocked = true;
 		PlayerData.CreateProfile("Acme");
+		DataManager.Instance.playerData.money = 50000;
 		for (int i = 0; i < DataManager.Instance.SMVTutorialPopUpsCompleted.Count; i++) DataManager.Instance.SMVTutorialPopUpsCompleted[i] = true;
-		Scene s = new Scene("StreetmapViewer");
-		MapMenu map = s.Get<MapMenu>();
-		map.gameObject.AddComponent<MapControllerTouch>();
-		MapCity city = Scene.Prefab<MapCity>("Map/City");
-		city.stateUnlocked.gameObject.AddComponent<tk2dSprite>();
-		map.cityPrefab = city.gameObject;
-		map.driverPrefab = Scene.Prefab<MapDriver>("Map/Driver").gameObject;
-		MapTruck truck = Scene.Prefab<MapTruck>("Map/Truck");
-		truck.truckButton.gameObject.AddComponent<tk2dSprite>();
-		map.truckPrefab = truck.gameObject;
-		s.Get<DriverSelectMenu>().itemPrefab = Scene.Prefab<DriverSelectItem>("Map/DriverSelectItem").gameObject;
-		s.Get<TruckTrailerShopMenu_wip>().itemPrefab = Scene.Prefab<TruckTrailerShopListItem_wip>("Map/ShopItem").gameObject;
-		ShopMenu shop = s.Get<ShopMenu>();
-		shop.shopItemPrefab = BankShopItem();
-		shop.shopItemSprites = new[] { "coins_1", "coins_2", "coins_3", "coins_4" };
-		ActionBar bar = s.Get<ActionBar>();
-		bar.driveButton.gameObject.AddComponent<ButtonPulsar>();
-		bar.menuButton.gameObject.AddComponent<ButtonPulsar>();
+		Scene s = MapScene.Build();
 		MenuManagerMain mm = s.Get<MenuManagerMain>();
-		s.Get<CloseApplicationOnClick>().gameObject.AddComponent<tk2dUIItem>();
-		Sliders(s);
-		s.Activate();
-		TestGame.Frames(2);
+		mm.mapViewer.UICamera.tag = "MainCamera";
+		JobListItem job = Scene.Prefab<JobListItem>("Map/JobListItem");
+		job.urgentoMeter = s.Add<ProgressBar>(Child(job, "urgentoMeter"));
+		mm.jobsMenu.listItem = job.gameObject;
+		mm.truckTrailerShopMenu.itemPrefab = Scene.Prefab<TruckTrailerShopListItem_wip>("Map/ShopItem").gameObject;
+		mm.shopMenu.shopItemPrefab = BankShopItem();
+		mm.shopMenu.shopItemSprites = new[] { "coins_1", "coins_2", "coins_3", "coins_4" };
+		Sliders(s, mm.settingsMenu);
 		return mm;
 	}
 
@@ -51,25 +41,26 @@ public class MapMenusTests
 	}
 
 	// The settings page's volume and tilt sliders, each 4 units wide from x -2 to 2, seen through the GUI camera.
-	static void Sliders(Scene s)
+	static void Sliders(Scene s, MenuSettings menu)
 	{
-		MenuSettings menu = s.Get<MenuSettings>();
-		foreach (tk2dUIItem item in new[] { menu.steeringArrows, menu.steeringTilt, menu.steeringSlider, menu.graphicsHigh, menu.graphicsMedium,
-			menu.graphicsLow, menu.resolutionHigh, menu.resolutionMedium, menu.resolutionLow, menu.speedKm, menu.speedMile })
-			item.gameObject.AddComponent<tk2dSprite>();
-		Camera cam = s.Get<MapMenu>().UICamera;
+		Camera cam = Child(s.Get<MapMenu>(), "GUICamera").AddComponent<Camera>();
 		cam.orthographic = true;
 		cam.gameObject.tag = "StreetMapGUICam";
-		SettingsSliderController volume = s.Get<SettingsSliderController>();
-		volume.transform.SetParent(menu.transform, false);
+		SettingsSliderController volume = s.Add<SettingsSliderController>(Child(menu, "Volume"));
 		Limit(volume.Bar, "bounds_left", -2);
 		Limit(volume.Bar, "bounds_right", 2);
 		volume.Bar.gameObject.AddComponent<tk2dUIItem>();
-		TiltSensitivitySlider tilt = s.Get<TiltSensitivitySlider>();
-		tilt.transform.SetParent(menu.transform, false);
+		TiltSensitivitySlider tilt = s.Add<TiltSensitivitySlider>(Child(menu, "Tilt"));
 		tilt.leftLimit.position = new Vector3(-2, 0, 0);
 		tilt.rightLimit.position = new Vector3(2, 0, 0);
 		tilt.bgCollider.gameObject.AddComponent<BoxCollider>();
+	}
+
+	static GameObject Child(Component parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.SetParent(parent.transform, false);
+		return go;
 	}
 
 	static void Limit(Transform bar, string name, float x)
@@ -83,7 +74,7 @@ public class MapMenusTests
 	static void Finger(MenuManagerMain mm, float x)
 	{
 		Input.Touches.Clear();
-		Vector3 p = mm.mapViewer.UICamera.WorldToScreenPoint(new Vector3(x, 0, 0));
+		Vector3 p = GameObject.FindWithTag("StreetMapGUICam").camera.WorldToScreenPoint(new Vector3(x, 0, 0));
 		Input.Touches.Add(new Touch { position = new Vector2(p.x, p.y) });
 	}
 
@@ -234,5 +225,58 @@ public class MapMenusTests
 		Assert.Equal(MenuManager.MenuState.MENU_SETTINGS, mm.state);
 		Assert.False(credits.gameObject.activeSelf);
 		Assert.True(mm.settingsMenu.gameObject.activeSelf);
+	}
+
+	// J16: the player's truck on the map opens the player menu, which shows the taken job; cancelling it (Yes in the
+	// popup) takes the fine once, drops the job and shows the player free.
+	[Fact]
+	public void PlayerMenuShowsTheJobAndCancelsItForTheFine()
+	{
+		MenuManagerMain mm = Map();
+		JobData job = CityData.Get(0).availableJobs[0];
+		job.AcceptJob();
+		DataManager.Instance.playerData.currentJob = job;
+		int money = DataManager.Instance.playerData.money;
+		TestGame.Click(mm.mapViewer.playerTruck.truckButton);
+		PlayerMenu menu = mm.playerMenu;
+		Assert.Equal(MenuManager.MenuState.MENU_PLAYER, mm.state);
+		Assert.Equal("Carrying " + job.cargo.Name + " from Frankfurt to " + job.destinationCity.Name + ".", menu.statusDescription.text);
+		Assert.Equal("Cancel job", menu.actionLabel.text);
+		Assert.True(menu.currentJobContainer.gameObject.activeSelf);
+
+		TestGame.Click(menu.actionButton.uiitem);
+		Assert.Equal("Cancel the job Frankfurt - " + job.destinationCity.Name + "? The fine is " + SettingData.BuildCurrencyString(job.FiendForCancel) + ".",
+			mm.genericPopup.messageText.text);
+		TestGame.Click(mm.genericPopup.buttonLeft);
+
+		Assert.Null(DataManager.Instance.playerData.currentJob);
+		Assert.Equal(money - job.FiendForCancel, DataManager.Instance.playerData.money);
+		Assert.Equal("Free", menu.statusName.text);
+		Assert.False(menu.currentJobContainer.gameObject.activeSelf);
+	}
+
+	// J16: No in the cancel popup keeps the job and the money; without a job the player menu offers the jobs of the
+	// city nearest the truck.
+	[Fact]
+	public void PlayerMenuKeepsTheJobOnNoAndOffersTheNearestCitysJobsWithoutOne()
+	{
+		MenuManagerMain mm = Map();
+		JobData job = CityData.Get(0).availableJobs[0];
+		job.AcceptJob();
+		DataManager.Instance.playerData.currentJob = job;
+		TestGame.Click(mm.mapViewer.playerTruck.truckButton);
+		TestGame.Click(mm.playerMenu.actionButton.uiitem);
+		TestGame.Click(mm.genericPopup.buttonRight);
+		Assert.Same(job, DataManager.Instance.playerData.currentJob);
+		Assert.Equal(50000, DataManager.Instance.playerData.money);
+		Assert.Equal(MenuManager.MenuState.MENU_PLAYER, mm.state);
+
+		DataManager.Instance.playerData.currentJob = null;
+		mm.playerMenu.updateElement();
+		Assert.Equal("Assign job", mm.playerMenu.actionLabel.text);
+		TestGame.Click(mm.playerMenu.actionButton.uiitem);
+		Assert.Equal(MenuManager.MenuState.MENU_CITY_JOBS, mm.state);
+		Assert.Equal("Frankfurt", mm.mapViewer.lastCitySelected.cityData.Name);
+		Assert.True(mm.jobsMenu.gameObject.activeSelf);
 	}
 }

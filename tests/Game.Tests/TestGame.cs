@@ -25,7 +25,9 @@ public static class TestGame
 	// Forgets every object and singleton; with wipeFiles the data folder starts empty.
 	public static void Reset(bool wipeFiles = true)
 	{
+		EngineLoop.ThrowExceptions = false; // what fails while the last scene is torn down is only logged, as by the engine
 		EngineLoop.Reset();
+		EngineLoop.ThrowExceptions = true;
 		DataManager.Destroy();
 		AppInitializer.Destroy();
 		CustomTime.Destroy();
