@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -278,5 +279,46 @@ public class MapMenusTests
 		Assert.Equal(MenuManager.MenuState.MENU_CITY_JOBS, mm.state);
 		Assert.Equal("Frankfurt", mm.mapViewer.lastCitySelected.cityData.Name);
 		Assert.True(mm.jobsMenu.gameObject.activeSelf);
+	}
+
+	static tk2dUIItem[] OpenBank(MenuManagerMain mm)
+	{
+		TestGame.Click(mm.actionBar.menuButton);
+		TestGame.Click(mm.mainMenu.shopButton);
+		return mm.shopMenu.GetComponentsInChildren<tk2dUIItem>().Where(i => i.GetComponent<ShopButton>() != null).ToArray();
+	}
+
+	// J17: the bank shop lists the four coin packs; buying one asks the store, which answers unpaid: no money comes
+	// in and the shop shows the store's answer.
+	[Fact]
+	public void BankShopListsFourPacksAndABuyTheStoreRefusesAddsNoMoney()
+	{
+		MenuManagerMain mm = Map();
+		tk2dUIItem[] packs = OpenBank(mm);
+		Assert.Equal(4, packs.Length);
+		Transform first = packs[0].transform.parent;
+		Assert.Equal("100,000 $", first.FindChild("Name").GetComponent<tk2dTextMesh>().text);
+		Assert.Equal("Small pack", first.FindChild("Label").GetComponent<tk2dTextMesh>().text);
+
+		packs[0].SimulateClick();
+		Assert.Equal("Please wait...", mm.shopMenu.shopMsgLabel.text);
+		TestGame.Frames(3);
+
+		Assert.Equal("Purchase cancelled", mm.shopMenu.shopMsgLabel.text);
+		Assert.Equal(50000, DataManager.Instance.playerData.money);
+	}
+
+	// J17: before the tutorial is complete the shop refuses to sell and asks the store nothing.
+	[Fact]
+	public void BankShopRefusesBeforeTheTutorialIsComplete()
+	{
+		MenuManagerMain mm = Map();
+		tk2dUIItem[] packs = OpenBank(mm);
+		DataManager.Instance.playerData.tutorialState = PlayerData.TutorialState.TUTORIAL;
+		TestGame.Click(packs[3]);
+		TestGame.Frames(3);
+
+		Assert.Contains("(42)", mm.shopMenu.shopMsgLabel.text);
+		Assert.Equal(50000, DataManager.Instance.playerData.money);
 	}
 }
