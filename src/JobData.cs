@@ -204,7 +204,7 @@ public class JobData {
 		} else {
 			resAvgSpeed = (distance / distanceDriven) * avgSpeed;
 			foreach (DriverData drv in DataManager.Instance.drivers) {
-				if (drv.currentJob != null && drv.currentJob.jobState == JobState.COMPLETED) {
+				if (drv.currentJob == this) {
 					DataManager.Instance.achievements.CheckJob(1);
 				}
 			}

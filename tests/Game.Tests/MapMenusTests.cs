@@ -321,4 +321,95 @@ public class MapMenusTests
 		Assert.Contains("(42)", mm.shopMenu.shopMsgLabel.text);
 		Assert.Equal(50000, DataManager.Instance.playerData.money);
 	}
+
+	static AchievementManager.AchievementLocalData Counter(AchievementManager.ID id)
+	{
+		return DataManager.Instance.achievements.achievementLocalData[(int)id];
+	}
+
+	// J20: the achievement counters follow what the game reports (garages, money earned and spent, level, jobs) and,
+	// when the profile is loaded, what it holds (cities, kilometres); they are saved with the profile and come back on
+	// loading it. A goal reached while not signed in waits, pending.
+	[Fact]
+	public void AchievementCountersFollowTheGameAndComeBackWithTheProfile()
+	{
+		TestGame.Reset();
+		TestGame.Start();
+		DataManager.SetCurrentProfile(1);
+		GarageData.BuildHeadquarter(CityData.Get(0));
+		PlayerData.CreateProfile("Acme");
+		GarageData.BuildGarage(CityData.Get(1));
+		PlayerData.AddMoney(3000, PlayerData.EARN_TYPE.NULL);
+		PlayerData.TakeMoney(1000, PlayerData.SPEND_TYPE.NULL);
+		PlayerData.AddExperience(Props.GD_LEVELUP_XP[0]);
+		JobData job = new JobData(CityData.Get(0), CityData.Get(1), CargoData.Get(1), 1f, 0f, 1, JobData.JobState.STARTED);
+		job.CompleteJob();
+		CityData.Get(3).unlocked = true;
+		DataManager.Instance.playerData.DrivenKilometers = 120000; // metres, as the truck reports them
+		int level = DataManager.Instance.playerData.level;
+		DataManager.Instance.SaveCurrentGame();
+
+		TestGame.Reset(false);
+		TestGame.Start();
+		ProfileID slot = new GameObject("Slot1").AddComponent<ProfileID>();
+		slot.ProfileNumber = 1;
+		ProfileLoader.LoadProfile(slot, "Anna");
+
+		Assert.Equal(2f, Counter(AchievementManager.ID.UNLOCK_GARAGES_100_PERCENT).currentValue);
+		Assert.Equal(3000f + job.JobResult, Counter(AchievementManager.ID.MONEY_EARNED_1000_K).currentValue);
+		Assert.Equal(1000f, Counter(AchievementManager.ID.MONEY_SPEND_1000_K).currentValue);
+		Assert.Equal(level, Counter(AchievementManager.ID.REACH_LEVEL_10).currentValue);
+		Assert.Equal(1f, Counter(AchievementManager.ID.JOB_DONE_1).currentValue);
+		Assert.Equal(1f, Counter(AchievementManager.ID.UNLOCK_CITIES_100_PERCENT).currentValue);
+		Assert.Equal(120f, Counter(AchievementManager.ID.DRIVEN_KM_10000).currentValue);
+		Assert.Equal(0f, Counter(AchievementManager.ID.DRIVEN_ACCIDENTS_1000).currentValue);
+		Assert.True(Counter(AchievementManager.ID.JOB_DONE_1).onlinePending);
+		Assert.False(Counter(AchievementManager.ID.JOB_DONE_1).achieved);
+	}
+
+	// J20: the title screen's achievements button asks the games service, which does not sign the player in: the
+	// wish to connect is dropped from settings.cfg and no goal counts as achieved.
+	[Fact]
+	public void AchievementsButtonFindsThePlayerNotSignedIn()
+	{
+		TestGame.Reset();
+		TestGame.Start();
+		DataManager.Instance.settings.ConnectToGoogle = true;
+		DataManager.Instance.SaveConfigurationSettings();
+		GarageData.BuildHeadquarter(CityData.Get(0));
+		PlayerData.CreateProfile("Acme");
+		Scene s = new Scene("TitleMenu");
+		MenuTitle title = s.Get<MenuTitle>();
+		title.gameObject.SetActive(true);
+		tk2dUIItem button = s.Add<tk2dUIItem>(Child(title, "Achievements"));
+		button.sendMessageTarget = title.gameObject;
+		button.SendMessageOnClickMethodName = "OpenGooglePlayServices";
+		s.Activate();
+		TestGame.Click(button);
+		TestGame.Frames(2);
+
+		Assert.Contains("\"c2g\":false", File.ReadAllText(TestGame.SettingsFile));
+		Assert.Equal(1f, Counter(AchievementManager.ID.UNLOCK_GARAGES_50_PERCENT).currentValue);
+		Assert.DoesNotContain(DataManager.Instance.achievements.achievementLocalData, a => a != null && a.achieved);
+	}
+
+	// J20: a driver's delivered job counts once, however many other drivers still wait for their pay to be collected.
+	[Fact]
+	public void EachDriversDeliveredJobCountsOnce()
+	{
+		TestGame.Reset();
+		TestGame.Start();
+		GarageData.BuildHeadquarter(CityData.Get(0));
+		PlayerData.CreateProfile("Acme");
+		foreach (int d in new[] { 0, 1 })
+		{
+			DriverData driver = DataManager.Instance.drivers[d];
+			driver.HireDriver(GarageData.GetHeadquarter());
+			driver.AssignJob(new JobData(CityData.Get(0), CityData.Get(1), CargoData.Get(1), 1f, 0f, 1, JobData.JobState.NONE));
+			driver.currentJob.StartDelivering(false);
+			driver.currentJob.CompleteJob(60, false); // as the driver's trip ends in the destination
+		}
+
+		Assert.Equal(2f, Counter(AchievementManager.ID.JOB_DONE_100).currentValue);
+	}
 }
