@@ -6,12 +6,12 @@ public class RateUsLogic
 
     bool ratingActive;
     int askAgain;
-    DataManager dManager;
+    // The game replaces DataManager when it goes back to the title, so the current one is read each time.
+    DataManager dManager { get { return DataManager.Instance; } }
 
     public RateUsLogic()
     {
         ratingActive = true;
-        dManager = DataManager.Instance;
         askAgain = DebugHelper.IsDistributionBuild ? 260000 : 120;
         CheckForPopUp();
     }

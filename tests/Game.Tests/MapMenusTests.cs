@@ -412,4 +412,55 @@ public class MapMenusTests
 
 		Assert.Equal(2f, Counter(AchievementManager.ID.JOB_DONE_100).currentValue);
 	}
+
+	// Opens the main menu from the map (where the rate-us popup may come up) and tells whether the popup came.
+	static bool MainMenuAsksRating(MenuManagerMain mm)
+	{
+		if (mm.state != MenuManager.MenuState.MENU_GAME) TestGame.Click(mm.mainMenu.closeButton);
+		TestGame.Click(mm.actionBar.menuButton);
+		return mm.state == MenuManager.MenuState.POPUP_RATE_US;
+	}
+
+	static void IntervalPassed()
+	{
+		DataManager.Instance.playerData.rateUsLast -= 121; // the interval of a build that is not for distribution
+	}
+
+	// J18: the rate-us popup comes with the main menu only once a truck was bought; Later puts it off for the
+	// interval, No for good.
+	[Fact]
+	public void RateUsAsksOnceATruckWasBoughtAndRemembersLaterAndNo()
+	{
+		MenuManagerMain mm = Map();
+		Assert.False(MainMenuAsksRating(mm));
+		DataManager.Instance.trucks[1].bought = true; // as the truck shop marks a bought truck
+		Assert.True(MainMenuAsksRating(mm));
+		Assert.Equal("Rate us", mm.rateUsPopup.titleLabel.text);
+		TestGame.Click(mm.rateUsPopup.LaterButton);
+		Assert.Equal(MenuManager.MenuState.MENU_MAIN_MENU, mm.state);
+		Assert.False(MainMenuAsksRating(mm));
+
+		IntervalPassed();
+		Assert.True(MainMenuAsksRating(mm));
+		TestGame.Click(mm.rateUsPopup.NoButton);
+		Assert.Equal(MenuManager.MenuState.MENU_MAIN_MENU, mm.state);
+		IntervalPassed();
+		Assert.False(MainMenuAsksRating(mm));
+	}
+
+	// J18: before the tutorial is complete the popup never comes; Yes is remembered as No is.
+	[Fact]
+	public void RateUsWaitsForTheTutorialAndRemembersYes()
+	{
+		MenuManagerMain mm = Map();
+		DataManager.Instance.trucks[1].bought = true;
+		DataManager.Instance.playerData.tutorialState = PlayerData.TutorialState.PROFILE;
+		Assert.False(MainMenuAsksRating(mm));
+		DataManager.Instance.playerData.tutorialState = PlayerData.TutorialState.COMPLETE;
+		Assert.True(MainMenuAsksRating(mm));
+		TestGame.Click(mm.rateUsPopup.YesButton);
+		Assert.Equal(MenuManager.MenuState.MENU_MAIN_MENU, mm.state);
+		IntervalPassed();
+		Assert.False(MainMenuAsksRating(mm));
+	}
 }

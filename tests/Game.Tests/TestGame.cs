@@ -35,6 +35,8 @@ public static class TestGame
 		LoadingManager.Destroy();
 		OSServicesManager.Destroy();
 		AIManager.Destroy();
+		GC.Collect(); // as AppReloader does: what the last run left is finalized now, not during the next test
+		GC.WaitForPendingFinalizers();
 		if (wipeFiles && Directory.Exists(DataPath)) Directory.Delete(DataPath, true);
 		Directory.CreateDirectory(DataPath);
 	}
