@@ -8,7 +8,7 @@ public class MapMenusTests
 {
 	// A profile as MenuNewProfile makes it, with its headquarters in the first city and 50,000 to spend, on the map
 	// screen (MENU_GAME) with the bank shop's coin packs and the settings page's sliders.
-	static MenuManagerMain Map(bool wipeFiles = true)
+	static MenuManagerMain Map(bool wipeFiles = true, System.Action profile = null)
 	{
 		TestGame.Reset(wipeFiles);
 		TestGame.Start();
@@ -16,6 +16,7 @@ public class MapMenusTests
 		CityData.Get(0).unlocked = true;
 		PlayerData.CreateProfile("Acme");
 		DataManager.Instance.playerData.money = 50000;
+		if (profile != null) profile();
 		for (int i = 0; i < DataManager.Instance.SMVTutorialPopUpsCompleted.Count; i++) DataManager.Instance.SMVTutorialPopUpsCompleted[i] = true;
 		Scene s = MapScene.Build();
 		MenuManagerMain mm = s.Get<MenuManagerMain>();
@@ -462,5 +463,65 @@ public class MapMenusTests
 		Assert.Equal(MenuManager.MenuState.MENU_MAIN_MENU, mm.state);
 		IntervalPassed();
 		Assert.False(MainMenuAsksRating(mm));
+	}
+
+	// The highlighted route as the map draws it (the lines of its nearest detail level).
+	static Vector2[] Route(MapMenu map)
+	{
+		var lines = (System.Collections.Generic.List<Vectrosity.VectorLine>)typeof(MapMenu)
+			.GetField("vectorLinesHighlighted", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(map);
+		return lines == null ? new Vector2[0] : lines.Where(l => l.lineWidth == 1f).SelectMany(l => l.points2).ToArray();
+	}
+
+	// J19: the map puts a marker on every city (the headquarters' with its garage, a locked city locked), on each hired
+	// driver and on the player's truck; choosing a job in a city's list pins its two cities and highlights its route
+	// along the road network from the start city's node to the destination's.
+	[Fact]
+	public void MapMarksCitiesDriversAndTruckAndHighlightsAJobsRoute()
+	{
+		MenuManagerMain mm = Map(true, () => DataManager.Instance.drivers[0].HireDriver(GarageData.BuildGarage(CityData.Get(4))));
+		MapMenu map = mm.mapViewer;
+		MapCity hq = map.GetMapCity(CityData.Get(0));
+		Assert.Equal(6, map.transform.Find("Cities").childCount);
+		Assert.Equal("map_city_garage_marker", hq.stateUnlocked.GetComponent<tk2dSprite>().CurrentSprite.name);
+		Assert.True(map.GetMapCity(CityData.Get(3)).stateLocked.activeSelf);
+		Assert.Equal(CityData.Get(4).position * MapMenu.MAPSCALE, map.GetMapDriver(DataManager.Instance.drivers[0]).position);
+		Assert.Equal(CityData.Get(0).position * MapMenu.MAPSCALE, map.playerTruck.position);
+
+		TestGame.Click(hq.stateUnlocked);
+		TestGame.Click(mm.cityMenu.jobsButton);
+		JobListItem item = mm.jobsMenu.jobListing.GetComponentsInChildren<JobListItem>()[0];
+		TestGame.Click(item.button);
+
+		Assert.True(hq.mapPin.activeSelf);
+		Assert.True(map.GetMapCity(item.job.destinationCity).mapPin.activeSelf);
+		Vector2[] route = Route(map);
+		Assert.Equal(CityData.Get(0).position * MapMenu.MAPSCALE, route.First());
+		Assert.Contains(route, p => p == new Vector2(50, 50)); // the crossing every way out of the first city passes
+		Assert.Equal(item.job.destinationCity.position * MapMenu.MAPSCALE, route.Last());
+	}
+
+	// J19: back on the map with a taken job, the map highlights the way from the truck's road to the start city, and
+	// once the cargo is loaded, to the destination.
+	[Fact]
+	public void MapHighlightsTheWayFromTheTruckToTheJobsNextCity()
+	{
+		JobData job = null;
+		MenuManagerMain mm = Map(true, () =>
+		{
+			job = new JobData(CityData.Get(1), CityData.Get(4), CargoData.Get(1), 1f, 0f, 1, JobData.JobState.ACCEPTED);
+			DataManager.Instance.playerData.currentJob = job;
+			int road = NTNodeDatabaseManager.Inst.RoadsFetched.FindIndex(r => r.Nodes.Any(n => n.ID == CityData.Get(0).nodeID));
+			DataManager.Instance.playerData.truckRoadPos = new PlayerTruck.TruckPosObj(road, 0.5f, 0);
+		});
+		Assert.Equal(CityData.Get(1).position * MapMenu.MAPSCALE, Route(mm.mapViewer).Last());
+		Assert.True(mm.mapViewer.GetMapCity(CityData.Get(1)).mapPin.activeSelf);
+
+		job.StartDelivering(true);
+		TestGame.Click(mm.actionBar.menuButton);
+		TestGame.Click(mm.mainMenu.closeButton);
+		TestGame.Frames(1);
+		Assert.Equal(CityData.Get(4).position * MapMenu.MAPSCALE, Route(mm.mapViewer).Last());
+		Assert.False(mm.mapViewer.GetMapCity(CityData.Get(1)).mapPin.activeSelf);
 	}
 }
