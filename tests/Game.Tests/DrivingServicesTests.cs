@@ -114,6 +114,73 @@ public class DrivingServicesTests
 		Assert.Equal("Supported", support);
 	}
 
+	// Driving from the headquarters in city 0 with an accepted job to city 1.
+	static DrivingScene DriveWithJob()
+	{
+		TestGame.Reset();
+		TestGame.Start();
+		DrivingScene.Profile(0);
+		JobData job = new JobData(CityData.Get(0), CityData.Get(1), CargoData.Get(1), 2f, 0.5f, 1, JobData.JobState.NONE);
+		job.AcceptJob();
+		DataManager.Instance.playerData.currentJob = job;
+		return new DrivingScene(0).Run();
+	}
+
+	// J30: the HUD's menu button pauses driving and saves the job and the truck's position; the map opens over the
+	// sleeping driving scene, and driving on wakes it with the truck where it stood.
+	[Fact]
+	public void PauseToTheMapAndBackKeepsTheJobAndTheTruck()
+	{
+		DrivingScene d = DriveWithJob();
+		JobData job = DataManager.Instance.playerData.currentJob;
+		TestGame.Click(d.Menus.genericPopup.buttonCenter);
+		Vector3 at = d.Truck.transform.position + new Vector3(300, 0, 40);
+		d.Truck.transform.position = at;
+
+		TestGame.Click(d.Hud.menuButton);
+		TestGame.Frames(3);
+
+		Assert.Equal(LoadingManager.LoadState.BOTH, LoadingManager.Instance.currentState);
+		Assert.False(d.Scene.Root.activeSelf);
+		Assert.Equal(0f, Time.timeScale);
+
+		new GameObject("StreetmapViewer");
+		LoadingManager.Instance.LoadDrivingMode();
+		TestGame.Frames(2);
+
+		Assert.Null(GameObject.Find("StreetmapViewer"));
+		Assert.True(d.Scene.Root.activeSelf);
+		Assert.Contains(MenuManager.MenuState.DRIVING_MODE, d.Menus.menuStates);
+		Assert.True(d.Hud.controlsEnabled);
+		Assert.Equal(at, d.Truck.transform.position);
+		Assert.Same(job, DataManager.Instance.playerData.currentJob);
+		Assert.Equal(JobData.JobState.ACCEPTED, job.jobState);
+		DataManager.Destroy();
+		Assert.True(DataManager.Instance.TryLoadGame(DataManager.CURRENT_PROFILE_ID));
+		Assert.Equal(at, DataManager.Instance.playerData.truckPosition);
+		Assert.Equal(1, DataManager.Instance.playerData.currentJob.destinationCity.ID);
+	}
+
+	// Closing the app while driving outside a garage saves the job and where the truck stands.
+	[Fact]
+	public void QuittingWhileDrivingSavesTheJobAndTheTruck()
+	{
+		DrivingScene d = DriveWithJob();
+		TestGame.Click(d.Menus.genericPopup.buttonCenter);
+		Vector3 at = d.Truck.transform.position + new Vector3(300, 0, 40);
+		d.Truck.transform.position = at;
+		CompanyArea.Get(0).SendMessage("OnTriggerExit", d.Truck.collider);
+
+		EngineLoop.Quit();
+		DataManager.Destroy();
+
+		Assert.True(DataManager.Instance.TryLoadGame(DataManager.CURRENT_PROFILE_ID));
+		PlayerData player = DataManager.Instance.playerData;
+		Assert.False(player.isInGarage);
+		Assert.Equal(at, player.truckPosition);
+		Assert.Equal(JobData.JobState.ACCEPTED, player.currentJob.jobState);
+	}
+
 	// The driving HUD's cheat panel for a profile past the tutorial: a release-hidden object holding the cheat widgets,
 	// woken a frame ago.
 	static Scene CheatPanel(out CheatMoney money, out CheatLevel level, out CheatResetNewJobCD coolDown)
