@@ -309,7 +309,7 @@ public class DriverData
 				switch(currentJob.jobState)
 				{
 				case JobData.JobState.ACCEPTED:	//we arrived at the loading city, start job here
-					currentJob.StartDelivering(true);
+					currentJob.StartDelivering(false);
 					currentNodeID = currentJob.startCity.nodeID;
 					position = currentJob.startCity.position;
 					currentJob.DriveDistance(drivenRouteDist);

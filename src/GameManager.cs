@@ -222,7 +222,7 @@ public class GameManager : MonoBehaviour {
 		if(jobData != null && currentCompanyArea != null && jobData.startCity.ID == currentCompanyArea.cityID && 
 		   jobData.jobState == JobData.JobState.ACCEPTED) {
 			
-			jobData.StartDelivering(false);
+			jobData.StartDelivering(true);
 
 			UpdateNavigationSystem();
 			UpdatePositionMarkers();

@@ -181,6 +181,26 @@ public class DrivingServicesTests
 		Assert.Equal(JobData.JobState.ACCEPTED, player.currentJob.jobState);
 	}
 
+	// J33: taking the trailer of the player's job reaches Google Analytics as the player's job starting.
+	[Fact]
+	public void PlayerJobEventsReachAnalytics()
+	{
+		DrivingScene d = DriveWithJob();
+		TestGame.Click(d.Menus.genericPopup.buttonCenter);
+		Scene services = new Scene("GameServices");
+		AnalyticsIntegration analytics = services.Get<AnalyticsIntegration>();
+		services.Activate();
+		TestGame.Frames(1);
+
+		CompanyArea.Get(0).SendMessage("OnTriggerEnter", d.Truck.collider);
+		AttachableTrailer trailer = Object.FindObjectOfType<AttachableTrailer>();
+		d.Truck.GetComponentInChildren<TrailerHitch>().SendMessage("OnTriggerEnter", trailer.supportCollider);
+		TestGame.Click(d.Hud.detachTrailerButton);
+
+		Assert.Equal(JobData.JobState.STARTED, DataManager.Instance.playerData.currentJob.jobState);
+		Assert.Equal(new[] { "Player Job Statistics/Status/Started" }, Hits(analytics));
+	}
+
 	// The driving HUD's cheat panel for a profile past the tutorial: a release-hidden object holding the cheat widgets,
 	// woken a frame ago.
 	static Scene CheatPanel(out CheatMoney money, out CheatLevel level, out CheatResetNewJobCD coolDown)
