@@ -243,6 +243,31 @@ public class DrivingServicesTests
 		Assert.Equal(0, player.newJobCoolDown);
 	}
 
+	// The HUD shows its cheat panel, and the end-job cheat completes and pays the player's job, puts the truck at the
+	// destination and goes to the map.
+	[Fact]
+	public void EndJobCheatCompletesTheJobAndGoesToTheMap()
+	{
+		DrivingScene d = DriveWithJob();
+		TestGame.Click(d.Menus.genericPopup.buttonCenter);
+		Scene panel = new Scene("cheats");
+		CheatEndJob endJob = panel.Get<CheatEndJob>();
+		panel.Activate();
+		TestGame.Frames(1);
+		PlayerData player = DataManager.Instance.playerData;
+		JobData job = player.currentJob;
+		int money = player.money;
+
+		TestGame.Click(endJob.myButton);
+		TestGame.Frames(3);
+
+		Assert.True(d.Hud.cheats.activeSelf);
+		Assert.Equal(JobData.JobState.COMPLETED, job.jobState);
+		Assert.Equal(money + job.JobResult, player.money);
+		Assert.Equal(new Vector3(job.destinationCity.position.x, 0, job.destinationCity.position.y), player.truckPosition);
+		Assert.Equal(LoadingManager.LoadState.BOTH, LoadingManager.Instance.currentState);
+	}
+
 	// A long cool-down is refused five times and reset on the sixth click; at level 10 no experience is given.
 	[Fact]
 	public void CheatsRefuseALongCoolDownFiveTimesAndStopAtLevelTen()
@@ -261,13 +286,15 @@ public class DrivingServicesTests
 		Assert.Equal(0, player.experience);
 	}
 #else
-	// J34 (default build): the cheat panel removes itself with its widgets.
+	// J34 (default build): the cheat panel removes itself with its widgets, and the HUD keeps its cheat panel hidden.
 	[Fact]
 	public void CheatPanelRemovesItselfInADefaultBuild()
 	{
 		CheatMoney money; CheatLevel level; CheatResetNewJobCD coolDown;
 		Scene panel = CheatPanel(out money, out level, out coolDown);
 		Assert.True(panel.Root == null && money == null);
+		DrivingScene d = DriveWithJob();
+		Assert.False(d.Hud.cheats.activeSelf);
 	}
 #endif
 }
