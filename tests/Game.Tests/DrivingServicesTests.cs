@@ -214,21 +214,26 @@ public class DrivingServicesTests
 		level = panel.Get<CheatLevel>();
 		level.amount = 400;
 		coolDown = panel.Get<CheatResetNewJobCD>();
+		panel.Get<CheatSequence>().target.SetActive(false);
+		panel.Get<Camera>().tag = "MainCamera";
 		panel.Activate();
 		TestGame.Frames(1);
 		return panel;
 	}
 
 #if ENABLE_CHEATS
-	// J34 (cheat build): the cheat buttons give and take money, give experience up to a level-up and reset the job
-	// cool-down.
+	// J34 (cheat build): the secret left-right sequence (after a wrong first click) shows its hidden target; the cheat
+	// buttons give and take money, give experience up to a level-up and reset the job cool-down.
 	[Fact]
 	public void CheatWidgetsChangeMoneyLevelAndJobCoolDown()
 	{
 		CheatMoney money; CheatLevel level; CheatResetNewJobCD coolDown;
-		CheatPanel(out money, out level, out coolDown);
+		CheatSequence sequence = CheatPanel(out money, out level, out coolDown).Get<CheatSequence>();
 		PlayerData player = DataManager.Instance.playerData;
 
+		foreach (tk2dUIItem side in new[] { 1, 0, 1, 0, 1, 0, 1 }.Select(i => i == 0 ? sequence.leftButton : sequence.rightButton))
+			TestGame.Click(side);
+		Assert.True(sequence.target.activeSelf);
 		TestGame.Click(money.myButtonPlus);
 		TestGame.Click(money.myButtonPlus);
 		TestGame.Click(money.myButtonMinus);
