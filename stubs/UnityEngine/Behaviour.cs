@@ -195,6 +195,8 @@ namespace UnityEngine
 		static float fixedAccumulator;
 
 		public static bool QuitRequested { get; internal set; }
+		// The scenes are not in the repository: a host may build the objects a level holds when it loads (until Reset).
+		public static Action<string> LevelContents;
 		public static float FrameStep = 0.02f;
 
 		internal static void Register(GameObject go) { objects.Add(go); }
@@ -308,6 +310,7 @@ namespace UnityEngine
 				Time.levelLoadTime = Time.time;
 			}
 			Debug.Log("Level loaded: " + level + (pendingAdditive ? " (additive)" : ""));
+			if (LevelContents != null) LevelContents(level);
 			op.done = true;
 			foreach (GameObject go in objects.ToArray())
 				if (go.activeInHierarchy) go.SendMessage("OnLevelWasLoaded", 0, SendMessageOptions.DontRequireReceiver);
@@ -340,6 +343,7 @@ namespace UnityEngine
 			destroyQueue.Clear();
 			invokers.Clear();
 			pendingLevel = null;
+			LevelContents = null;
 			QuitRequested = false;
 			fixedAccumulator = 0;
 			Time.Reset();

@@ -300,7 +300,7 @@ namespace UnityEngine
 				foreach (GameObject go in EngineLoop.SceneObjects())
 					if (go.transform.parent == null && go.name == parts[0] && go.activeInHierarchy)
 					{
-						Transform t = go.transform.Find(parts[1]);
+						Transform t = parts.Length == 1 ? go.transform : go.transform.Find(parts[1]);
 						if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
 					}
 				return null;

@@ -201,6 +201,63 @@ public class DrivingServicesTests
 		Assert.Equal(new[] { "Player Job Statistics/Status/Started" }, Hits(analytics));
 	}
 
+	// A terrain tile's scene as the engine would load it: its node at the tile's corner holding the terrain, and a
+	// tree next to the tile's road that needs medium graphics and a road sign that any quality shows.
+	static void TileScene(string level, List<string> loaded)
+	{
+		loaded.Add(level);
+		if (!level.StartsWith("Scene")) return;
+		string[] xy = level.Substring(5).Split('_');
+		GameObject node = new GameObject("node" + xy[0] + "_" + xy[1]);
+		node.transform.position = new Vector3(int.Parse(xy[0]), 0, int.Parse(xy[1])) * TerrainManager.TILE_SIZE;
+		new GameObject("terrain" + xy[0] + "_" + xy[1]).AddComponent<Terrain>().transform.SetParent(node.transform, false);
+		foreach (SettingData.GraphicQuality needs in new[] { SettingData.GraphicQuality.Medium, SettingData.GraphicQuality.Low })
+		{
+			GameObject thing = new GameObject(needs == SettingData.GraphicQuality.Low ? "sign" : "tree");
+			thing.AddComponent<MeshRenderer>();
+			thing.AddComponent<LevelOfDetail>().requiredQuality = needs;
+			thing.transform.SetParent(node.transform, false);
+			thing.transform.localPosition = new Vector3(780, 0, 60);
+		}
+	}
+
+	// J29: on low graphics the terrain tile under the truck is loaded with the low level of detail, the camera sees
+	// less far, and what needs better graphics stays hidden; once the truck is far away its tile is freed and the new
+	// one loaded.
+	[Fact]
+	public void TerrainTilesFollowTheTruckWithTheLevelOfDetailOfTheSettings()
+	{
+		TestGame.Reset();
+		TestGame.Start();
+		DrivingScene.Profile(0);
+		DataManager.Instance.settings.graphicQuality = SettingData.GraphicQuality.Low;
+		List<string> loaded = new List<string>();
+		EngineLoop.LevelContents = level => TileScene(level, loaded);
+		DrivingScene d = new DrivingScene(0);
+		Camera camera = d.Scene.Get<CameraController>().camera;
+		d.Scene.Get<TerrainManager>().cameraTransform = camera.transform;
+		d.Scene.Get<LevelOfDetailManager>().playerCamera = camera;
+		d.Run();
+
+		Assert.Equal(new[] { "Scene1_2" }, loaded);
+		GameObject tile = GameObject.Find("node1_2");
+		Terrain terrain = tile.GetComponentInChildren<Terrain>();
+		Assert.Equal(2, terrain.heightmapMaximumLOD);
+		Assert.Equal(75f, terrain.basemapDistance);
+		Assert.Equal(LevelOfDetailManager.QUALITY_SETTING_LOW, QualitySettings.GetQualityLevel());
+		Assert.Equal(180f, camera.farClipPlane, 3);
+		Assert.Equal(180f, RenderSettings.fogEndDistance, 3);
+		Assert.False(tile.transform.Find("tree").renderer.enabled);
+		Assert.True(tile.transform.Find("sign").renderer.enabled);
+
+		camera.transform.position = new Vector3(4700, 0, 9800);
+		System.Threading.Thread.Sleep(1100);
+		TestGame.Frames(3);
+
+		Assert.True(tile == null);
+		Assert.Equal(new[] { "Scene1_2", "Scene4_9" }, loaded);
+	}
+
 	// The driving HUD's cheat panel for a profile past the tutorial: a release-hidden object holding the cheat widgets,
 	// woken a frame ago.
 	static Scene CheatPanel(out CheatMoney money, out CheatLevel level, out CheatResetNewJobCD coolDown)
