@@ -258,6 +258,89 @@ public class DrivingServicesTests
 		Assert.Equal(new[] { "Scene1_2", "Scene4_9" }, loaded);
 	}
 
+	// Driving from city 0 on high graphics, the scene's traffic with one car prefab, a car every second, cars kept up to
+	// 3 km from the truck.
+	static AIManager DriveInTraffic(out DrivingScene d)
+	{
+		TestGame.Reset();
+		TestGame.Start();
+		DrivingScene.Profile(0);
+		DataManager.Instance.settings.graphicQuality = SettingData.GraphicQuality.High;
+		d = new DrivingScene(0).Run();
+		Scene.Prefab<Rigidbody>("Cars/car");
+		Scene.Prefab<CarFade>("Cars/car");
+		AIManager ai = AIManager.Inst;
+		ai.CarPrefabs = new[] { Scene.Prefab<SplineCarAIController>("Cars/car") };
+		ai.TrafficSpawnerTime = 1f;
+		ai.DespawnDistance = 3000f;
+		UnityEngine.Random.seed = 3;
+		return ai;
+	}
+
+	// The road from the crossing to city 0, which traffic drives towards the crossing.
+	static NTRoadInfo CityRoad()
+	{
+		return NTNodeDatabaseManager.Inst.RoadsFetched.Find(r => r.Nodes.Length > 3 && r.End.ID == CityData.Get(0).nodeID);
+	}
+
+	// The road and lane the game's road projection finds under a car.
+	static string RoadAndLaneUnder(SplineCarAIController car)
+	{
+		MainPointData under = new MainPointData();
+		under.UpdateProjection(car.transform.position, null);
+		return under.Road.Index + "/" + under.Lane;
+	}
+
+	// J28: a car appears on a road near the truck, drives along its lane towards the crossing, and is removed once the
+	// truck is far away.
+	[Fact]
+	public void TrafficSpawnsNearTheTruckFollowsItsLaneAndDespawnsFarAway()
+	{
+		DrivingScene d;
+		AIManager ai = DriveInTraffic(out d);
+		TestGame.Frames(260);
+		SplineCarAIController car = Assert.Single(ai.CarList);
+		Assert.Same(CityRoad(), car.CurrentRoad);
+		float t = car.T;
+
+		TestGame.Frames(50);
+		Assert.InRange(t - car.T, 0.01f, 0.03f);
+		Assert.Equal(car.CurrentRoad.Index + "/" + car.CurrentLane, RoadAndLaneUnder(car));
+
+		d.Truck.transform.position += new Vector3(0, 0, 5000);
+		TestGame.Frames(200);
+		Assert.True(car == null);
+		Assert.DoesNotContain(car, ai.CarList);
+	}
+
+	// A car stops before a red light on its lane and drives on once the light is green.
+	[Fact]
+	public void CarsStopAtARedLightAndGoOnGreen()
+	{
+		DrivingScene d;
+		AIManager ai = DriveInTraffic(out d);
+		ai.TrafficDensity = 1;
+		NTRoadInfo road = CityRoad();
+		int lane = road.GetOuterLaneFromDirection(false);
+		Scene crossing = new Scene("Crossing");
+		TrafficLight light = crossing.Get<TrafficLight>();
+		light.timeToChangeRGY = new[] { 600f, 600f, 600f };
+		light.transform.position = road.spline.Interp(0.45f, EasingType.Linear, true, true) + road.GetLanePerpendicularOnRoad(lane, 0.45f);
+		crossing.Activate();
+		SplineCarAIController car = ai.SpawnNewCar(road.Index, false, 0.5f, lane, false, false);
+
+		TestGame.Frames(600);
+		Assert.True(car.CurrentSpeed < 0.1f);
+		Assert.InRange(car.T - light.T, 0f, 5f / road.spline.Size);
+
+		light.ForceNextState();
+		TestGame.Frames(1);
+		light.ForceNextState();
+		TestGame.Frames(200);
+		Assert.Equal(TrafficLight.TrafficLightStates.Green, light.CurrentState);
+		Assert.True(car.T < light.T);
+	}
+
 	// The driving HUD's cheat panel for a profile past the tutorial: a release-hidden object holding the cheat widgets,
 	// woken a frame ago.
 	static Scene CheatPanel(out CheatMoney money, out CheatLevel level, out CheatResetNewJobCD coolDown)
