@@ -400,13 +400,15 @@ namespace UnityEngine
 		// Tests set this to see a script's exception as a failure; the engine itself only logs it.
 		public static bool ThrowExceptions { get; set; }
 
-		// Copies a component's inspector-visible fields to its copy, pointing references into the copied hierarchy.
+		// Copies a component's inspector-visible fields to its copy, pointing references into the copied hierarchy; a
+		// built-in component (no script) keeps all its properties, as in the engine.
 		internal static void CopyFields(Object src, Object dst, Dictionary<Object, Object> map)
 		{
-			for (Type t = src.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
+			bool builtIn = !(src is MonoBehaviour);
+			for (Type t = src.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (!f.IsPublic && f.GetCustomAttribute(typeof(SerializeField)) == null) continue;
+					if (!builtIn && !f.IsPublic && f.GetCustomAttribute(typeof(SerializeField)) == null) continue;
 					if (f.IsNotSerialized || f.IsInitOnly || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
 					f.SetValue(dst, Remap(f.GetValue(src), map));
 				}

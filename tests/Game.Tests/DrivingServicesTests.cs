@@ -341,6 +341,62 @@ public class DrivingServicesTests
 		Assert.True(car.T < light.T);
 	}
 
+	// One approach of a crossing without lights: the approach box with its stop line and its exit.
+	static CrossingTrigger Approach(Scene crossing, string name)
+	{
+		GameObject approach = new GameObject(name);
+		approach.transform.SetParent(crossing.Root.transform, false);
+		CrossingTrigger trigger = approach.AddComponent<CrossingTrigger>();
+		foreach (System.Type part in new[] { typeof(CrossingStopLineTrigger), typeof(CrossingExitTrigger) })
+		{
+			GameObject line = new GameObject(part == typeof(CrossingExitTrigger) ? "Exit" : "StopLine");
+			line.transform.SetParent(approach.transform, false);
+			line.AddComponent(part);
+		}
+		return trigger;
+	}
+
+	// At a crossing without lights the car coming from the right goes first; the other waits at its stop line until
+	// that car has left the crossing, then goes.
+	[Fact]
+	public void CarsAtACrossingGiveWayToTheRight()
+	{
+		DrivingScene d;
+		AIManager ai = DriveInTraffic(out d);
+		ai.TrafficDensity = 2;
+		GameObject prefab = Resources.Load<GameObject>("Cars/car");
+		new GameObject("Body", typeof(BoxCollider)).transform.SetParent(prefab.transform, false);
+		GameObject sensor = new GameObject("Sensor", typeof(BoxCollider));
+		sensor.collider.isTrigger = true;
+		sensor.transform.SetParent(prefab.transform, false);
+		SplineCarAIController mine = ai.SpawnNewCar(CityRoad().Index, false, 0.5f, 1, false, false);
+		SplineCarAIController fromRight = ai.SpawnNewCar(CityRoad().Index, false, 0.3f, 1, false, false);
+		Scene crossing = new Scene("Crossing");
+		CrossingTrigger here = Approach(crossing, "here"), right = Approach(crossing, "right");
+		here.rightTrigger = right;
+		right.leftTrigger = here;
+		crossing.Activate();
+		TestGame.Frames(1);
+
+		here.SendMessage("OnTriggerEnter", mine.transform.Find("Body").collider);
+		right.SendMessage("OnTriggerEnter", fromRight.transform.Find("Body").collider);
+		for (int i = 0; i < 100; i++)
+		{
+			here.transform.Find("StopLine").SendMessage("OnTriggerStay", mine.transform.Find("Body").collider);
+			right.transform.Find("StopLine").SendMessage("OnTriggerStay", fromRight.transform.Find("Body").collider);
+			TestGame.Frames(1);
+		}
+		Assert.True(right.isCrossing && !here.isCrossing);
+		Assert.True(mine.CurrentSpeed < 0.1f && fromRight.CurrentSpeed > 10f);
+
+		right.SendMessage("OnTriggerExit", fromRight.transform.Find("Body").collider);
+		here.transform.Find("Exit").SendMessage("OnTriggerEnter", fromRight.transform.Find("Sensor").collider);
+		here.transform.Find("StopLine").SendMessage("OnTriggerStay", mine.transform.Find("Body").collider);
+		TestGame.Frames(200);
+		Assert.True(here.isCrossing);
+		Assert.True(mine.CurrentSpeed > 10f);
+	}
+
 	// The driving HUD's cheat panel for a profile past the tutorial: a release-hidden object holding the cheat widgets,
 	// woken a frame ago.
 	static Scene CheatPanel(out CheatMoney money, out CheatLevel level, out CheatResetNewJobCD coolDown)
