@@ -27,6 +27,7 @@ public static class TestGame
 	{
 		EngineLoop.Reset();
 		DataManager.Destroy();
+		DataManager.SetCurrentProfile(1);
 		AppInitializer.Destroy();
 		CustomTime.Destroy();
 		GameManager.Destroy();
