@@ -8,11 +8,10 @@ using Xunit;
 // Jobs J28-J34: the services around driving (traffic, terrain, pause, sound, language, analytics, cheats).
 public class DrivingServicesTests
 {
-	// The hits the game sent, as "category/action/label" or "screen:name".
+	// The events the game sent, as "category/action/label".
 	static List<string> Hits(AnalyticsIntegration analytics)
 	{
-		return analytics.GAv3.hits.Select(h => h.fields.ContainsKey("screenName") ? "screen:" + h.fields["screenName"]
-			: string.Join("/", new[] { "category", "action", "label" }.Where(h.fields.ContainsKey).Select(k => h.fields[k]))).ToList();
+		return analytics.GAv3.hits.Select(h => h.fields["category"] + "/" + h.fields["action"] + "/" + h.fields["label"]).ToList();
 	}
 
 	// J31: ambient sound plays on the general channel and effects on the SFX channel, each scaled by its volume setting;
@@ -47,7 +46,7 @@ public class DrivingServicesTests
 		Assert.Equal(0.4f, chicken.myAudio.volume, 4);
 		Assert.Equal(3.2f, slider.Progress.transform.position.x, 4);
 
-		foreach (System.Reflection.FieldInfo f in typeof(MenuSettings).GetFields())
+		foreach (FieldInfo f in typeof(MenuSettings).GetFields())
 			if (f.FieldType == typeof(tk2dUIItem)) ((tk2dUIItem)f.GetValue(settingsMenu)).gameObject.AddComponent<tk2dSprite>();
 		settingsMenu.Open();
 		slider.Progress.transform.position = new Vector3(1, 0, 0);
@@ -371,6 +370,7 @@ public class DrivingServicesTests
 		sensor.transform.SetParent(prefab.transform, false);
 		SplineCarAIController mine = ai.SpawnNewCar(CityRoad().Index, false, 0.5f, 1, false, false);
 		SplineCarAIController fromRight = ai.SpawnNewCar(CityRoad().Index, false, 0.3f, 1, false, false);
+		Collider myBody = mine.transform.Find("Body").collider, rightBody = fromRight.transform.Find("Body").collider;
 		Scene crossing = new Scene("Crossing");
 		CrossingTrigger here = Approach(crossing, "here"), right = Approach(crossing, "right");
 		here.rightTrigger = right;
@@ -378,20 +378,20 @@ public class DrivingServicesTests
 		crossing.Activate();
 		TestGame.Frames(1);
 
-		here.SendMessage("OnTriggerEnter", mine.transform.Find("Body").collider);
-		right.SendMessage("OnTriggerEnter", fromRight.transform.Find("Body").collider);
+		here.SendMessage("OnTriggerEnter", myBody);
+		right.SendMessage("OnTriggerEnter", rightBody);
 		for (int i = 0; i < 100; i++)
 		{
-			here.transform.Find("StopLine").SendMessage("OnTriggerStay", mine.transform.Find("Body").collider);
-			right.transform.Find("StopLine").SendMessage("OnTriggerStay", fromRight.transform.Find("Body").collider);
+			here.transform.Find("StopLine").SendMessage("OnTriggerStay", myBody);
+			right.transform.Find("StopLine").SendMessage("OnTriggerStay", rightBody);
 			TestGame.Frames(1);
 		}
 		Assert.True(right.isCrossing && !here.isCrossing);
 		Assert.True(mine.CurrentSpeed < 0.1f && fromRight.CurrentSpeed > 10f);
 
-		right.SendMessage("OnTriggerExit", fromRight.transform.Find("Body").collider);
+		right.SendMessage("OnTriggerExit", rightBody);
 		here.transform.Find("Exit").SendMessage("OnTriggerEnter", fromRight.transform.Find("Sensor").collider);
-		here.transform.Find("StopLine").SendMessage("OnTriggerStay", mine.transform.Find("Body").collider);
+		here.transform.Find("StopLine").SendMessage("OnTriggerStay", myBody);
 		TestGame.Frames(200);
 		Assert.True(here.isCrossing);
 		Assert.True(mine.CurrentSpeed > 10f);
