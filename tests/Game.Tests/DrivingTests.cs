@@ -57,6 +57,19 @@ public class DrivingTests
 		Assert.Equal(0f, car.steering);
 	}
 
+	// J23: with a profile saved while looking in a mirror, the camera button still steps through the camera cycle.
+	[Fact]
+	public void CameraButtonCyclesOnFromAMirrorView()
+	{
+		TestGame.Reset();
+		TestGame.Start();
+		DrivingScene.Profile().lastCamMode = (int)CameraController.CameraType.BACKMIRROR;
+		DrivingScene d = new DrivingScene(0).Run();
+		TestGame.Click(d.Hud.cameraButton);
+		Assert.Equal("2/3", d.Hud.cameraButton.GetComponentInChildren<tk2dTextMesh>().text);
+		Assert.Equal((int)CameraController.CameraType.COCKPIT, DataManager.Instance.playerData.lastCamMode);
+	}
+
 	// J23: a saved profile outside a garage starts where the truck was left.
 	[Fact]
 	public void TruckStartsAtItsSavedPositionOutsideAGarage()
