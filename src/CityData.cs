@@ -196,7 +196,7 @@ public class CityData {
 		// maximum. GenerateJobs starts each batch empty, so its first job always gets this chance.
 		int maxCargoLevel = (CountMatchingJobs() > 0) ? playerLevel : playerLevel + UnityEngine.Random.Range(0, 2);
 
-		List<CargoData> cargo = DataManager.Instance.cargo.FindAll(x => { return x.minLevel >= minCargoLevel && !(x.minLevel > maxCargoLevel); });
+		List<CargoData> cargo = DataManager.Instance.cargo.FindAll(x => { return x.minLevel >= minCargoLevel && !(x.minLevel > maxCargoLevel) && x.AvailableIn(this); });
 
 		CargoData newCargo;
 		do {

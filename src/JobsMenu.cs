@@ -95,7 +95,7 @@ public class JobsMenu : RightSidedMenu
             if(DataManager.Instance.playerData.currentJob != null)
             {
                 var popupText = LanguageManager.Instance.GetTextValue("Jobs.CancelCurrentJob.Text").Replace("{0}", 
-                        SettingData.BuildCurrencyString(selectedJobItem.job.FiendForCancel));
+                        SettingData.BuildCurrencyString(DataManager.Instance.playerData.currentJob.FiendForCancel));
                 menuManager.genericPopup.InitWithLeftRightButtons(
                     LanguageManager.Instance.GetTextValue("Jobs.CancelCurrentJob.Title"), 
                     popupText, 

@@ -7,10 +7,13 @@ public static class MapScene
 	{
 		Scene s = new Scene("StreetmapViewer");
 		MapMenu map = s.Get<MapMenu>();
+		map.UICamera.tag = "MainCamera";
 		map.cityPrefab = Scene.Prefab<MapCity>("Map/City").gameObject;
 		map.driverPrefab = Scene.Prefab<MapDriver>("Map/Driver").gameObject;
 		map.truckPrefab = Scene.Prefab<MapTruck>("Map/Truck").gameObject;
 		s.Get<DriverSelectMenu>().itemPrefab = Scene.Prefab<DriverSelectItem>("Map/DriverSelectItem").gameObject;
+		s.Get<JobsMenu>().listItem = Scene.Prefab<JobListItem>("Map/JobListItem").gameObject;
+		s.Get<TruckTrailerShopMenu_wip>().itemPrefab = Scene.Prefab<TruckTrailerShopListItem_wip>("Map/ShopItem").gameObject;
 		s.Get<MenuManagerMain>();
 		s.Activate();
 		TestGame.Frames(2);

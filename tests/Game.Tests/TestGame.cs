@@ -137,13 +137,17 @@ public class Scene
 				else if (ft == typeof(Transform)) f.SetValue(c, Child(c, f, prefab));
 				else if (typeof(Component).IsAssignableFrom(ft))
 				{
-					if (ft.Assembly == gameAssembly) { if (!prefab) f.SetValue(c, Get(ft)); }
+					if (Part(ft)) f.SetValue(c, Add(Child(c, f, prefab).gameObject, ft, prefab));
+					else if (ft.Assembly == gameAssembly) { if (!prefab) f.SetValue(c, Get(ft)); }
 					else if (!Concrete(ft).IsAbstract) f.SetValue(c, Add(Child(c, f, prefab).gameObject, Concrete(ft), prefab));
 				}
 				else if (ft.IsClass && ft.IsSerializable && ft.GetConstructor(Type.EmptyTypes) != null && ft.Assembly != typeof(object).Assembly)
 					f.SetValue(c, Activator.CreateInstance(ft));
 			}
 	}
+
+	// The game's widgets (buttons, bars, list entries) belong to the object that holds them: each such field gets its own.
+	static bool Part(Type t) { return t == typeof(GUIButton) || t == typeof(ProgressBar) || t == typeof(JobListItem) || t == typeof(JobSummaryItem); }
 
 	// An array of engine or library objects holds ArraySize of them, as the scene's arrays of icons, labels and spawn
 	// points do; other arrays start empty.

@@ -1,0 +1,154 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class CompanyTests
+{
+	// The map screen of a company past the tutorial: headquarters in Frankfurt, Frankfurt and Oakridge visited, the
+	// given money and level.
+	static MenuManagerMain Map(int money = 50000, int level = 1)
+	{
+		TestGame.Reset();
+		TestGame.Start();
+		UnityEngine.Random.seed = 7;
+		PlayerData p = DataManager.Instance.playerData;
+		GarageData.BuildHeadquarter(CityData.Get(0));
+		PlayerData.CreateProfile("Test Haulage");
+		p.money = money;
+		p.level = level;
+		List<bool> done = DataManager.Instance.SMVTutorialPopUpsCompleted;
+		for (int i = 0; i < done.Count; i++) done[i] = true;
+		CityData.Get(0).unlocked = CityData.Get(1).unlocked = true;
+		return MapScene.Build().Get<MenuManagerMain>();
+	}
+
+	static void Click(GUIButton button) { TestGame.Click(button.uiitem); }
+
+	// Opens the jobs menu of a city through its map marker and the city menu.
+	static JobListItem[] OpenJobs(MenuManagerMain m, int city)
+	{
+		TestGame.Click(m.mapViewer.GetMapCity(CityData.Get(city)).stateUnlocked);
+		TestGame.Click(m.cityMenu.jobsButton);
+		return m.jobsMenu.jobListing.GetComponentsInChildren<JobListItem>();
+	}
+
+	static int Money { get { return DataManager.Instance.playerData.money; } }
+
+	// J7: Frankfurt's jobs menu lists four jobs from Frankfurt; taking one makes it the accepted current job and
+	// starts driving.
+	[Fact]
+	public void TakingAJobMakesItTheCurrentJobAndStartsDriving()
+	{
+		MenuManagerMain m = Map();
+		JobListItem[] items = OpenJobs(m, 0);
+
+		Assert.Equal("Jobs in Frankfurt", m.jobsMenu.headlineLabel.text);
+		Assert.Equal(4, items.Length);
+		Assert.All(items, i => Assert.StartsWith("Frankfurt - ", i.routeLabel.text));
+		JobListItem item = items.First(i => i.levelLabel.text == "1");
+		TestGame.Click(item.button);
+		Click(m.jobsMenu.driveMyselfButton);
+		TestGame.Frames(1);
+
+		JobData job = DataManager.Instance.playerData.currentJob;
+		Assert.Same(item.job, job);
+		Assert.Equal(JobData.JobState.ACCEPTED, job.jobState);
+		Assert.Equal("DrivingMode", Application.loadedLevelName);
+	}
+
+	// J7: with a job under way, taking another asks first and names the current job's fine; Yes charges that fine once,
+	// cancels the old job and makes the new one current.
+	[Fact]
+	public void ReplacingTheCurrentJobChargesItsCancelFineOnce()
+	{
+		MenuManagerMain m = Map(10000);
+		JobData old = new JobData(CityData.Get(1), CityData.Get(0), CargoData.Get(0), 10f, 0f, 1, JobData.JobState.NONE);
+		old.AcceptJob();
+		DataManager.Instance.playerData.currentJob = old; // 84 km at 10 a km: fine 168
+		JobListItem item = OpenJobs(m, 0).First(i => i.levelLabel.text == "1");
+		TestGame.Click(item.button);
+		Click(m.jobsMenu.driveMyselfButton);
+
+		Assert.Equal("Cancel your current job? The fine is 168 $.", m.genericPopup.messageText.text);
+		TestGame.Click(m.genericPopup.buttonLeft);
+
+		Assert.Equal(10000 - 168, Money);
+		Assert.Equal(JobData.JobState.CANCELED, old.jobState);
+		Assert.Same(item.job, DataManager.Instance.playerData.currentJob);
+	}
+
+	// J7: new jobs come at once, then not again until the cool-down has passed; the time the menu stays closed counts,
+	// read from UnbiasedTime.
+	[Fact]
+	public void NewJobsOnlyAfterTheCoolDown()
+	{
+		MenuManagerMain m = Map();
+		List<JobData> first = new List<JobData>(CityData.Get(0).availableJobs);
+		OpenJobs(m, 0);
+		Assert.Equal("New jobs", m.jobsMenu.generateNewJobsLabel.text);
+
+		Click(m.jobsMenu.generateNewJobsButton);
+		List<JobData> second = new List<JobData>(CityData.Get(0).availableJobs);
+		Assert.Empty(first.Intersect(second));
+		Assert.StartsWith("Wait ", m.jobsMenu.generateNewJobsLabel.text);
+		Click(m.jobsMenu.generateNewJobsButton);
+		Assert.Equal(second, CityData.Get(0).availableJobs);
+
+		TestGame.Click(m.jobsMenu.closeButton);
+		DataManager.Instance.playerData.lastNewJobCoolDown -= 9; // closed nine seconds ago
+		TestGame.Click(m.cityMenu.jobsButton);
+		Click(m.jobsMenu.generateNewJobsButton);
+		Assert.Empty(second.Intersect(CityData.Get(0).availableJobs));
+	}
+
+	// The rules of a city's jobs: destinations within the level's range, cargo the city has, a level-1 container job in
+	// every batch, and once more trailers are owned, a job for the dearest of them and one at the player's level.
+	[Fact]
+	public void JobsFollowTheCitysCargoThePlayersLevelAndTrailers()
+	{
+		Map();
+		CityData lakeview = CityData.Get(5);
+		for (int n = 0; n < 5; n++)
+		{
+			lakeview.GenerateJobs();
+			List<JobData> jobs = lakeview.availableJobs;
+			Assert.All(jobs, j => Assert.Equal("Stonebridge", j.destinationCity.name));
+			Assert.All(jobs, j => Assert.NotEqual("Furniture", j.cargo.name));
+			Assert.All(jobs, j => Assert.InRange(j.experienceLevel, 1, 2));
+			Assert.Contains(jobs, j => j.experienceLevel == 1 && j.cargo.trailer_type == "container");
+		}
+
+		DataManager.Instance.playerData.level = 3;
+		DataManager.Instance.trailers[2].bought = true; // tank
+		for (int n = 0; n < 5; n++)
+		{
+			lakeview.GenerateJobs();
+			List<JobData> jobs = lakeview.availableJobs;
+			Assert.Contains(jobs, j => j.cargo.trailer_type == "liquid");
+			Assert.Contains(jobs, j => j.experienceLevel == 3);
+			Assert.All(jobs, j => Assert.InRange(j.experienceLevel, 1, 4));
+		}
+	}
+
+	// A job above the player's level is refused with a popup; so is one whose trailer the player lacks, and that popup
+	// leads to the shop.
+	[Fact]
+	public void AJobAboveThePlayersLevelOrWithoutItsTrailerIsRefused()
+	{
+		MenuManagerMain m = Map();
+		CityData.Get(0).availableJobs[0] = new JobData(CityData.Get(0), CityData.Get(1), CargoData.Get(2), 10f, 0f, 2, JobData.JobState.NONE);
+		TestGame.Click(OpenJobs(m, 0)[0].button);
+
+		Click(m.jobsMenu.driveMyselfButton);
+		Assert.Equal("Level 2", m.genericPopup.headlineLabel.text);
+		TestGame.Click(m.genericPopup.buttonCenter);
+
+		DataManager.Instance.playerData.level = 2;
+		Click(m.jobsMenu.driveMyselfButton);
+		Assert.Equal("You need a cooling trailer for this job.", m.genericPopup.messageText.text);
+		TestGame.Click(m.genericPopup.buttonCenter);
+		Assert.Equal(MenuManager.MenuState.MENU_TRUCKSHOP, m.state);
+		Assert.Null(DataManager.Instance.playerData.currentJob);
+	}
+}
