@@ -35,6 +35,13 @@ public class CompanyTests
 
 	static int Money { get { return DataManager.Instance.playerData.money; } }
 
+	// The number of entries of a list in the current save file.
+	static int Saved(string key)
+	{
+		var save = (MiniJSON.JSONDict<string, object>)MiniJSON.Json.Deserialize(System.IO.File.ReadAllText(System.IO.Path.Combine(TestGame.DataPath, "savegame_1.save")));
+		return save.GetList(key).Count;
+	}
+
 	// J7: Frankfurt's jobs menu lists four jobs from Frankfurt; taking one makes it the accepted current job and
 	// starts driving.
 	[Fact]
@@ -150,5 +157,60 @@ public class CompanyTests
 		TestGame.Click(m.genericPopup.buttonCenter);
 		Assert.Equal(MenuManager.MenuState.MENU_TRUCKSHOP, m.state);
 		Assert.Null(DataManager.Instance.playerData.currentJob);
+	}
+
+	// J9: a garage in Oakridge costs the build price (10000 for the second garage) and is saved; a second slot costs
+	// 5000 and raises its level; selling pays half its worth (build price and slot) and removes it.
+	[Fact]
+	public void BuildAGarageBuyASlotAndSellIt()
+	{
+		MenuManagerMain m = Map(30000, 3);
+		TestGame.Click(m.mapViewer.GetMapCity(CityData.Get(1)).stateUnlocked);
+		TestGame.Click(m.cityMenu.buildGarageButton);
+		Assert.Equal("Build a garage in Oakridge?", m.popupBuildGarage.buildText.text);
+		TestGame.Click(m.popupBuildGarage.buildButton);
+
+		GarageData garage = GarageData.GetByCityData(CityData.Get(1));
+		Assert.Equal(20000, Money);
+		Assert.Equal(2, Saved("garages"));
+		Assert.Equal(MenuManager.MenuState.MENU_CITY_GARAGE, m.state);
+		Assert.Equal("Oakridge", m.garageMenu.cityname.text);
+
+		Click(m.garageMenu.garageSlots[1].buySlotButton);
+		Assert.Equal(2, garage.level);
+		Assert.Equal(15000, Money);
+
+		Click(m.garageMenu.sellButton.GetComponent<GUIButton>());
+		Assert.Equal("Sell the garage in Oakridge for 7,500 $?", m.genericPopup.messageText.text);
+		TestGame.Click(m.genericPopup.buttonLeft);
+		Assert.Equal(22500, Money);
+		Assert.Null(GarageData.GetByCityData(CityData.Get(1)));
+		Assert.Equal(1, Saved("garages"));
+	}
+
+	// A second garage needs level 3 and the build price, else a popup says so (the money popup offers the bank); a slot
+	// the player cannot pay is refused the same way; the headquarters cannot be sold.
+	[Fact]
+	public void GaragesNeedTheLevelAndTheMoney()
+	{
+		MenuManagerMain m = Map(4000, 2);
+		TestGame.Click(m.mapViewer.GetMapCity(CityData.Get(1)).stateUnlocked);
+		TestGame.Click(m.cityMenu.buildGarageButton);
+		Assert.Equal("Level 3 needed", m.genericPopup.headlineLabel.text);
+		Assert.Equal("You have 1 garages. Reach level 3 to build more.", m.genericPopup.messageText.text);
+		TestGame.Click(m.genericPopup.buttonCenter);
+
+		DataManager.Instance.playerData.level = 3;
+		TestGame.Click(m.cityMenu.buildGarageButton);
+		Assert.Equal(("Not enough money", "Bank"), (m.genericPopup.headlineLabel.text, m.genericPopup.buttonLeftLabel.text));
+		TestGame.Click(m.genericPopup.buttonRight);
+		Assert.Single(DataManager.Instance.garages);
+
+		TestGame.Click(m.mapViewer.GetMapCity(CityData.Get(0)).stateUnlocked);
+		TestGame.Click(m.cityMenu.garageButton);
+		Assert.False(m.garageMenu.sellButton.GetComponent<GUIButton>().enabled);
+		Click(m.garageMenu.garageSlots[1].buySlotButton);
+		Assert.Equal("Not enough money", m.genericPopup.headlineLabel.text);
+		Assert.Equal((1, 4000), (GarageData.GetHeadquarter().level, Money));
 	}
 }

@@ -14,6 +14,15 @@ public static class MapScene
 		s.Get<DriverSelectMenu>().itemPrefab = Scene.Prefab<DriverSelectItem>("Map/DriverSelectItem").gameObject;
 		s.Get<JobsMenu>().listItem = Scene.Prefab<JobListItem>("Map/JobListItem").gameObject;
 		s.Get<TruckTrailerShopMenu_wip>().itemPrefab = Scene.Prefab<TruckTrailerShopListItem_wip>("Map/ShopItem").gameObject;
+		GarageMenu garage = s.Get<GarageMenu>();
+		garage.garageSlots = new GarageDriverSlot[3]; // one slot per garage level
+		for (int i = 0; i < 3; i++)
+		{
+			GameObject slot = new GameObject("Slot" + i);
+			slot.transform.SetParent(garage.transform, false);
+			GarageDriverSlot g = garage.garageSlots[i] = s.Add<GarageDriverSlot>(slot);
+			foreach (Component button in new Component[] { g.buySlotButton, g.hireDriverButton, g.showDriverButton }) s.Add<ButtonPulsar>(button.gameObject);
+		}
 		s.Get<MenuManagerMain>();
 		s.Activate();
 		TestGame.Frames(2);
