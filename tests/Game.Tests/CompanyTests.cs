@@ -7,7 +7,7 @@ public class CompanyTests
 {
 	// The map screen of a company past the tutorial: headquarters in Frankfurt, Frankfurt and Oakridge visited, the
 	// given money and level.
-	static MenuManagerMain Map(int money = 50000, int level = 1)
+	static MenuManagerMain Map(int money = 50000, int level = 1, System.Action more = null)
 	{
 		TestGame.Reset();
 		TestGame.Start();
@@ -20,6 +20,7 @@ public class CompanyTests
 		List<bool> done = DataManager.Instance.SMVTutorialPopUpsCompleted;
 		for (int i = 0; i < done.Count; i++) done[i] = true;
 		CityData.Get(0).unlocked = CityData.Get(1).unlocked = true;
+		if (more != null) more();
 		return MapScene.Build().Get<MenuManagerMain>();
 	}
 
@@ -31,6 +32,13 @@ public class CompanyTests
 		TestGame.Click(m.mapViewer.GetMapCity(CityData.Get(city)).stateUnlocked);
 		TestGame.Click(m.cityMenu.jobsButton);
 		return m.jobsMenu.jobListing.GetComponentsInChildren<JobListItem>();
+	}
+
+	// Opens the garage menu of a city through its map marker and the city menu.
+	static void OpenGarage(MenuManagerMain m, int city)
+	{
+		TestGame.Click(m.mapViewer.GetMapCity(CityData.Get(city)).stateUnlocked);
+		TestGame.Click(m.cityMenu.garageButton);
 	}
 
 	static int Money { get { return DataManager.Instance.playerData.money; } }
@@ -212,5 +220,49 @@ public class CompanyTests
 		Click(m.garageMenu.garageSlots[1].buySlotButton);
 		Assert.Equal("Not enough money", m.genericPopup.headlineLabel.text);
 		Assert.Equal((1, 4000), (GarageData.GetHeadquarter().level, Money));
+	}
+
+	// J10: the hire button of a free garage slot lists the drivers not yet hired; confirming one pays his hire cost (the
+	// table's last price for a driver above its levels) and puts him into that garage and onto the map.
+	[Fact]
+	public void HireADriverIntoAGarage()
+	{
+		MenuManagerMain m = Map(150000, 3, () => {
+			DataManager.Instance.drivers[0].HireDriver(GarageData.GetHeadquarter());
+			GarageData.BuildGarage(CityData.Get(1));
+		});
+		OpenGarage(m, 1);
+		TestGame.Click(m.garageMenu.garageSlots[0].hireDriverButton);
+		List<DriverSelectItem> items = m.driverSelectMenu.myItems;
+		Assert.Equal(new[] { "Anna", "Mike", "Sara", "Jack", "Lucy", "Bill", "Kate", "Ned" }, items.Select(i => i.name.text));
+
+		DriverSelectItem ned = items.Last();
+		Assert.Equal("Hire for 100,000 $", ned.hireCost.text);
+		TestGame.Click(ned.selectButton);
+		Click(m.driverSelectMenu.confirm);
+		Assert.Equal("Hire Ned?", m.genericPopup.messageText.text);
+		TestGame.Click(m.genericPopup.buttonLeft);
+
+		DriverData driver = DataManager.Instance.drivers[8];
+		Assert.Equal(50000, Money);
+		Assert.True(driver.hired);
+		Assert.Same(CityData.Get(1), driver.Garage.city);
+		Assert.NotNull(m.mapViewer.GetMapDriver(driver));
+		Assert.Equal(MenuManager.MenuState.MENU_CITY_GARAGE, m.state);
+	}
+
+	// A driver dearer than the player's money is refused with the money popup.
+	[Fact]
+	public void HiringWithTooLittleMoneyShowsThePopup()
+	{
+		MenuManagerMain m = Map(9999, 3, () => GarageData.BuildGarage(CityData.Get(1)));
+		OpenGarage(m, 1);
+		TestGame.Click(m.garageMenu.garageSlots[0].hireDriverButton);
+		TestGame.Click(m.driverSelectMenu.myItems[2].selectButton); // Mike, 10000
+		Click(m.driverSelectMenu.confirm);
+
+		Assert.Equal("Not enough money", m.genericPopup.headlineLabel.text);
+		Assert.False(DataManager.Instance.drivers[2].hired);
+		Assert.Equal(9999, Money);
 	}
 }
