@@ -25,7 +25,7 @@ namespace UnityEngine
 			}
 		}
 		public bool isActiveAndEnabled { get { return live; } }
-		internal bool IsLive { get { return live && !destroyed; } }
+		internal bool IsLive { get { return live && !destroyed && gameObject.activeInHierarchy; } }
 
 		// Awake once when the object first is active in the scene, then OnEnable while enabled; Start comes before the
 		// first Update.

@@ -12,6 +12,7 @@ public class CompanyTests
 		TestGame.Reset();
 		TestGame.Start();
 		UnityEngine.Random.seed = 7;
+		DataManager.SetCurrentProfile(1);
 		PlayerData p = DataManager.Instance.playerData;
 		GarageData.BuildHeadquarter(CityData.Get(0));
 		PlayerData.CreateProfile("Test Haulage");
@@ -39,6 +40,25 @@ public class CompanyTests
 	{
 		TestGame.Click(m.mapViewer.GetMapCity(CityData.Get(city)).stateUnlocked);
 		TestGame.Click(m.cityMenu.garageButton);
+	}
+
+	// Opens the truck and trailer shop through the map's menu button and the main menu.
+	static List<TruckTrailerShopListItem_wip> OpenShop(MenuManagerMain m)
+	{
+		TestGame.Click(m.actionBar.menuButton);
+		TestGame.Click(m.mainMenu.truckShopButton);
+		return m.truckTrailerShopMenu.getItemList;
+	}
+
+	// Taps a shop entry: the finger lands on the scrolling list and lifts without moving it, then the entry takes the
+	// click.
+	static void Tap(TruckTrailerShopListItem_wip item)
+	{
+		tk2dUIItem list = item.transform.parent.GetComponent<tk2dUIDragScrollItem>().uiItem;
+		list.SimulateDown();
+		TestGame.Frames(1);
+		list.SimulateUp();
+		TestGame.Click(item.button);
 	}
 
 	static int Money { get { return DataManager.Instance.playerData.money; } }
@@ -264,5 +284,62 @@ public class CompanyTests
 		Assert.Equal("Not enough money", m.genericPopup.headlineLabel.text);
 		Assert.False(DataManager.Instance.drivers[2].hired);
 		Assert.Equal(9999, Money);
+	}
+
+	// J12: the shop lists every truck and trailer, owned ones marked, out-of-reach ones locked; buying the F10 takes its
+	// price and marks it owned (and the cooling trailer, which needs one bought truck, comes within reach); Enter makes
+	// it the selected truck.
+	[Fact]
+	public void BuyATruckAndSelectIt()
+	{
+		MenuManagerMain m = Map(20000, 2);
+		List<TruckTrailerShopListItem_wip> items = OpenShop(m);
+		System.Func<string> marks = () => string.Concat(items.Select(i => i.spriteOwned.gameObject.activeSelf ? "o" : i.spriteLocked.gameObject.activeSelf ? "x" : "-"));
+		Assert.Equal(new[] { "F8", "F10", "R12", "X16", "container trailer", "cooling trailer", "tank trailer", "log trailer" }, items.Select(i => i.itemType == TruckTrailerShopListItem_wip.ItemType.TRUCK ? i.truckType.text : i.truckBrand.text));
+		Assert.Equal("o-xxoxxx", marks());
+
+		Tap(items[1]);
+		Assert.Equal(MenuManager.MenuState.MENU_TRUCKSHOP_DETAIL, m.state);
+		TestGame.Click(m.truckTrailerDetailMenu.buyButton);
+		Assert.Equal("Buy the F10 for 12,000 $?", m.genericPopup.messageText.text);
+		TestGame.Click(m.genericPopup.buttonLeft);
+		Assert.Equal(8000, Money);
+		Assert.True(DataManager.Instance.trucks[1].bought);
+		Assert.Equal(2, Saved("trucks"));
+		Assert.Equal("New truck", m.genericPopup.headlineLabel.text);
+		TestGame.Click(m.genericPopup.buttonCenter);
+
+		TestGame.Click(m.truckTrailerDetailMenu.enterButton);
+		Assert.Same(DataManager.Instance.trucks[1], DataManager.Instance.playerData.selectedTruck);
+		Assert.True(m.truckTrailerDetailMenu.enterButtonDisabled.gameObject.activeSelf);
+		TestGame.Click(m.rateUsPopup.LaterButton); // a bought truck in use: time to ask for a rating
+		TestGame.Click(m.actionBar.backButton);
+		Assert.Equal("ooxxo-xx", marks());
+		Assert.Equal("driven_truck_icon", items[1].spriteOwned.CurrentSprite.name);
+	}
+
+	// What the player cannot buy shows its requirement: the money, the level, or the trucks a trailer needs.
+	[Fact]
+	public void TheShopNamesWhatIsMissing()
+	{
+		MenuManagerMain m = Map(10000, 2);
+		Tap(OpenShop(m)[1]);
+		TruckTrailerDetailMenu detail = m.truckTrailerDetailMenu;
+		System.Func<string> requirement = () =>
+		{
+			Assert.False(detail.buyButton.gameObject.activeSelf);
+			TestGame.Click(detail.buyButtonDisabled);
+			string text = m.genericPopup.headlineLabel.text + ": " + m.genericPopup.messageText.text;
+			TestGame.Click(m.genericPopup.buttonCenter.gameObject.activeSelf ? m.genericPopup.buttonCenter : m.genericPopup.buttonRight);
+			return text;
+		};
+
+		Assert.Equal("Not enough money: You do not have enough money.", requirement());
+		TestGame.Click(detail.rightButton);
+		Assert.Equal("Level too low: You need level 4 for the R12.", requirement());
+		for (int i = 0; i < 3; i++) TestGame.Click(detail.rightButton);
+		Assert.Equal("Cooling trailer", detail.vehicleBrand.text);
+		Assert.Equal("More trucks needed: Buy 1 more trucks to get the Cooling trailer.", requirement());
+		Assert.Equal(10000, Money);
 	}
 }

@@ -13,7 +13,13 @@ public static class MapScene
 		map.truckPrefab = Scene.Prefab<MapTruck>("Map/Truck").gameObject;
 		s.Get<DriverSelectMenu>().itemPrefab = Scene.Prefab<DriverSelectItem>("Map/DriverSelectItem").gameObject;
 		s.Get<JobsMenu>().listItem = Scene.Prefab<JobListItem>("Map/JobListItem").gameObject;
-		s.Get<TruckTrailerShopMenu_wip>().itemPrefab = Scene.Prefab<TruckTrailerShopListItem_wip>("Map/ShopItem").gameObject;
+		TruckTrailerShopMenu_wip shop = s.Get<TruckTrailerShopMenu_wip>();
+		shop.itemPrefab = Scene.Prefab<TruckTrailerShopListItem_wip>("Map/ShopItem").gameObject;
+		s.Add<tk2dUIDragScrollItem>(shop.itemContainer.gameObject); // the list scrolls
+		TruckTrailerDetailMenu detail = s.Get<TruckTrailerDetailMenu>();
+		GameObject truckInfo = new GameObject("TruckInfo"); // the truck figures, hidden for a trailer
+		truckInfo.transform.SetParent(detail.transform, false);
+		detail.truckPower.transform.SetParent(truckInfo.transform, false);
 		GarageMenu garage = s.Get<GarageMenu>();
 		garage.garageSlots = new GarageDriverSlot[3]; // one slot per garage level
 		for (int i = 0; i < 3; i++)
