@@ -61,6 +61,18 @@ public class CompanyTests
 		TestGame.Click(item.button);
 	}
 
+	// A job of 84 km (Frankfurt - Oakridge) paying 10 a km: cancelling it costs 168.
+	static JobData Job() { return new JobData(CityData.Get(0), CityData.Get(1), CargoData.Get(0), 10f, 0f, 1, JobData.JobState.NONE); }
+
+	// Hires a driver into the headquarters, with a job if given.
+	static DriverData Hire(int driver, JobData job = null)
+	{
+		DriverData d = DataManager.Instance.drivers[driver];
+		d.HireDriver(GarageData.GetHeadquarter());
+		if (job != null) d.AssignJob(job);
+		return d;
+	}
+
 	static int Money { get { return DataManager.Instance.playerData.money; } }
 
 	// The number of entries of a list in the current save file.
@@ -341,5 +353,60 @@ public class CompanyTests
 		Assert.Equal("Cooling trailer", detail.vehicleBrand.text);
 		Assert.Equal("More trucks needed: Buy 1 more trucks to get the Cooling trailer.", requirement());
 		Assert.Equal(10000, Money);
+	}
+
+	// J11: a driver's marker opens his menu; cancelling his job charges its fine and leaves him waiting; the arrows show
+	// the next driver; dismissing one takes him off the map and out of the company.
+	[Fact]
+	public void DriverMenuCancelsAJobCyclesAndDismisses()
+	{
+		DriverData tom = null, anna = null;
+		MenuManagerMain m = Map(10000, 3, () => { tom = Hire(0, Job()); anna = Hire(1); });
+		DriverMenu menu = m.driversMenu;
+		TestGame.Click(m.mapViewer.GetMapDriver(tom).driverButton);
+		Assert.Equal(("Tom", "On the road", "Cancel job", "168 $"), (menu.driverName.text, menu.statusName.text, menu.actionLabel.text, menu.actionPriceLabel.text));
+
+		Click(menu.actionButton);
+		Assert.Equal("Cancel the job Frankfurt - Oakridge? The fine is 168 $.", m.genericPopup.messageText.text);
+		TestGame.Click(m.genericPopup.buttonLeft);
+		Assert.Equal((10000 - 168, DriverData.DriverStatus.IDLE), (Money, tom.currentStatus));
+		Assert.Null(tom.currentJob);
+		Assert.Equal("Waiting", menu.statusName.text);
+
+		TestGame.Click(menu.rightButton);
+		Assert.Equal("Anna", menu.driverName.text);
+		Assert.Equal("Dismiss", menu.actionRightLabel.text);
+		Click(menu.actionRightButton);
+		Assert.Equal("Do you really want to dismiss Anna?", m.genericPopup.messageText.text);
+		TestGame.Click(m.genericPopup.buttonLeft);
+		Assert.False(anna.hired);
+		Assert.Null(m.mapViewer.GetMapDriver(anna));
+		Assert.Equal(MenuManager.MenuState.MENU_GAME, m.state);
+		Assert.Equal(new[] { tom }, DriverData.GetHiredDrivers());
+	}
+
+	// J11: after an accident the driver can be repaired (1000 a job level) and drives on, or be sent back to his garage
+	// (500), which ends his job.
+	[Fact]
+	public void ADriverAfterAnAccidentIsRepairedOrSentToTheGarage()
+	{
+		DriverData tom = null;
+		MenuManagerMain m = Map(10000, 3, () => tom = Hire(0, Job()));
+		tom.SetDriverStatus(DriverData.DriverStatus.ACCIDENT);
+		DriverMenu menu = m.driversMenu;
+		TestGame.Click(m.mapViewer.GetMapDriver(tom).driverButton);
+		Assert.Equal(("Accident", "Repair", "1,000 $", "Send to garage", "500 $"), (menu.statusName.text, menu.actionLeftLabel.text, menu.actionLeftPriceLabel.text, menu.actionRightLabel.text, menu.actionRightPriceLabel.text));
+
+		Click(menu.actionLeftButton);
+		Assert.Equal((9000, DriverData.DriverStatus.BUSY), (Money, tom.currentStatus));
+		Assert.Equal("On the road", menu.statusName.text);
+
+		tom.SetDriverStatus(DriverData.DriverStatus.ACCIDENT);
+		Click(menu.actionRightButton);
+		Assert.Equal("Send Tom back to the garage in Frankfurt?", m.genericPopup.messageText.text);
+		TestGame.Click(m.genericPopup.buttonLeft);
+		Assert.Equal((8500, DriverData.DriverStatus.IDLE), (Money, tom.currentStatus));
+		Assert.Null(tom.currentJob);
+		Assert.Equal("Waiting", menu.statusName.text);
 	}
 }
