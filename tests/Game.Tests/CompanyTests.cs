@@ -73,6 +73,22 @@ public class CompanyTests
 		return d;
 	}
 
+	// Saves, closes the game for the given seconds (the save's time moved back by that much) and starts it again with
+	// that save on the map screen; the first driver's next accident, if any, is due after the given road distance.
+	static MenuManagerMain Reopen(int seconds, float accidentAt = 0)
+	{
+		DataManager.Instance.SaveCurrentGame();
+		string file = System.IO.Path.Combine(TestGame.DataPath, "savegame_1.save");
+		var save = (MiniJSON.JSONDict<string, object>)MiniJSON.Json.Deserialize(System.IO.File.ReadAllText(file));
+		save["timespamp"] = save.GetInt("timespamp") - seconds;
+		((MiniJSON.JSONDict<string, object>)save.GetList("drivers")[0])["accidentDist"] = accidentAt;
+		System.IO.File.WriteAllText(file, MiniJSON.Json.Serialize(save));
+		TestGame.Reset(false);
+		TestGame.Start();
+		Assert.True(DataManager.Instance.TryLoadGame(1));
+		return MapScene.Build().Get<MenuManagerMain>();
+	}
+
 	static int Money { get { return DataManager.Instance.playerData.money; } }
 
 	// The number of entries of a list in the current save file.
@@ -408,5 +424,54 @@ public class CompanyTests
 		Assert.Equal((8500, DriverData.DriverStatus.IDLE), (Money, tom.currentStatus));
 		Assert.Null(tom.currentJob);
 		Assert.Equal("Waiting", menu.statusName.text);
+	}
+
+	// J8: an idle driver's menu leads to the jobs of his city; the job given to him is driven on the map in real time;
+	// while the game is closed he drives on, and once there his menu books his pay and experience.
+	[Fact]
+	public void ADriverDrivesHisJobAndBringsThePay()
+	{
+		DriverData tom = null;
+		MenuManagerMain m = Map(10000, 3, () => tom = Hire(0));
+		CityData.Get(0).availableJobs[0] = Job();
+		TestGame.Click(m.mapViewer.GetMapDriver(tom).driverButton);
+		Click(m.driversMenu.actionLeftButton); // assign job
+		Assert.Equal("Give to Tom", m.jobsMenu.assignToDriverLabel.text);
+		TestGame.Click(m.jobsMenu.jobListing.GetComponentsInChildren<JobListItem>()[0].button);
+		Click(m.jobsMenu.assignToDriverButton);
+		Assert.Equal((DriverData.DriverStatus.BUSY, "Carrying Parcels from Frankfurt to Oakridge. About 11 h left."), (tom.currentStatus, m.driversMenu.statusDescription.text));
+
+		MapDriver marker = m.mapViewer.GetMapDriver(tom);
+		Vector2 start = marker.position;
+		for (float end = Time.realtimeSinceStartup + 0.5f; Time.realtimeSinceStartup < end; ) TestGame.Frames(1);
+		Assert.NotEqual(start, marker.position);
+		Assert.Equal(tom.position * MapMenu.MAPSCALE, marker.position);
+		Assert.Equal(0.75f, (tom.position.y - 2100f) / (tom.position.x - 1800f), 2); // on the road to the crossing
+
+		m = Reopen(5000);
+		tom = DataManager.Instance.drivers[0];
+		Assert.Equal(DriverData.DriverStatus.COLLECT_CASH, tom.currentStatus);
+		TestGame.Click(m.mapViewer.GetMapDriver(tom).driverButton);
+		Assert.Equal(("Collect money", "289 $"), (m.driversMenu.actionLabel.text, m.driversMenu.actionPriceLabel.text));
+		Click(m.driversMenu.actionButton);
+		Assert.Equal((10000 + 289, 36, DriverData.DriverStatus.IDLE), (Money, tom.experience, tom.currentStatus));
+		Assert.Null(tom.currentJob);
+	}
+
+	// While the game is closed a driver covers 1.46 road units a second along his route (Frankfurt, a bend at
+	// (2400, 2550), the crossing at (3000, 3000)); an accident due on the way stops him there.
+	[Fact]
+	public void DrivingWhileTheGameIsClosedFollowsTheRoute()
+	{
+		Map(10000, 3, () => Hire(0, Job()));
+		Reopen(600); // 875 units: 125 past the bend
+		DriverData tom = DataManager.Instance.drivers[0];
+		Assert.Equal(DriverData.DriverStatus.BUSY, tom.currentStatus);
+		Assert.InRange(Vector2.Distance(new Vector2(2500, 2625), tom.position), 0f, 3f);
+
+		Reopen(600, 1000);
+		tom = DataManager.Instance.drivers[0];
+		Assert.Equal(DriverData.DriverStatus.ACCIDENT, tom.currentStatus);
+		Assert.InRange(Vector2.Distance(new Vector2(2600, 2700), tom.position), 0f, 0.01f);
 	}
 }
