@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using MiniJSON;
 using UnityEngine;
 using Xunit;
 
@@ -78,11 +80,10 @@ public class CompanyTests
 	static MenuManagerMain Reopen(int seconds, float accidentAt = 0)
 	{
 		DataManager.Instance.SaveCurrentGame();
-		string file = System.IO.Path.Combine(TestGame.DataPath, "savegame_1.save");
-		var save = (MiniJSON.JSONDict<string, object>)MiniJSON.Json.Deserialize(System.IO.File.ReadAllText(file));
+		JSONDict<string, object> save = Save();
 		save["timespamp"] = save.GetInt("timespamp") - seconds;
-		((MiniJSON.JSONDict<string, object>)save.GetList("drivers")[0])["accidentDist"] = accidentAt;
-		System.IO.File.WriteAllText(file, MiniJSON.Json.Serialize(save));
+		((JSONDict<string, object>)save.GetList("drivers")[0])["accidentDist"] = accidentAt;
+		File.WriteAllText(SaveFile, Json.Serialize(save));
 		TestGame.Reset(false);
 		TestGame.Start();
 		Assert.True(DataManager.Instance.TryLoadGame(1));
@@ -91,12 +92,12 @@ public class CompanyTests
 
 	static int Money { get { return DataManager.Instance.playerData.money; } }
 
-	// The number of entries of a list in the current save file.
-	static int Saved(string key)
-	{
-		var save = (MiniJSON.JSONDict<string, object>)MiniJSON.Json.Deserialize(System.IO.File.ReadAllText(System.IO.Path.Combine(TestGame.DataPath, "savegame_1.save")));
-		return save.GetList(key).Count;
-	}
+	static string SaveFile { get { return Path.Combine(TestGame.DataPath, "savegame_1.save"); } }
+
+	static JSONDict<string, object> Save() { return (JSONDict<string, object>)Json.Deserialize(File.ReadAllText(SaveFile)); }
+
+	// The number of entries of a list in the save file.
+	static int Saved(string key) { return Save().GetList(key).Count; }
 
 	// J7: Frankfurt's jobs menu lists four jobs from Frankfurt; taking one makes it the accepted current job and
 	// starts driving.
@@ -126,9 +127,9 @@ public class CompanyTests
 	public void ReplacingTheCurrentJobChargesItsCancelFineOnce()
 	{
 		MenuManagerMain m = Map(10000);
-		JobData old = new JobData(CityData.Get(1), CityData.Get(0), CargoData.Get(0), 10f, 0f, 1, JobData.JobState.NONE);
+		JobData old = Job();
 		old.AcceptJob();
-		DataManager.Instance.playerData.currentJob = old; // 84 km at 10 a km: fine 168
+		DataManager.Instance.playerData.currentJob = old;
 		JobListItem item = OpenJobs(m, 0).First(i => i.levelLabel.text == "1");
 		TestGame.Click(item.button);
 		Click(m.jobsMenu.driveMyselfButton);
