@@ -194,6 +194,8 @@ namespace UnityEngine
 		static float fixedAccumulator;
 
 		public static bool QuitRequested { get; internal set; }
+		// The scenes are not in the repository: a host may build the objects a level holds when it loads (until Reset).
+		public static Action<string> LevelContents;
 		public static float FrameStep = 0.02f;
 
 		internal static void Register(GameObject go) { objects.Add(go); }
@@ -304,6 +306,7 @@ namespace UnityEngine
 				Time.levelLoadTime = Time.time;
 			}
 			Debug.Log("Level loaded: " + level + (pendingAdditive ? " (additive)" : ""));
+			if (LevelContents != null) LevelContents(level);
 			op.done = true;
 			foreach (GameObject go in objects.ToArray())
 				if (go.activeInHierarchy) go.SendMessage("OnLevelWasLoaded", 0, SendMessageOptions.DontRequireReceiver);
@@ -336,6 +339,7 @@ namespace UnityEngine
 			destroyQueue.Clear();
 			invokers.Clear();
 			pendingLevels.Clear();
+			LevelContents = null;
 			QuitRequested = false;
 			fixedAccumulator = 0;
 			Time.Reset();
@@ -393,13 +397,15 @@ namespace UnityEngine
 		// Tests set this to see a script's exception as a failure; the engine itself only logs it.
 		public static bool ThrowExceptions { get; set; }
 
-		// Copies a component's inspector-visible fields to its copy, pointing references into the copied hierarchy.
+		// Copies a component's inspector-visible fields to its copy, pointing references into the copied hierarchy; a
+		// built-in component (no script) keeps all its properties, as in the engine.
 		internal static void CopyFields(Object src, Object dst, Dictionary<Object, Object> map)
 		{
-			for (Type t = src.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
+			bool builtIn = !(src is MonoBehaviour);
+			for (Type t = src.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (!f.IsPublic && f.GetCustomAttribute(typeof(SerializeField)) == null) continue;
+					if (!builtIn && !f.IsPublic && f.GetCustomAttribute(typeof(SerializeField)) == null) continue;
 					if (f.IsNotSerialized || f.IsInitOnly || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
 					f.SetValue(dst, Remap(f.GetValue(src), map));
 				}
