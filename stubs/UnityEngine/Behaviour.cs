@@ -24,7 +24,6 @@ namespace UnityEngine
 				else if (live) Disabled();
 			}
 		}
-		public bool isActiveAndEnabled { get { return live; } }
 		internal bool IsLive { get { return live && !destroyed && gameObject.activeInHierarchy; } }
 
 		// Awake once when the object first is active in the scene, then OnEnable while enabled; Start comes before the
@@ -65,7 +64,6 @@ namespace UnityEngine
 		internal readonly List<Coroutine> routines = new List<Coroutine>();
 		internal readonly List<EngineLoop.Invocation> invokes = new List<EngineLoop.Invocation>();
 
-		public bool useGUILayout { get; set; }
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return StartCoroutine(routine, null); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
@@ -124,7 +122,6 @@ namespace UnityEngine
 		public bool isDone { get { return done; } }
 		public float progress { get { return done ? 1f : 0.9f; } }
 		public int priority { get; set; }
-		public bool allowSceneActivation { get; set; } = true;
 	}
 
 	public sealed class Coroutine : YieldInstruction

@@ -53,13 +53,11 @@ namespace UnityEngine
 			layers.Add(name);
 			return layers.Count - 1;
 		}
-		public static string LayerToName(int layer) { return layer >= 0 && layer < layers.Count ? layers[layer] : ""; }
 	}
 
 	public static class Physics
 	{
 		static readonly HashSet<int> ignored = new HashSet<int>();
-		public static Vector3 gravity { get; set; } = new Vector3(0, -9.81f, 0);
 		public static bool Raycast(Vector3 origin, Vector3 dir) { RaycastHit h; return Raycast(new Ray(origin, dir), out h); }
 		public static bool Raycast(Vector3 origin, Vector3 dir, float dist) { RaycastHit h; return Raycast(new Ray(origin, dir), out h, dist); }
 		public static bool Raycast(Vector3 origin, Vector3 dir, float dist, int mask) { RaycastHit h; return Raycast(new Ray(origin, dir), out h, dist, mask); }
@@ -140,8 +138,6 @@ namespace UnityEngine
 		public bool useGravity { get; set; } = true;
 		public float mass { get; set; } = 1f;
 		public float drag { get; set; }
-		public float angularDrag { get; set; } = 0.05f;
-		public Vector3 centerOfMass { get; set; }
 		public RigidbodyConstraints constraints { get; set; }
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
 		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
@@ -153,7 +149,6 @@ namespace UnityEngine
 		}
 		public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z)); }
 		public void Sleep() { velocity = angularVelocity = Vector3.zero; }
-		public void WakeUp() { }
 	}
 
 	public class Joint : Component
@@ -177,7 +172,6 @@ namespace UnityEngine
 	{
 		public Vector3 point { get; set; }
 		public Vector3 normal { get; set; }
-		public Collider thisCollider { get; set; }
 		public Collider otherCollider { get; set; }
 	}
 
@@ -218,12 +212,8 @@ namespace UnityEngine
 		public Texture mainTexture { get; set; }
 		public void SetTexture(string prop, Texture t) { if (prop == "_MainTex") mainTexture = t; else props[prop] = t; }
 		public void SetTexture(int id, Texture t) { if (id == 0) mainTexture = t; else props["#" + id] = t; }
-		public Texture GetTexture(string prop) { object v; return prop == "_MainTex" ? mainTexture : props.TryGetValue(prop, out v) ? (Texture)v : null; }
-		public void SetColor(string prop, Color c) { if (prop == "_Color") color = c; else props[prop] = c; }
-		public Color GetColor(string prop) { object v; return prop == "_Color" ? color : props.TryGetValue(prop, out v) ? (Color)v : default(Color); }
 		public void SetFloat(string prop, float f) { props[prop] = f; }
 		public float GetFloat(string prop) { object v; return props.TryGetValue(prop, out v) ? (float)v : 0f; }
-		public bool HasProperty(string prop) { return true; }
 	}
 
 	public class Renderer : Component
@@ -232,12 +222,9 @@ namespace UnityEngine
 		public bool enabled { get; set; } = true;
 		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 		public bool castShadows { get; set; }
-		public bool receiveShadows { get; set; }
-		public int sortingOrder { get; set; }
 		public Material material { get { return mats.Length > 0 ? mats[0] : null; } set { if (mats.Length == 0) mats = new Material[1]; mats[0] = value; } }
 		public Material sharedMaterial { get { return material; } set { material = value; } }
 		public Material[] materials { get { return mats; } set { mats = value; } }
-		public Material[] sharedMaterials { get { return mats; } set { mats = value; } }
 		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
 	}
 	public class MeshRenderer : Renderer { }
@@ -253,14 +240,6 @@ namespace UnityEngine
 		public Color[] colors { get; set; } = new Color[0];
 		public Bounds bounds { get; set; }
 		public void Clear() { vertices = new Vector3[0]; triangles = new int[0]; normals = new Vector3[0]; uv = new Vector2[0]; }
-		public void RecalculateBounds()
-		{
-			if (vertices.Length == 0) { bounds = new Bounds(); return; }
-			Bounds b = new Bounds(vertices[0], Vector3.zero);
-			foreach (Vector3 v in vertices) b.Encapsulate(v);
-			bounds = b;
-		}
-		public void RecalculateNormals() { }
 	}
 	public class MeshFilter : Component
 	{
@@ -285,7 +264,6 @@ namespace UnityEngine
 		public Color backgroundColor { get; set; }
 		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
 		public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
-		public float[] layerCullDistances { get; set; } = new float[32];
 		public float aspect { get { return pixelWidth / pixelHeight; } set { } }
 		public float pixelWidth { get { return Screen.width * rect.width; } }
 		public float pixelHeight { get { return Screen.height * rect.height; } }
@@ -304,7 +282,6 @@ namespace UnityEngine
 				return null;
 			}
 		}
-		public static Camera[] allCameras { get { return Array.ConvertAll(FindObjectsOfType(typeof(Camera)), o => (Camera)o); } }
 
 		// Viewport (0..1, depth in world units in front of the camera) to world, and back.
 		public Vector3 ViewportToWorldPoint(Vector3 v)
@@ -326,13 +303,6 @@ namespace UnityEngine
 		public Vector3 ViewportToScreenPoint(Vector3 v) { Rect r = pixelRect; return new Vector3(r.x + v.x * r.width, r.y + v.y * r.height, v.z); }
 		public Vector3 ScreenToWorldPoint(Vector3 s) { return ViewportToWorldPoint(ScreenToViewportPoint(s)); }
 		public Vector3 WorldToScreenPoint(Vector3 p) { return ViewportToScreenPoint(WorldToViewportPoint(p)); }
-		public Ray ViewportPointToRay(Vector3 v)
-		{
-			Vector3 near = ViewportToWorldPoint(new Vector3(v.x, v.y, nearClipPlane));
-			Vector3 far = ViewportToWorldPoint(new Vector3(v.x, v.y, nearClipPlane + 1));
-			return new Ray(near, far - near);
-		}
-		public Ray ScreenPointToRay(Vector3 s) { return ViewportPointToRay(ScreenToViewportPoint(s)); }
 	}
 
 	public enum LightType { Spot, Directional, Point }
@@ -340,19 +310,14 @@ namespace UnityEngine
 	{
 		public LightType type { get; set; }
 		public Color color { get; set; } = Color.white;
-		public float intensity { get; set; } = 1f;
 		public float range { get; set; } = 10f;
 	}
 
-	public enum FogMode { Linear = 1, Exponential, ExponentialSquared }
 	public static class RenderSettings
 	{
 		public static bool fog { get; set; }
 		public static float fogStartDistance { get; set; }
 		public static float fogEndDistance { get; set; } = 300f;
-		public static float fogDensity { get; set; }
-		public static Color fogColor { get; set; }
-		public static Color ambientLight { get; set; }
 	}
 
 	public class AudioClip : Object
@@ -368,13 +333,10 @@ namespace UnityEngine
 		public float volume { get; set; } = 1f;
 		public float pitch { get; set; } = 1f;
 		public bool loop { get; set; }
-		public bool mute { get; set; }
 		public bool playOnAwake { get; set; } = true;
-		public float minDistance { get; set; } = 1f;
 		public float maxDistance { get; set; } = 500f;
 		public float time { get; set; }
 		public int priority { get; set; } = 128;
-		public float panLevel { get; set; }
 		public AudioRolloffMode rolloffMode { get; set; }
 		public bool isPlaying { get; private set; }
 		public void Play() { isPlaying = clip != null; }
@@ -384,7 +346,6 @@ namespace UnityEngine
 		public void PlayOneShot(AudioClip c, float volumeScale) { }
 		public void Stop() { isPlaying = false; }
 		public void Pause() { isPlaying = false; }
-		public static void PlayClipAtPoint(AudioClip c, Vector3 pos) { }
 	}
 	public class AudioListener : Behaviour
 	{
@@ -407,13 +368,10 @@ namespace UnityEngine
 		string playing;
 		public AnimationClip clip { get; set; }
 		public WrapMode wrapMode { get; set; }
-		public bool playAutomatically { get; set; } = true;
 		public bool isPlaying { get { return playing != null; } }
 		public AnimationState this[string name] { get { AnimationState s; if (!states.TryGetValue(name, out s)) states[name] = s = new AnimationState(); return s; } }
 		public bool Play() { playing = clip != null ? clip.name : ""; return true; }
 		public bool Play(string name) { playing = name; return true; }
-		public void CrossFade(string name) { playing = name; }
-		public bool IsPlaying(string name) { return playing == name; }
 		public void Stop() { playing = null; }
 		public void Stop(string name) { if (playing == name) playing = null; }
 	}
@@ -422,8 +380,6 @@ namespace UnityEngine
 	public class TerrainData : Object
 	{
 		public Vector3 size { get; set; } = new Vector3(1000, 600, 1000);
-		public int heightmapResolution { get; set; } = 33;
-		public float GetInterpolatedHeight(float x, float y) { return 0f; }
 		public Vector3 GetInterpolatedNormal(float x, float y) { return Vector3.up; }
 		public int alphamapWidth { get; set; } = 16;
 		public int alphamapHeight { get; set; } = 16;
@@ -448,19 +404,15 @@ namespace UnityEngine
 		public float basemapDistance { get; set; }
 		public float heightmapPixelError { get; set; }
 		public int heightmapMaximumLOD { get; set; }
-		public float treeDistance { get; set; }
-		public float detailObjectDistance { get; set; }
 		public bool castShadows { get; set; }
 		public Terrain leftNeighbor { get; private set; }
 		public Terrain topNeighbor { get; private set; }
 		public Terrain rightNeighbor { get; private set; }
 		public Terrain bottomNeighbor { get; private set; }
-		public static Terrain activeTerrain { get { return FindObjectOfType<Terrain>(); } }
 		public float SampleHeight(Vector3 worldPos) { return 0f; }
 		public void SetNeighbors(Terrain left, Terrain top, Terrain right, Terrain bottom)
 		{
 			leftNeighbor = left; topNeighbor = top; rightNeighbor = right; bottomNeighbor = bottom;
 		}
-		public void Flush() { }
 	}
 }

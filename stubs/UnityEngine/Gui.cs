@@ -68,7 +68,6 @@ namespace UnityEngine.UI
 		public string text { get; set; } = "";
 		public Font font { get; set; }
 		public Color color { get; set; } = Color.white;
-		public int fontSize { get; set; } = 14;
 	}
 }
 
@@ -81,8 +80,6 @@ namespace UnityEngine.Events
 	{
 		readonly List<UnityAction> listeners = new List<UnityAction>();
 		public void AddListener(UnityAction a) { listeners.Add(a); }
-		public void RemoveListener(UnityAction a) { listeners.Remove(a); }
-		public void RemoveAllListeners() { listeners.Clear(); }
 		public void Invoke() { foreach (UnityAction a in listeners.ToArray()) a(); }
 	}
 }

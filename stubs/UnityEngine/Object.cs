@@ -7,9 +7,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 52, HideAndDontSave = 61 }
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-	public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 
 	public class Object
 	{
@@ -19,8 +17,6 @@ namespace UnityEngine
 		string objName = "";
 
 		public virtual string name { get { return objName; } set { objName = value; } }
-		public HideFlags hideFlags { get; set; }
-		public int GetInstanceID() { return id; }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
 		static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
@@ -140,7 +136,6 @@ namespace UnityEngine
 		public Transform transform { get { return tr; } }
 		public string tag { get; set; } = "Untagged";
 		public int layer { get; set; }
-		public bool isStatic { get; set; }
 		public bool CompareTag(string t) { return tag == t; }
 		public bool activeSelf { get { return selfActive; } }
 		// A prefab (an object loaded from Resources, and what hangs below it) is not in the scene, so never active there.
@@ -160,14 +155,6 @@ namespace UnityEngine
 			if (selfActive == value) return;
 			List<Behaviour> before = LiveBehaviours();
 			selfActive = value;
-			if (value) ActivateTree();
-			else
-				foreach (Behaviour b in before) if (!b.IsLive) b.Disabled();
-		}
-		public void SetActiveRecursively(bool value)
-		{
-			List<Behaviour> before = LiveBehaviours();
-			foreach (Transform t in tr.SelfAndDescendants()) t.gameObject.selfActive = value;
 			if (value) ActivateTree();
 			else
 				foreach (Behaviour b in before) if (!b.IsLive) b.Disabled();
@@ -308,7 +295,6 @@ namespace UnityEngine
 			foreach (GameObject go in EngineLoop.SceneObjects()) if (go.name == name && go.activeInHierarchy) return go;
 			return null;
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 		public static GameObject FindGameObjectWithTag(string tag)
 		{
 			GameObject[] all = FindGameObjectsWithTag(tag);
@@ -319,14 +305,6 @@ namespace UnityEngine
 			List<GameObject> list = new List<GameObject>();
 			foreach (GameObject go in EngineLoop.SceneObjects()) if (go.tag == tag && go.activeInHierarchy) list.Add(go);
 			return list.ToArray();
-		}
-		public static GameObject CreatePrimitive(PrimitiveType type)
-		{
-			GameObject go = new GameObject(type.ToString());
-			go.AddComponent<MeshFilter>();
-			go.AddComponent<MeshRenderer>();
-			if (type == PrimitiveType.Sphere) go.AddComponent<SphereCollider>(); else go.AddComponent<BoxCollider>();
-			return go;
 		}
 
 		internal override void DestroyNow()
@@ -467,8 +445,6 @@ namespace UnityEngine
 		public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
 		public Vector3 InverseTransformPoint(Vector3 p) { return worldToLocalMatrix.MultiplyPoint3x4(p); }
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-		public Vector3 TransformVector(Vector3 v) { return localToWorldMatrix.MultiplyVector(v); }
 
 		public void Translate(Vector3 d) { Translate(d, Space.Self); }
 		public void Translate(Vector3 d, Space space) { position += space == Space.Self ? TransformDirection(d) : d; }
@@ -485,12 +461,6 @@ namespace UnityEngine
 		{
 			if (space == Space.Self) localRot = localRot * Quaternion.AngleAxis(angle, axis);
 			else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-		}
-		public void RotateAround(Vector3 point, Vector3 axis, float angle)
-		{
-			Quaternion q = Quaternion.AngleAxis(angle, axis);
-			position = point + q * (position - point);
-			rotation = q * rotation;
 		}
 		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
 		public void LookAt(Vector3 target) { LookAt(target, Vector3.up); }
@@ -523,10 +493,6 @@ namespace UnityEngine
 		public Transform root { get { Transform t = this; while (t.parentT != null) t = t.parentT; return t; } }
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int i) { return children[i]; }
-		public int GetSiblingIndex() { return parentT == null ? 0 : parentT.children.IndexOf(this); }
-		public void SetAsFirstSibling() { if (parentT != null) { parentT.children.Remove(this); parentT.children.Insert(0, this); } }
-		public void SetAsLastSibling() { if (parentT != null) { parentT.children.Remove(this); parentT.children.Add(this); } }
-		public void DetachChildren() { foreach (Transform c in children.ToArray()) c.SetParent(null); }
 		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentT) if (t == p) return true; return false; }
 
 		// Finds a child by name, or by a path of names separated by '/'.
@@ -550,11 +516,6 @@ namespace UnityEngine
 		internal IEnumerable<Transform> SelfAndDescendants()
 		{
 			yield return this;
-			foreach (Transform c in children.ToArray())
-				foreach (Transform d in c.SelfAndDescendants()) yield return d;
-		}
-		internal IEnumerable<Transform> AllDescendants()
-		{
 			foreach (Transform c in children.ToArray())
 				foreach (Transform d in c.SelfAndDescendants()) yield return d;
 		}

@@ -18,7 +18,6 @@ namespace UnityEngine
 		public static float deltaTime { get; private set; }
 		public static float unscaledTime { get; private set; }
 		public static float unscaledDeltaTime { get; private set; }
-		public static float smoothDeltaTime { get { return deltaTime; } }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static int frameCount { get; private set; }
 		public static float timeScale { get { return scale; } set { scale = Math.Max(0f, value); } }
@@ -37,7 +36,6 @@ namespace UnityEngine
 	}
 
 	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
-	public enum SystemLanguage { Chinese = 6, English = 10, French = 14, German = 15, Japanese = 22, Russian = 30, Spanish = 34, Unknown = 42 }
 	public enum ThreadPriority { Low = 0, BelowNormal = 1, Normal = 2, High = 4 }
 
 	public static class Application
@@ -47,11 +45,9 @@ namespace UnityEngine
 		// The game runs as on its phone: the mobile code paths (store, analytics) are taken.
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
 		public static string loadedLevelName { get; internal set; } = "";
 		public static int targetFrameRate { get; set; }
 		public static ThreadPriority backgroundLoadingPriority { get; set; }
-		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
 
 		// $GAME_DATA_PATH when set, else the folder savedata under the current directory.
 		public static string persistentDataPath
@@ -79,7 +75,6 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		public string text { get; internal set; }
-		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
 	}
 
 	public static class Resources
@@ -168,11 +163,6 @@ namespace UnityEngine
 		// Memory in megabytes and processor count of the machine the game runs on.
 		public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024)); } }
 		public static int processorCount { get { return Environment.ProcessorCount; } }
-		public static int graphicsMemorySize { get { return 1024; } }
-		public static string deviceModel { get { return Environment.MachineName; } }
-		public static string deviceName { get { return Environment.MachineName; } }
-		public static string deviceUniqueIdentifier { get { return Environment.MachineName; } }
-		public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
 	}
 
 	public static class QualitySettings
@@ -185,22 +175,14 @@ namespace UnityEngine
 		public static void IncreaseLevel() { SetQualityLevel(level + 1); }
 		public static void DecreaseLevel() { SetQualityLevel(level - 1); }
 		public static int antiAliasing { get; set; }
-		public static int vSyncCount { get; set; }
-		public static float shadowDistance { get; set; }
 	}
 
 	public static class PlayerPrefs
 	{
 		static readonly Dictionary<string, object> prefs = new Dictionary<string, object>();
 		public static int GetInt(string key, int def = 0) { object v; return prefs.TryGetValue(key, out v) && v is int ? (int)v : def; }
-		public static void SetInt(string key, int value) { prefs[key] = value; }
 		public static float GetFloat(string key, float def = 0f) { object v; return prefs.TryGetValue(key, out v) && v is float ? (float)v : def; }
 		public static void SetFloat(string key, float value) { prefs[key] = value; }
-		public static string GetString(string key, string def = "") { object v; return prefs.TryGetValue(key, out v) && v is string ? (string)v : def; }
-		public static void SetString(string key, string value) { prefs[key] = value; }
-		public static bool HasKey(string key) { return prefs.ContainsKey(key); }
-		public static void DeleteKey(string key) { prefs.Remove(key); }
-		public static void DeleteAll() { prefs.Clear(); }
 		public static void Save() { }
 	}
 
@@ -211,9 +193,7 @@ namespace UnityEngine
 	{
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
 		public TouchPhase phase { get; set; }
-		public int tapCount { get; set; }
 	}
 
 	// No input device: nothing is pressed; the host may put fingers on the screen (Touches).
@@ -227,18 +207,12 @@ namespace UnityEngine
 		public static bool GetKeyDown(string k) { return false; }
 		public static bool GetKeyUp(string k) { return false; }
 		public static bool GetButton(string b) { return false; }
-		public static bool GetButtonDown(string b) { return false; }
-		public static bool GetButtonUp(string b) { return false; }
-		public static float GetAxis(string a) { return 0f; }
 		public static bool GetMouseButton(int b) { return false; }
-		public static bool GetMouseButtonDown(int b) { return false; }
-		public static bool GetMouseButtonUp(int b) { return false; }
 		public static Vector3 mousePosition { get { return Vector3.zero; } }
 		public static Vector3 acceleration { get { return Vector3.zero; } }
 		public static int touchCount { get { return Touches.Count; } }
 		public static Touch[] touches { get { return Touches.ToArray(); } }
 		public static Touch GetTouch(int i) { if (i < 0 || i >= Touches.Count) throw new ArgumentException("Index out of bounds."); return Touches[i]; }
-		public static bool multiTouchEnabled { get; set; }
 	}
 
 	[AttributeUsage(AttributeTargets.Field | AttributeTargets.Class)] public sealed class SerializeField : Attribute { }
