@@ -52,6 +52,8 @@ public class MenuNewProfile : MenuBase
 		DataManager.Instance.SaveCurrentGame(false);
 
 		menuManager.OpenMenu(MenuManager.MenuState.MENU_GAME);
+		// The markers were last drawn while the profile was unfinished (truck hidden, cities closed).
+		mapViewer.UpdateMap();
 	}
 
 	protected override void ClickBack()

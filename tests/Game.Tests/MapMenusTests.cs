@@ -20,11 +20,6 @@ public class MapMenusTests
 		for (int i = 0; i < DataManager.Instance.SMVTutorialPopUpsCompleted.Count; i++) DataManager.Instance.SMVTutorialPopUpsCompleted[i] = true;
 		Scene s = MapScene.Build();
 		MenuManagerMain mm = s.Get<MenuManagerMain>();
-		mm.mapViewer.UICamera.tag = "MainCamera";
-		JobListItem job = Scene.Prefab<JobListItem>("Map/JobListItem");
-		job.urgentoMeter = s.Add<ProgressBar>(Child(job, "urgentoMeter"));
-		mm.jobsMenu.listItem = job.gameObject;
-		mm.truckTrailerShopMenu.itemPrefab = Scene.Prefab<TruckTrailerShopListItem_wip>("Map/ShopItem").gameObject;
 		mm.shopMenu.shopItemPrefab = BankShopItem();
 		mm.shopMenu.shopItemSprites = new[] { "coins_1", "coins_2", "coins_3", "coins_4" };
 		Sliders(s, mm.settingsMenu);
@@ -73,10 +68,10 @@ public class MapMenusTests
 	}
 
 	// A finger on the screen where the GUI camera shows world x.
-	static void Finger(MenuManagerMain mm, float x)
+	static void Finger(float x)
 	{
 		Input.Touches.Clear();
-		Vector3 p = GameObject.FindWithTag("StreetMapGUICam").camera.WorldToScreenPoint(new Vector3(x, 0, 0));
+		Vector3 p = GameObject.FindGameObjectWithTag("StreetMapGUICam").camera.WorldToScreenPoint(new Vector3(x, 0, 0));
 		Input.Touches.Add(new Touch { position = new Vector2(p.x, p.y) });
 	}
 
@@ -96,11 +91,11 @@ public class MapMenusTests
 		TestGame.Click(menu.resolutionLow);
 		TestGame.Click(menu.speedMile);
 		SettingsSliderController volume = menu.GetComponentInChildren<SettingsSliderController>();
-		Finger(mm, 0);
+		Finger(0);
 		TestGame.Click(volume.Bar.GetComponent<tk2dUIItem>());
 		TiltSensitivitySlider tilt = menu.GetComponentInChildren<TiltSensitivitySlider>();
 		tilt.OnFingerDown();
-		Finger(mm, 0);
+		Finger(0);
 		TestGame.Frames(2);
 		tilt.OnFingerUp();
 		Assert.Equal(MenuSettings.ID_ARROW_SELECTED, menu.graphicsLow.GetComponent<tk2dSprite>().spriteId);
@@ -129,10 +124,10 @@ public class MapMenusTests
 		TestGame.Click(mm.mainMenu.settingsButton);
 		SettingsSliderController volume = mm.settingsMenu.GetComponentInChildren<SettingsSliderController>();
 		TiltSensitivitySlider tilt = mm.settingsMenu.GetComponentInChildren<TiltSensitivitySlider>();
-		Finger(mm, -5);
+		Finger(-5);
 		TestGame.Click(volume.Bar.GetComponent<tk2dUIItem>());
 		tilt.OnFingerDown();
-		Finger(mm, 5);
+		Finger(5);
 		TestGame.Frames(2);
 		tilt.OnFingerUp();
 		TestGame.Click(mm.settingsMenu.closeButton);
@@ -257,10 +252,32 @@ public class MapMenusTests
 		Assert.False(menu.currentJobContainer.gameObject.activeSelf);
 	}
 
-	// J16: No in the cancel popup keeps the job and the money; without a job the player menu offers the jobs of the
-	// city nearest the truck.
+	// J16: right after the company is named the player has no job, and the player menu offers the jobs of the city
+	// nearest the truck: the headquarters' city.
 	[Fact]
-	public void PlayerMenuKeepsTheJobOnNoAndOffersTheNearestCitysJobsWithoutOne()
+	public void NewCompanysPlayerMenuOffersTheHeadquartersJobs()
+	{
+		TestGame.Reset();
+		TestGame.Start();
+		DataManager.Instance.playerData.tutorialState = PlayerData.TutorialState.HEADQUARTER;
+		for (int i = 0; i < DataManager.Instance.SMVTutorialPopUpsCompleted.Count; i++) DataManager.Instance.SMVTutorialPopUpsCompleted[i] = true;
+		MenuManagerMain mm = MapScene.Build().Get<MenuManagerMain>();
+		TestGame.Click(mm.mapViewer.GetMapCity(CityData.Get(0)).stateUnlocked);
+		TestGame.Click(mm.mapInteractionButton.centerButton);
+		mm.newProfileMenu.companyNameInput.Text = "Acme";
+		TestGame.Click(mm.newProfileMenu.confirmButton);
+
+		TestGame.Click(mm.mapViewer.playerTruck.truckButton);
+		Assert.Equal("Assign job", mm.playerMenu.actionLabel.text);
+		TestGame.Click(mm.playerMenu.actionButton.uiitem);
+		Assert.Equal(MenuManager.MenuState.MENU_CITY_JOBS, mm.state);
+		Assert.Equal("Frankfurt", mm.mapViewer.lastCitySelected.cityData.Name);
+		Assert.True(mm.jobsMenu.gameObject.activeSelf);
+	}
+
+	// J16: No in the cancel popup keeps the job and the money.
+	[Fact]
+	public void PlayerMenuKeepsTheJobOnNo()
 	{
 		MenuManagerMain mm = Map();
 		JobData job = CityData.Get(0).availableJobs[0];
@@ -272,14 +289,6 @@ public class MapMenusTests
 		Assert.Same(job, DataManager.Instance.playerData.currentJob);
 		Assert.Equal(50000, DataManager.Instance.playerData.money);
 		Assert.Equal(MenuManager.MenuState.MENU_PLAYER, mm.state);
-
-		DataManager.Instance.playerData.currentJob = null;
-		mm.playerMenu.updateElement();
-		Assert.Equal("Assign job", mm.playerMenu.actionLabel.text);
-		TestGame.Click(mm.playerMenu.actionButton.uiitem);
-		Assert.Equal(MenuManager.MenuState.MENU_CITY_JOBS, mm.state);
-		Assert.Equal("Frankfurt", mm.mapViewer.lastCitySelected.cityData.Name);
-		Assert.True(mm.jobsMenu.gameObject.activeSelf);
 	}
 
 	static tk2dUIItem[] OpenBank(MenuManagerMain mm)
@@ -336,7 +345,6 @@ public class MapMenusTests
 	{
 		TestGame.Reset();
 		TestGame.Start();
-		DataManager.SetCurrentProfile(1);
 		GarageData.BuildHeadquarter(CityData.Get(0));
 		PlayerData.CreateProfile("Acme");
 		GarageData.BuildGarage(CityData.Get(1));
