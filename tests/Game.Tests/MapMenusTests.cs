@@ -224,6 +224,18 @@ public class MapMenusTests
 		Assert.True(mm.settingsMenu.gameObject.activeSelf);
 	}
 
+	// Closing a menu that was the only one open leaves no menu open, instead of failing on the empty menu stack.
+	[Fact]
+	public void ClosingTheOnlyOpenMenuLeavesNoMenuOpen()
+	{
+		MenuManagerMain mm = Map();
+		mm.OpenMenu(MenuManager.MenuState.MENU_CREDITS);
+		TestGame.Frames(1);
+		TestGame.Click(mm.credits.closeButton);
+		Assert.Equal(MenuManager.MenuState.DEFAULT, mm.state);
+		Assert.False(mm.credits.gameObject.activeSelf);
+	}
+
 	// J16: the player's truck on the map opens the player menu, which shows the taken job; cancelling it (Yes in the
 	// popup) takes the fine once, drops the job and shows the player free.
 	[Fact]
