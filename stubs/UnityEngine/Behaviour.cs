@@ -64,7 +64,6 @@ namespace UnityEngine
 		internal readonly List<Coroutine> routines = new List<Coroutine>();
 		internal readonly List<EngineLoop.Invocation> invokes = new List<EngineLoop.Invocation>();
 
-
 		public Coroutine StartCoroutine(IEnumerator routine) { return StartCoroutine(routine, null); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 		public Coroutine StartCoroutine(string methodName, object value)
@@ -227,7 +226,11 @@ namespace UnityEngine
 			StepCoroutines(1);
 			foreach (KeyValuePair<Object, float> d in destroyQueue.ToArray())
 				if (d.Value <= Time.time) { destroyQueue.Remove(d); Object.DestroyImmediate(d.Key); }
-			while (pendingLevels.Count > 0) FinishLevelLoad(pendingLevels.Dequeue());
+			while (pendingLevels.Count > 0)
+			{
+				var (level, additive, op) = pendingLevels.Dequeue();
+				FinishLevelLoad(level, additive, op);
+			}
 		}
 
 		static void RunStarts()
@@ -267,7 +270,7 @@ namespace UnityEngine
 				if (b.destroyed) { invokers.Remove(b); continue; }
 				foreach (Invocation i in b.invokes.ToArray())
 				{
-					if (i.due > Time.time || !b.IsLive && i.rate < 0 && !b.gameObject.activeInHierarchy) continue;
+					if (i.due > Time.time || i.rate < 0 && !b.gameObject.activeInHierarchy) continue;
 					if (i.rate >= 0) i.due += Math.Max(i.rate, 0.0001f); else b.invokes.Remove(i);
 					Call(b, i.method, null, false);
 				}
@@ -292,17 +295,16 @@ namespace UnityEngine
 			return op;
 		}
 
-		static void FinishLevelLoad((string level, bool additive, AsyncOperation op) load)
+		static void FinishLevelLoad(string level, bool additive, AsyncOperation op)
 		{
-			(string level, bool pendingAdditive, AsyncOperation op) = load;
-			if (!pendingAdditive)
+			if (!additive)
 			{
 				foreach (GameObject go in objects.ToArray())
 					if (go.transform.parent == null && !go.keepOnLoad) Object.DestroyImmediate(go);
 				Application.loadedLevelName = level;
 				Time.levelLoadTime = Time.time;
 			}
-			Debug.Log("Level loaded: " + level + (pendingAdditive ? " (additive)" : ""));
+			Debug.Log("Level loaded: " + level + (additive ? " (additive)" : ""));
 			if (LevelContents != null) LevelContents(level);
 			op.done = true;
 			foreach (GameObject go in objects.ToArray())
