@@ -216,6 +216,10 @@ public class CityMenu : MenuBase
             buildGarageButton.GetComponent<GUIButton>().enabled = Notifications.alreadyDoneGarageNotification;
             
         }
+        else
+        {
+            buildGarageButton.gameObject.SetActive(false);
+        }
         
         
         

@@ -144,6 +144,7 @@ public class GarageMenu : RightSidedMenu
 	private void ConfirmedSellGarage()
 	{
 		menuManager.CloseMenu(MenuState.MENU_CITY_GARAGE, false);
+		garageData.Sell();
 		List<DriverData> driversInGarage = DriverData.GetDriverInGarage(garageData);
 		for (int i = 0; i < driversInGarage.Count; i++)
 		{
@@ -152,7 +153,6 @@ public class GarageMenu : RightSidedMenu
 			dData.DismissDriver();
 			mapViewer.removeDriver(dData);
 		}
-		garageData.Sell();
 		mapViewer.UpdateMap();
 
 		(menuManager as MenuManagerMain).cityMenu.updateElement();

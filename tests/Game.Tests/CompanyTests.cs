@@ -216,12 +216,17 @@ public class CompanyTests
 		Assert.Null(DataManager.Instance.playerData.currentJob);
 	}
 
-	// J9: a garage in Oakridge costs the build price (10000 for the second garage) and is saved; a second slot costs
-	// 5000 and raises its level; selling pays half its worth (build price and slot) and removes it.
+	// J9: a city with a garage offers no garage to build; a garage in Oakridge costs the build price (10000 for the
+	// second garage) and is saved; a second slot costs 5000 and raises its level; selling pays what it offers, half its
+	// worth (build price, slot and the hire costs of its drivers, who are dismissed), and removes it.
 	[Fact]
 	public void BuildAGarageBuyASlotAndSellIt()
 	{
 		MenuManagerMain m = Map(30000, 3);
+		TestGame.Click(m.mapViewer.GetMapCity(CityData.Get(1)).stateUnlocked);
+		Assert.True(m.cityMenu.buildGarageButton.gameObject.activeSelf);
+		TestGame.Click(m.mapViewer.GetMapCity(CityData.Get(0)).stateUnlocked);
+		Assert.False(m.cityMenu.buildGarageButton.gameObject.activeSelf);
 		TestGame.Click(m.mapViewer.GetMapCity(CityData.Get(1)).stateUnlocked);
 		TestGame.Click(m.cityMenu.buildGarageButton);
 		Assert.Equal("Build a garage in Oakridge?", m.popupBuildGarage.buildText.text);
@@ -237,10 +242,16 @@ public class CompanyTests
 		Assert.Equal(2, garage.level);
 		Assert.Equal(15000, Money);
 
+		foreach (DriverData d in DataManager.Instance.drivers.Take(2))
+		{
+			d.HireDriver(garage);
+			m.mapViewer.createDriver(d);
+		}
 		Click(m.garageMenu.sellButton.GetComponent<GUIButton>());
-		Assert.Equal("Sell the garage in Oakridge for 7,500 $?", m.genericPopup.messageText.text);
+		Assert.Equal("Sell the garage in Oakridge for 12,500 $?", m.genericPopup.messageText.text);
 		TestGame.Click(m.genericPopup.buttonLeft);
-		Assert.Equal(22500, Money);
+		Assert.Equal(27500, Money);
+		Assert.False(DataManager.Instance.drivers[1].hired);
 		Assert.Null(GarageData.GetByCityData(CityData.Get(1)));
 		Assert.Equal(1, Saved("garages"));
 	}
