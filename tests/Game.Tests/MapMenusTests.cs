@@ -265,7 +265,7 @@ public class MapMenusTests
 	}
 
 	// J16: right after the company is named the player has no job, and the player menu offers the jobs of the city
-	// nearest the truck: the headquarters' city.
+	// nearest the truck: the headquarters' city. The tutorial's destination (city 2) is no city to choose.
 	[Fact]
 	public void NewCompanysPlayerMenuOffersTheHeadquartersJobs()
 	{
@@ -274,6 +274,7 @@ public class MapMenusTests
 		DataManager.Instance.playerData.tutorialState = PlayerData.TutorialState.HEADQUARTER;
 		for (int i = 0; i < DataManager.Instance.SMVTutorialPopUpsCompleted.Count; i++) DataManager.Instance.SMVTutorialPopUpsCompleted[i] = true;
 		MenuManagerMain mm = MapScene.Build().Get<MenuManagerMain>();
+		Assert.False(mm.mapViewer.GetMapCity(CityData.Get(2)).stateUnlocked.gameObject.activeSelf);
 		TestGame.Click(mm.mapViewer.GetMapCity(CityData.Get(0)).stateUnlocked);
 		TestGame.Click(mm.mapInteractionButton.centerButton);
 		mm.newProfileMenu.companyNameInput.Text = "Acme";
@@ -493,14 +494,18 @@ public class MapMenusTests
 		return lines == null ? new Vector2[0] : lines.Where(l => l.lineWidth == 1f).SelectMany(l => l.points2).ToArray();
 	}
 
-	// J19: the map puts a marker on every city (the headquarters' with its garage, a locked city locked), on each hired
-	// driver and on the player's truck; choosing a job in a city's list pins its two cities and highlights its route
+	// J19: the map puts a marker on every city (the headquarters' with its garage, a locked city locked, none on the
+	// tutorial's destination once the tutorial has unlocked it), on each hired driver and on the player's truck; choosing a job in a city's list pins its two cities and highlights its route
 	// along the road network from the start city's node to the destination's.
 	[Fact]
 	public void MapMarksCitiesDriversAndTruckAndHighlightsAJobsRoute()
 	{
-		MenuManagerMain mm = Map(true, () => DataManager.Instance.drivers[0].HireDriver(GarageData.BuildGarage(CityData.Get(4))));
+		MenuManagerMain mm = Map(true, () => {
+			DataManager.Instance.drivers[0].HireDriver(GarageData.BuildGarage(CityData.Get(4)));
+			CityData.Get(2).unlocked = true;
+		});
 		MapMenu map = mm.mapViewer;
+		Assert.False(map.GetMapCity(CityData.Get(2)).stateUnlocked.gameObject.activeSelf);
 		MapCity hq = map.GetMapCity(CityData.Get(0));
 		Assert.Equal(6, map.transform.Find("Cities").childCount);
 		Assert.Equal("map_city_garage_marker", hq.stateUnlocked.GetComponent<tk2dSprite>().CurrentSprite.name);
