@@ -326,13 +326,14 @@ public class CompanyTests
 		Assert.Equal(9999, Money);
 	}
 
-	// J12: the shop lists every truck and trailer, owned ones marked, out-of-reach ones locked; buying the F10 takes its
-	// price and marks it owned (and the cooling trailer, which needs one bought truck, comes within reach); Enter makes
-	// it the selected truck.
+	// J12: the shop of a reloaded company lists every truck and trailer, owned ones marked, out-of-reach ones locked;
+	// buying the F10, the first truck bought, takes its price, marks it owned (and the cooling trailer, which needs one
+	// bought truck, comes within reach) and congratulates; Enter makes it the selected truck.
 	[Fact]
 	public void BuyATruckAndSelectIt()
 	{
-		MenuManagerMain m = Map(20000, 2);
+		Map(20000, 2);
+		MenuManagerMain m = Reopen(0);
 		List<TruckTrailerShopListItem_wip> items = OpenShop(m);
 		System.Func<string> marks = () => string.Concat(items.Select(i => i.spriteOwned.gameObject.activeSelf ? "o" : i.spriteLocked.gameObject.activeSelf ? "x" : "-"));
 		Assert.Equal(new[] { "F8", "F10", "R12", "X16", "container trailer", "cooling trailer", "tank trailer", "log trailer" }, items.Select(i => i.itemType == TruckTrailerShopListItem_wip.ItemType.TRUCK ? i.truckType.text : i.truckBrand.text));

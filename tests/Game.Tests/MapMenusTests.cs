@@ -448,12 +448,15 @@ public class MapMenusTests
 		DataManager.Instance.playerData.rateUsLast -= 121; // the interval of a build that is not for distribution
 	}
 
-	// J18: the rate-us popup comes with the main menu only once a truck was bought; Later puts it off for the
-	// interval, No for good.
+	// J18: the rate-us popup comes with the main menu only once a truck was bought (the starter truck is not bought, also
+	// after a reload); Later puts it off for the interval, No for good.
 	[Fact]
 	public void RateUsAsksOnceATruckWasBoughtAndRemembersLaterAndNo()
 	{
 		MenuManagerMain mm = Map();
+		DataManager.Instance.SaveCurrentGame();
+		DataManager.Destroy();
+		Assert.True(DataManager.Instance.TryLoadGame(DataManager.CURRENT_PROFILE_ID));
 		Assert.False(MainMenuAsksRating(mm));
 		DataManager.Instance.trucks[1].bought = true; // as the truck shop marks a bought truck
 		Assert.True(MainMenuAsksRating(mm));
