@@ -518,6 +518,9 @@ public sealed class DataManager
 				SMVTutorialPopUpsCompleted[i] = (bool)messageList[i];
 			}			
 
+			// Load achievement data before the drivers, whose offline deliveries count in it
+			achievements.Deserialize((MiniJSON.JSONDict<string, object>)data.Get(KEY_ACHIEVEMENTS));
+
 			var driverList = data.GetList(KEY_DRIVERS);
 			for (int i = 0; i < drivers.Count && i < driverList.Count; i++)
 			{
@@ -542,9 +545,6 @@ public sealed class DataManager
 
 			// Load player data
 			playerData.Deserialize((MiniJSON.JSONDict<string, object>)data.Get(KEY_PLAYER));
-
-			// Load achievement data
-			achievements.Deserialize((MiniJSON.JSONDict<string, object>)data.Get(KEY_ACHIEVEMENTS));
 
 			// The local name hides the field, hence this.archivedJobs; loaded jobs are appended
 			// onto the list Init created.

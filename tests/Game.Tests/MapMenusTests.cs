@@ -351,8 +351,9 @@ public class MapMenusTests
 	}
 
 	// J20: the achievement counters follow what the game reports (garages, money earned and spent, level, jobs) and,
-	// when the profile is loaded, what it holds (cities, kilometres); they are saved with the profile and come back on
-	// loading it. A goal reached while not signed in waits, pending.
+	// when the profile is loaded, what it holds (cities, kilometres, a job a driver delivered while the game was
+	// closed); they are saved with the profile and come back on loading it. A goal reached while not signed in waits,
+	// pending.
 	[Fact]
 	public void AchievementCountersFollowTheGameAndComeBackWithTheProfile()
 	{
@@ -368,8 +369,16 @@ public class MapMenusTests
 		job.CompleteJob();
 		CityData.Get(3).unlocked = true;
 		DataManager.Instance.playerData.DrivenKilometers = 120000; // metres, as the truck reports them
+		DriverData driver = DataManager.Instance.drivers[0];
+		driver.HireDriver(GarageData.GetHeadquarter());
+		driver.AssignJob(new JobData(CityData.Get(0), CityData.Get(1), CargoData.Get(1), 1f, 0f, 1, JobData.JobState.NONE));
+		driver.currentJob.StartDelivering(false);
 		int level = DataManager.Instance.playerData.level;
 		DataManager.Instance.SaveCurrentGame();
+		string file = Path.Combine(TestGame.DataPath, "savegame_1.save");
+		var save = (MiniJSON.JSONDict<string, object>)MiniJSON.Json.Deserialize(File.ReadAllText(file));
+		save["timespamp"] = save.GetInt("timespamp") - 86400; // a day closed: the driver arrives
+		File.WriteAllText(file, MiniJSON.Json.Serialize(save));
 
 		TestGame.Reset(false);
 		TestGame.Start();
@@ -381,7 +390,7 @@ public class MapMenusTests
 		Assert.Equal(3000f + job.JobResult, Counter(AchievementManager.ID.MONEY_EARNED_1000_K).currentValue);
 		Assert.Equal(1000f, Counter(AchievementManager.ID.MONEY_SPEND_1000_K).currentValue);
 		Assert.Equal(level, Counter(AchievementManager.ID.REACH_LEVEL_10).currentValue);
-		Assert.Equal(1f, Counter(AchievementManager.ID.JOB_DONE_1).currentValue);
+		Assert.Equal(2f, Counter(AchievementManager.ID.JOB_DONE_1).currentValue);
 		Assert.Equal(1f, Counter(AchievementManager.ID.UNLOCK_CITIES_100_PERCENT).currentValue);
 		Assert.Equal(120f, Counter(AchievementManager.ID.DRIVEN_KM_10000).currentValue);
 		Assert.Equal(0f, Counter(AchievementManager.ID.DRIVEN_ACCIDENTS_1000).currentValue);
