@@ -299,13 +299,16 @@ public class CrossingTrigger : MonoBehaviour {
 	}
 
 	private void HandleTruckCrossing(Collider collider) {
-		// A truck reserves this approach only when no neighbour holds one; otherwise this
-		// approach's own flag is cleared.
+		// A truck reserves this approach only when no neighbour holds one; otherwise it is leaving,
+		// and the approaches release it.
 		if (collider.gameObject.layer == 15) { // Truck layer
 			if (!IsTruckRegisteredOnCrossing()) {
 				RegisterTruck();
 			} else {
 				ReleaseTruck();
+				if (leftTrigger) leftTrigger.ReleaseTruck();
+				if (opposingTrigger) opposingTrigger.ReleaseTruck();
+				if (rightTrigger) rightTrigger.ReleaseTruck();
 			}
 		}
 	}

@@ -356,7 +356,7 @@ public class DrivingServicesTests
 	}
 
 	// At a crossing without lights the car coming from the right goes first; the other waits at its stop line until
-	// that car has left the crossing, then goes.
+	// that car has left the crossing, then goes. A truck that crossed before holds no approach once it has left.
 	[Fact]
 	public void CarsAtACrossingGiveWayToTheRight()
 	{
@@ -377,6 +377,10 @@ public class DrivingServicesTests
 		right.leftTrigger = here;
 		crossing.Activate();
 		TestGame.Frames(1);
+		GameObject truck = new GameObject("Truck", typeof(BoxCollider));
+		truck.layer = 15;
+		right.transform.Find("StopLine").SendMessage("OnTriggerEnter", truck.collider);
+		here.transform.Find("Exit").SendMessage("OnTriggerEnter", truck.collider);
 
 		here.SendMessage("OnTriggerEnter", myBody);
 		right.SendMessage("OnTriggerEnter", rightBody);
