@@ -1,6 +1,7 @@
 /*
  * A tk2d button grants amount experience per click until the player's level reaches 10. The minus
- * button is bound to a handler with no body.
+ * button takes amount experience per click, dropping a level where the experience runs out, never
+ * below level 1.
  */
 using UnityEngine;
 
@@ -31,5 +32,14 @@ Debug.Log ("Error : you reached Max Level");
 	
 	}
 	void OnLevelMinus () {
+		PlayerData playerData = DataManager.Instance.playerData;
+		playerData.experience -= amount;
+		// A dropped level gives back its threshold, as AddExperience takes it for the level-up.
+		while (playerData.experience < 0 && playerData.level > 1) {
+			playerData.level--;
+			playerData.experience += Props.GD_LEVELUP_XP[playerData.level-1];
+		}
+		playerData.experience = Mathf.Max(playerData.experience, 0);
+		Debug.Log ("You took " + amount.ToString () + " EXP");
 	}
 }

@@ -423,7 +423,8 @@ public class DrivingServicesTests
 
 #if ENABLE_CHEATS
 	// J34 (cheat build): the secret left-right sequence (after a wrong first click) shows its hidden target; the cheat
-	// buttons give and take money, give experience up to a level-up and reset the job cool-down.
+	// buttons give and take money, give experience up to a level-up, take it back down to level 1 and no further, and
+	// reset the job cool-down.
 	[Fact]
 	public void CheatWidgetsChangeMoneyLevelAndJobCoolDown()
 	{
@@ -446,6 +447,9 @@ public class DrivingServicesTests
 		Assert.Equal(2, player.level);
 		Assert.Equal(4, player.experience);
 		Assert.Equal(0, player.newJobCoolDown);
+		TestGame.Click(level.myButtonMinus);
+		TestGame.Click(level.myButtonMinus);
+		Assert.Equal((1, 0), (player.level, player.experience));
 	}
 
 	// The HUD shows its cheat panel, and the end-job cheat completes and pays the player's job, puts the truck at the
