@@ -488,11 +488,11 @@ public class GameManager : MonoBehaviour {
 
 		if(jobData != null) {
 			if(jobData.jobState == JobData.JobState.ACCEPTED) {
-				playerData.truckPosition = new Vector3(jobData.startCity.position.x, jobData.startCity.position.y);
+				playerData.truckPosition = new Vector3(jobData.startCity.position.x, 0, jobData.startCity.position.y);
 				playerData.truckRotation = truck.transform.rotation.eulerAngles.y;
 				playerData.currentCity = jobData.startCity;
 			} else if(jobData.jobState == JobData.JobState.STARTED) {
-				playerData.truckPosition = new Vector3(jobData.destinationCity.position.x, jobData.destinationCity.position.y);
+				playerData.truckPosition = new Vector3(jobData.destinationCity.position.x, 0, jobData.destinationCity.position.y);
 				playerData.truckRotation = truck.transform.rotation.eulerAngles.y;
 				playerData.currentCity = jobData.destinationCity;
 			}

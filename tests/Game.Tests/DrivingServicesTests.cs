@@ -421,6 +421,23 @@ public class DrivingServicesTests
 		return panel;
 	}
 
+	// J34: the teleport cheat (a HUD cheat button sending TeleportToDestination) saves the truck on the ground of the city
+	// the job goes to next, the start city of a job not yet loaded.
+	[Fact]
+	public void TeleportCheatSavesTheTruckInTheJobsNextCity()
+	{
+		DrivingScene d = DriveWithJob();
+		TestGame.Click(d.Menus.genericPopup.buttonCenter);
+		tk2dUIItem teleport = new GameObject("Teleport").AddComponent<tk2dUIItem>();
+		teleport.sendMessageTarget = d.Game.gameObject;
+		teleport.SendMessageOnClickMethodName = "TeleportToDestination";
+		TestGame.Click(teleport);
+
+		DataManager.Destroy();
+		Assert.True(DataManager.Instance.TryLoadGame(DataManager.CURRENT_PROFILE_ID));
+		Assert.Equal(new Vector3(1800, 0, 2100), DataManager.Instance.playerData.truckPosition);
+	}
+
 #if ENABLE_CHEATS
 	// J34 (cheat build): the secret left-right sequence (after a wrong first click) shows its hidden target; the cheat
 	// buttons give and take money, give experience up to a level-up, take it back down to level 1 and no further, and
