@@ -454,7 +454,7 @@ public class DrivingTests
 		p.currentCity = CityData.Get(2);
 		DrivingScene d = new DrivingScene(2).Run();
 		TestGame.Click(d.Hud.buttonReset);
-		Assert.Equal("Tow the truck to your headquarters for 50 $? You have 20.", d.Menus.genericPopup.messageText.text);
+		Assert.Equal("A tow costs 50 $, and you have 20. Tow the truck to your headquarters for free?", d.Menus.genericPopup.messageText.text);
 		TestGame.Click(d.Menus.genericPopup.buttonLeft);
 		Assert.Equal(20, p.money);
 		Assert.Equal(0, p.currentCity.ID);
