@@ -28,7 +28,6 @@ public class TruckData
 
     private const string KEY_UPGRADE_LEVEL = "upgrade_level";
     private const string KEY_MATERIAL_ID = "material_id";
-    private const string KEY_BOUGHT = "bought";
     private static readonly string TruckResourcesPath = "Trucks/";
 
     public const string KEY_ID = "id";
@@ -159,7 +158,6 @@ public class TruckData
         dict[KEY_ID] = ID;
         dict[KEY_UPGRADE_LEVEL] = upgradedLevel;
         dict[KEY_MATERIAL_ID] = materialId;
-        dict[KEY_BOUGHT] = bought;
 
         return dict;
     }
@@ -172,7 +170,8 @@ public class TruckData
     {
         this.upgradedLevel = data.GetInt(KEY_UPGRADE_LEVEL);
         this.materialId = data.GetInt(KEY_MATERIAL_ID);
-        this.bought = data.GetBool(KEY_BOUGHT);
+        // Only bought or unlocked trucks are saved, and an unlocked truck is the player's without a purchase.
+        this.bought = !this.unlocked;
     }
 
 }
