@@ -377,7 +377,8 @@ public class MapMenusTests
 		DataManager.Instance.SaveCurrentGame();
 		string file = Path.Combine(TestGame.DataPath, "savegame_1.save");
 		var save = (MiniJSON.JSONDict<string, object>)MiniJSON.Json.Deserialize(File.ReadAllText(file));
-		save["timespamp"] = save.GetInt("timespamp") - 86400; // a day closed: the driver arrives
+		save["timespamp"] = save.GetInt("timespamp") - 86400; // a day closed: the driver arrives, without an accident
+		((MiniJSON.JSONDict<string, object>)save.GetList("drivers")[0])["accidentDist"] = 0;
 		File.WriteAllText(file, MiniJSON.Json.Serialize(save));
 
 		TestGame.Reset(false);
