@@ -79,11 +79,7 @@ public class CompanyTests
 	// that save on the map screen; the first driver's next accident, if any, is due after the given road distance.
 	static MenuManagerMain Reopen(int seconds, float accidentAt = 0)
 	{
-		DataManager.Instance.SaveCurrentGame();
-		JSONDict<string, object> save = Save();
-		save["timespamp"] = save.GetInt("timespamp") - seconds;
-		((JSONDict<string, object>)save.GetList("drivers")[0])["accidentDist"] = accidentAt;
-		File.WriteAllText(SaveFile, Json.Serialize(save));
+		TestGame.SaveClosedFor(seconds, accidentAt);
 		TestGame.Reset(false);
 		TestGame.Start();
 		Assert.True(DataManager.Instance.TryLoadGame(1));

@@ -374,12 +374,7 @@ public class MapMenusTests
 		driver.AssignJob(new JobData(CityData.Get(0), CityData.Get(1), CargoData.Get(1), 1f, 0f, 1, JobData.JobState.NONE));
 		driver.currentJob.StartDelivering(false);
 		int level = DataManager.Instance.playerData.level;
-		DataManager.Instance.SaveCurrentGame();
-		string file = Path.Combine(TestGame.DataPath, "savegame_1.save");
-		var save = (MiniJSON.JSONDict<string, object>)MiniJSON.Json.Deserialize(File.ReadAllText(file));
-		save["timespamp"] = save.GetInt("timespamp") - 86400; // a day closed: the driver arrives, without an accident
-		((MiniJSON.JSONDict<string, object>)save.GetList("drivers")[0])["accidentDist"] = 0;
-		File.WriteAllText(file, MiniJSON.Json.Serialize(save));
+		TestGame.SaveClosedFor(86400); // a day closed: the driver arrives, without an accident
 
 		TestGame.Reset(false);
 		TestGame.Start();
@@ -508,8 +503,9 @@ public class MapMenusTests
 	}
 
 	// J19: the map puts a marker on every city (the headquarters' with its garage, a locked city locked, none on the
-	// tutorial's destination once the tutorial has unlocked it), on each hired driver and on the player's truck; choosing a job in a city's list pins its two cities and highlights its route
-	// along the road network from the start city's node to the destination's.
+	// tutorial's destination once the tutorial has unlocked it), on each hired driver and on the player's truck;
+	// choosing a job in a city's list pins its two cities and highlights its route along the road network from the start
+	// city's node to the destination's.
 	[Fact]
 	public void MapMarksCitiesDriversAndTruckAndHighlightsAJobsRoute()
 	{

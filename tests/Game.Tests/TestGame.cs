@@ -51,6 +51,18 @@ public static class TestGame
 
 	public static void Frames(int n = 1) { EngineLoop.RunFrames(n); }
 
+	// Saves the current game in slot 1 and moves the save's time back by the given seconds, as if the game had been
+	// closed that long; the first driver's next accident, if any, is due after the given road distance.
+	public static void SaveClosedFor(int seconds, float accidentAt = 0)
+	{
+		DataManager.Instance.SaveCurrentGame();
+		string file = Path.Combine(DataPath, "savegame_1.save");
+		var save = (MiniJSON.JSONDict<string, object>)MiniJSON.Json.Deserialize(File.ReadAllText(file));
+		save["timespamp"] = save.GetInt("timespamp") - seconds;
+		((MiniJSON.JSONDict<string, object>)save.GetList("drivers")[0])["accidentDist"] = accidentAt;
+		File.WriteAllText(file, MiniJSON.Json.Serialize(save));
+	}
+
 	public static void Click(tk2dUIItem item) { item.SimulateClick(); EngineLoop.RunFrames(1); }
 }
 
