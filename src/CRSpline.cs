@@ -54,6 +54,7 @@ public static class CRSpline {
 				break;
 			}
 		} while (currPt < numSections + 1);
+		currPt = Mathf.Min(currPt, numSections);
 
 		u = Mathf.Clamp01((float)u);
 
