@@ -95,7 +95,8 @@ public class CameraController : MonoBehaviour {
         this.truckExterior = truck.GetComponent<TruckParts>().TruckModel;
 
         if (DataManager.Instance.playerData != null) {
-            SwitchCamera((CameraType)DataManager.Instance.playerData.lastCamMode);
+            CameraType savedType = (CameraType)DataManager.Instance.playerData.lastCamMode;
+            SwitchCamera(savedType == CameraType.BACKMIRROR ? CameraType.COCKPIT : savedType);
         } else {
             SwitchCamera(CameraType.EXTERNAL);
         }

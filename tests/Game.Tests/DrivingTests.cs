@@ -57,7 +57,7 @@ public class DrivingTests
 		Assert.Equal(0f, car.steering);
 	}
 
-	// J23: with a profile saved while looking in a mirror, the camera button still steps through the camera cycle.
+	// J23: a profile saved while looking in a mirror starts in the cockpit, and the camera button steps on from there.
 	[Fact]
 	public void CameraButtonCyclesOnFromAMirrorView()
 	{
@@ -65,9 +65,10 @@ public class DrivingTests
 		TestGame.Start();
 		DrivingScene.Profile().lastCamMode = (int)CameraController.CameraType.BACKMIRROR;
 		DrivingScene d = new DrivingScene(0).Run();
-		TestGame.Click(d.Hud.cameraButton);
-		Assert.Equal("2/3", d.Hud.cameraButton.GetComponentInChildren<tk2dTextMesh>().text);
 		Assert.Equal((int)CameraController.CameraType.COCKPIT, DataManager.Instance.playerData.lastCamMode);
+		TestGame.Click(d.Hud.cameraButton);
+		Assert.Equal("3/3", d.Hud.cameraButton.GetComponentInChildren<tk2dTextMesh>().text);
+		Assert.Equal((int)CameraController.CameraType.ORBIT, DataManager.Instance.playerData.lastCamMode);
 	}
 
 	// J23: a saved profile outside a garage starts where the truck was left.
