@@ -19,7 +19,9 @@ public class CameraSpawnTest : MonoBehaviour {
 	void Update () 
 	{
 
-		Plane[] planes = GeometryUtility.CalculateFrustumPlanes(Camera.main);
+		Camera cam = Cam != null ? Cam : Camera.main;
+		if (cam == null) return;
+		Plane[] planes = GeometryUtility.CalculateFrustumPlanes(cam);
 		if(GeometryUtility.TestPlanesAABB(planes, GetComponent<Renderer>().bounds)) {
 		
 			isValid = true;
