@@ -47,7 +47,10 @@ public class CarDetector : MonoBehaviour {
 
 	float interval = 1f;
 	private void CheckForDetectionDeadLock(Collider collider) {
-		carController.detectedCar = GetCarFromCollider(collider);
+		SplineCarAIController car = GetCarFromCollider(collider);
+		if (car) {
+			carController.detectedCar = car;
+		}
 
 		// find a deadlock situation ( X sees Y, Y sees X ) and free one AI from the lock
 		if (carController.detectedCar && carController.detectedCar.detectedCar == carController) {
