@@ -37,30 +37,28 @@ public class CheatSequence : MonoBehaviour
             // oh oh - to long to click the next button - reset
             sequenceIdx = -1;
         }
+
+        if (sequence[sequenceIdx + 1] == value)
+        {
+            sequenceIdx += 1;
+
+            // sequence complete!!
+            if (sequenceIdx == sequence.Length - 1)
+            {
+                unlocked = true;
+                sequenceIdx = -1;
+                Bingo();
+            }
+        }
+        else if (sequence[0] == value)
+        {
+            // wrong value but first value, include new cycle
+            sequenceIdx = 0;
+        }
         else
         {
-            if (sequence[sequenceIdx + 1] == value)
-            {
-                sequenceIdx += 1;
-
-                // sequence complete!!
-                if (sequenceIdx == sequence.Length - 1)
-                {
-                    unlocked = true;
-                    sequenceIdx = -1;
-                    Bingo();
-                }
-            }
-            else if (sequence[0] == value)
-            {
-                // wrong value but first value, include new cycle
-                sequenceIdx = 0;
-            }
-            else
-            {
-                // just start over
-                sequenceIdx = -1;
-            }
+            // just start over
+            sequenceIdx = -1;
         }
 
         Debug.Log("CheatSequence: " + sequenceIdx + "  value: " + value + "  time: " + (currentTime - lastTime));
