@@ -29,6 +29,7 @@ public class CityConnectionsParser {
         catch (Exception e)
         {
             Debug.LogError("The file could not be read: " + e.Message);
+            return;
         }
 
         // Skip the header rows
