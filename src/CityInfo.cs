@@ -47,10 +47,10 @@ public struct CityInfo
 
         id = data.GetInt("id");
         name = data.GetStr("name");
-        posX = data.GetInt("posX");
-        posY = data.GetInt("posY");
+        posX = data.GetFloat("posX");
+        posY = data.GetFloat("posY");
 
-        connections = (int[])Json.Deserialize(data.GetStr("connections"));
-        distances = (int[])Json.Deserialize(data.GetStr("distances"));
+        connections = ((List<object>)Json.Deserialize(data.GetStr("connections"))).ConvertAll(x => Convert.ToInt32(x)).ToArray();
+        distances = ((List<object>)Json.Deserialize(data.GetStr("distances"))).ConvertAll(x => Convert.ToInt32(x)).ToArray();
     }
 }
