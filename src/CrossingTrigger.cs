@@ -327,9 +327,10 @@ public class CrossingTrigger : MonoBehaviour {
 			while (trigger.waitingCars.Count > 0 && trigger.waitingCars[0] == null) {
 				trigger.waitingCars.RemoveAt(0);
 			}
-			// isCrossing is also reset on each neighbour passed in, so after any cleanup their
-			// registered cars must pass IsAllAIClear again.
-			trigger.isCrossing = false;
+			// isCrossing is reset only on a trigger whose registered car no longer exists.
+			if (trigger.car == null) {
+				trigger.isCrossing = false;
+			}
 		}
 	}
 
