@@ -32,7 +32,7 @@ public sealed class DataManager
 	
 	/// <summary>
 	/// Set true by SaveCurrentGame just before SaveGame, set false once SaveGame has written the
-	/// file, and reset in Init; BackUpSaveGame does nothing while it is true.
+	/// file or skipped it, and reset in Init; BackUpSaveGame does nothing while it is true.
 	/// </summary>
 	public static bool saveOngoing
 	{
@@ -277,6 +277,7 @@ public sealed class DataManager
 		if(this.playerData.headquarter == null)
 		{
 			Debug.LogWarning("Player hasn't selected a headquarter yet!");
+			saveOngoing = false;
 			return;
 		}
 
