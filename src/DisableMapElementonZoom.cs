@@ -5,22 +5,29 @@ public class DisableMapElementonZoom : MonoBehaviour
 {
 	private MapMenu mapMenu;
 
+	private Vector3 shownScale;
+
 	public float disableAtZoom = 3f;
 
 	private void Start()
 	{
 		this.mapMenu = UnityEngine.Object.FindObjectOfType<MapMenu>();
+		this.shownScale = base.transform.localScale;
 	}
 
 	private void Update()
 	{
 		if (this.mapMenu.currentZoom >= this.disableAtZoom)
 		{
-			base.gameObject.SetActive(false);
+			if (base.transform.localScale != Vector3.zero)
+			{
+				this.shownScale = base.transform.localScale;
+				base.transform.localScale = Vector3.zero;
+			}
 		}
-		else
+		else if (base.transform.localScale == Vector3.zero)
 		{
-			base.gameObject.SetActive(true);
+			base.transform.localScale = this.shownScale;
 		}
 	}
 }
