@@ -74,6 +74,7 @@ public class DriverData
 	private float accidentDist = 0f;
 	public DriverStatus currentStatus;
 	private float realtimeLastUpdate = 0f;
+	private float offlineSecsUsed = 0f;
 
 	public int RepairCost { get { return Props.GD_DRIVER_REPAIR_COST * currentJob.experienceLevel; } }
 
@@ -206,7 +207,11 @@ public class DriverData
 				CalculatePosition();
 				DriveOffline();
 				if(currentJob.jobState == JobData.JobState.STARTED)
+				{
+					offlineSecsUsed = distance / (DriverSpeed/Props.GPS_KM_FACTOR/3600);
 					DriveOffline();
+					offlineSecsUsed = 0f;
+				}
 				break;
 			case JobData.JobState.STARTED:
 				currentRoute = NTPathFinder.ComputePath(NTNodeDatabaseManager.Inst.DB.GetNode(routeStartNodeID), NTNodeDatabaseManager.Inst.DB.GetNode(currentJob.destinationCity.nodeID));
@@ -269,7 +274,7 @@ public class DriverData
 	/// <summary>Drive for X offline seconds</summary>
 	private void DriveOffline()
 	{
-		float duration = (int)UnbiasedTime.Instance.Now().Subtract(new DateTime(1970, 1, 1)).TotalSeconds - DataManager.Instance.timespamp;
+		float duration = (int)UnbiasedTime.Instance.Now().Subtract(new DateTime(1970, 1, 1)).TotalSeconds - DataManager.Instance.timespamp - offlineSecsUsed;
 		Debug.LogWarning("DriveOffline(): offlineSecs = "+duration);
 		float dist = duration * (DriverSpeed/Props.GPS_KM_FACTOR/3600); //drive about 120kmh on real time. In km/s = 0.033333333
 		dist = Mathf.Clamp(dist, 0f, currentRoute.DistanceCalculated-drivenRouteDist);
@@ -518,6 +523,8 @@ public class DriverData
 	public void Deserialize(MiniJSON.JSONDict<string, object> data)
 	{
 		hired = data.GetBool(KEY_HIRED);
+		experienceLevel = data.GetInt(KEY_EXPERIENCE_LEVEL);
+		experience = data.GetInt(KEY_EXPERIENCE);
 		if (hired)
 		{
 			garage = GarageData.Get(data.GetInt(KEY_HOME_GARAGE));
@@ -531,8 +538,6 @@ public class DriverData
 			accidentDist = data.GetFloat(KEY_ACCIDENTDIST);
 			InitRoute();
 		}
-		experienceLevel = data.GetInt(KEY_EXPERIENCE_LEVEL);
-		experience = data.GetInt(KEY_EXPERIENCE);
 	}
 	#endregion
 }
