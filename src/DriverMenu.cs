@@ -418,8 +418,8 @@ public class DriverMenu : RightSidedMenu {
 		MapDriver newDriverMap = this.mapViewer.GetMapDriver(newDriver);
 		if(newDriverMap != null){
 			newDriverMap.Blink();
+			this.mapViewer.SetCameraTarget(newDriverMap.position);
 		}
-		this.mapViewer.SetCameraTarget(newDriverMap.position);
 		this.SetDriver(newDriver);
 		
 		this.updateElement();
@@ -430,7 +430,7 @@ public class DriverMenu : RightSidedMenu {
 		Debug.Log("Open driver menu");
 		if(this.driverData == null || !this.driverData.hired){
 			Debug.LogWarning("Empty DriverData in DriverMenu or Driver got fired! - using index 0 Of HiredDrivers" );
-			this.CycleDrivers(0);
+			this.CycleDrivers(1);
 		}
 		base.Open ();
 	}
