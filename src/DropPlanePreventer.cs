@@ -17,7 +17,7 @@ public class DropPlanePreventer : MonoBehaviour {
         gameObject.layer = 0;
 
         RaycastHit hit;
-        if (Physics.Raycast(new Ray(transform.position + Vector3.up * 1000f, Vector3.down), out hit, Mathf.Infinity, 9)) {
+        if (Physics.Raycast(new Ray(transform.position + Vector3.up * 1000f, Vector3.down), out hit, Mathf.Infinity, 1 << 9)) {
             
             Debug.Log("Terrain found, bye bye");
             
@@ -56,7 +56,7 @@ public class DropPlanePreventer : MonoBehaviour {
             transform.position = closestArea.transform.position;
             gameObject.layer = 0;
             RaycastHit hit;
-            if (Physics.Raycast(transform.position + Vector3.up * 1000f, Vector3.down, out hit, Mathf.Infinity, 9)) {
+            if (Physics.Raycast(transform.position + Vector3.up * 1000f, Vector3.down, out hit, Mathf.Infinity, 1 << 9)) {
                 
                 transform.position = hit.point + Vector3.up * 0.005f;
             } else {
