@@ -113,6 +113,10 @@ public class FontSwitcher : MonoBehaviour
 		{
 			textScale = 1.3f;
 		}
+		else
+		{
+			textScale = 1f;
+		}
 
 		GameObject fontObject = Resources.Load(fontPath) as GameObject;
 		if (fontObject != null)
