@@ -6,6 +6,8 @@ public class GPSAntiUTurnArea : MonoBehaviour {
     public bool affectRightTurn;
     public bool onTriggerStay;
     public bool supressGPSTotaly;
+
+    private Collider truckInside;
     
     void OnTriggerEnter(Collider collider)
     {
@@ -23,7 +25,10 @@ public class GPSAntiUTurnArea : MonoBehaviour {
     void OnTriggerExit(Collider collider)
     {
         SetInAntiTurnArea(collider, false);
-        GameManager.Instance.gameplayScreen.CheckGPSConditions(false);
+        if (collider.GetComponent<PlayerTruck>() != null)
+        {
+            GameManager.Instance.gameplayScreen.CheckGPSConditions(false);
+        }
     }
     
     private void SetInAntiTurnArea(Collider collider, bool inAntiTurnArea) {
@@ -51,17 +56,18 @@ public class GPSAntiUTurnArea : MonoBehaviour {
                 }
 
                 truck.inAntiUTurnArea = inAntiTurnArea;
+                truckInside = inAntiTurnArea ? collider : null;
             }
         }
     }
 
     void OnDisable()
     {
-        SetInAntiTurnArea(null, false);
+        SetInAntiTurnArea(truckInside, false);
     }
 
     void OnDestroy()
     {
-        SetInAntiTurnArea(null, false);
+        SetInAntiTurnArea(truckInside, false);
     }
 }
