@@ -46,7 +46,7 @@ public class GUIButton : MonoBehaviour {
 		}
 
 		// The sprite's colour at Awake becomes the colour restored whenever the button is enabled.
-		if(useColor)
+		if(useColor && sprite != null)
 			enabledColor = sprite.color;
 
 		updateElement ();
