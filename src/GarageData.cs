@@ -124,7 +124,12 @@ public class GarageData
 
   public static int GetNextId()
   {
-    return DataManager.Instance.garages.Count;
+    int nextId = 0;
+    foreach (GarageData garage in DataManager.Instance.garages)
+    {
+      if (garage.ID >= nextId) nextId = garage.ID + 1;
+    }
+    return nextId;
   }
 
   public static GarageData GetHeadquarter()

@@ -214,7 +214,8 @@ public class CompanyTests
 
 	// J9: a city with a garage offers no garage to build; a garage in Oakridge costs the build price (10000 for the
 	// second garage) and is saved; a second slot costs 5000 and raises its level; selling pays what it offers, half its
-	// worth (build price, slot and the hire costs of its drivers, who are dismissed), and removes it.
+	// worth (build price, slot and the hire costs of its drivers, who are dismissed), and removes it; a garage built
+	// after selling one that is not the last gets an id of its own.
 	[Fact]
 	public void BuildAGarageBuyASlotAndSellIt()
 	{
@@ -250,6 +251,11 @@ public class CompanyTests
 		Assert.False(DataManager.Instance.drivers[1].hired);
 		Assert.Null(GarageData.GetByCityData(CityData.Get(1)));
 		Assert.Equal(1, Saved("garages"));
+
+		GarageData oakridge = GarageData.BuildGarage(CityData.Get(1));
+		GarageData millbrook = GarageData.BuildGarage(CityData.Get(3));
+		oakridge.Sell();
+		Assert.NotEqual(millbrook.ID, GarageData.BuildGarage(CityData.Get(4)).ID);
 	}
 
 	// A second garage needs level 3 and the build price, else a popup says so (the money popup offers the bank); a slot
