@@ -80,6 +80,9 @@ public class IconPopUpMenu : PopupMenu {
 		centerBG.enabled = useButtonBG;
 		leftBG.enabled = useButtonBG;
 		rightBG.enabled = useButtonBG;
+		allCenterBG.enabled = useButtonBG;
+		allLeftBG.enabled = useButtonBG;
+		allRightBG.enabled = useButtonBG;
 		
 		if(popupCollider != null)
 			popupCollider.gameObject.SetActive(popupColliderEnabled);
