@@ -123,7 +123,7 @@ public class JobData {
 	
 	public int SecureDrivingBonus {
 		get {
-			int trafficRulesOkFactor = Mathf.RoundToInt(Props.GD_JOB_SECURE_DRIVING_BONUS / Mathf.Clamp(trafficRulesTotal * trafficRulesOk, 1, int.MaxValue));
+			int trafficRulesOkFactor = Mathf.RoundToInt(Props.GD_JOB_SECURE_DRIVING_BONUS / Mathf.Clamp(trafficRulesTotal - trafficRulesOk, 1, int.MaxValue));
 			int accidentFactor = Mathf.RoundToInt(Props.GD_JOB_SECURE_DRIVING_BONUS / Mathf.Clamp(accidents, 1f, float.MaxValue));
 			int distanceFactor = Mathf.RoundToInt(distance * 2 / ((int) Mathf.Clamp(accidents, 2, int.MaxValue) / 2));
 			

@@ -351,7 +351,7 @@ public class DrivingTests
 	}
 
 	// J26: at the speed limit, past a green light and in a light bump nothing is fined; the signs count as kept in
-	// the job and the bump as an accident.
+	// the job, which keeps its safe-driving bonus, and the bump as an accident.
 	[Fact]
 	public void NoFineWhileTheRulesAreKept()
 	{
@@ -359,6 +359,7 @@ public class DrivingTests
 		GameObject truck = d.Truck;
 		PlayerData p = DataManager.Instance.playerData;
 		JobData job = TakeJob(0, 2, JobData.JobState.STARTED);
+		int bonus = job.SecureDrivingBonus;
 		NTRoadInfo road = NTNodeDatabaseManager.Inst.RoadsFetched.Find(r => System.Array.Exists(r.Nodes, n => n.ID == 111));
 		float dir = road.GetDirection(0) ? 1f : -1f;
 		Spot<SpeedTrap>(d, road, 0, 0.5f + 0.04f * dir, -dir).speedLimit = 50;
@@ -372,6 +373,7 @@ public class DrivingTests
 		Assert.Equal(2, job.trafficRulesTotal);
 		Assert.Equal(2, job.trafficRulesOk);
 		Assert.Equal(1, job.accidents);
+		Assert.Equal(bonus, job.SecureDrivingBonus);
 	}
 
 	// J27: the reset button offers a tow back to the street for the level's fee; the truck stands again on the lane
