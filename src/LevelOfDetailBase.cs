@@ -170,7 +170,7 @@ public abstract class LevelOfDetailBase : MonoBehaviour {
 	void OnDrawGizmosSelected(){
 		// The spheres use the unsquared distances from the manager, red for visibility and blue
 		// for collision.
-		if (LevelOfDetailManager.Instance.showDistanceAreas)
+		if (LevelOfDetailManager.Instance && LevelOfDetailManager.Instance.showDistanceAreas)
 		{		
 			Gizmos.color = Color.red;
 			Gizmos.DrawWireSphere(worldPosition, LevelOfDetailManager.Instance.GetVisiblityDistance(visiblityRegion));
