@@ -330,6 +330,12 @@ public class LevelOfDetailManager : MonoBehaviour
 	#region Dynamic LOD Update
 	private void UpdateObject(LevelOfDetailBase lodObject)
 	{
+		if (cameraTransform == null)
+		{
+			if (playerCamera == null)
+				return;
+			cameraTransform = playerCamera.transform;
+		}
 		float distance = CalculateSquareDistance2D(cameraTransform.position, lodObject.worldPosition);
 		
 		if(lodObject.ChangeVisbility)
@@ -394,12 +400,15 @@ public class LevelOfDetailManager : MonoBehaviour
 		var lodObjectsItr = lodObjects.First;
 		while (lodObjectsItr != null)
 		{
+			var nextItr = lodObjectsItr.Next;
 			if (lodObjectsItr.Value == null)
 			{
-				RemoveObject (lodObjectsItr.Value);
+				if (lodObjectsIterator == lodObjectsItr)
+					lodObjectsIterator = null;
+				lodObjects.Remove (lodObjectsItr);
 				++removedObjectsCount;
 			}
-			lodObjectsItr = lodObjectsItr.Next;
+			lodObjectsItr = nextItr;
 		}
 		Debug.Log("LevelOfDetailManager.RemoveUnusedObjects() removed objects: " + removedObjectsCount);
 	} 
