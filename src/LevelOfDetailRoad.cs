@@ -19,7 +19,7 @@ public class LevelOfDetailRoad : LevelOfDetail {
 		} else {
 			MeshFilter filter = gameObject.GetComponent<MeshFilter>();
 			if(filter != null) {
-				worldPosition = filter.mesh.bounds.center;
+				worldPosition = filter.sharedMesh.bounds.center;
 			}
 		}
 	}
