@@ -161,13 +161,14 @@ public class MainPointData : PointData
         {
             T = mCurrentRoad.spline.BruteForceProjection(_position);
             ProjectedPosition = mCurrentRoad.spline.Interp(T);
-            SqrDistance2D = _smallestDist;
+            SqrDistance2D = (ProjectedPosition - _position).ToVector2_XZ().sqrMagnitude;
             LastNodePassed = NTNodeDatabaseManager.Inst.DB.GetNode(_nodeID);
         }
 
         if (!_foundRoad)
         {
             Debug.LogWarning("No road near the player");
+            mCurrentRoad = null;
             IsValid = false;
             return;
         }
