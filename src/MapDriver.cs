@@ -68,7 +68,7 @@ public class MapDriver : MapElement{
 		
 		if (!isDriving) {
 			Debug.Log("Starting RT Driving");
-			StartCoroutine(UpdateDriverPosition());
+			StartCoroutine("UpdateDriverPosition");
 		}
 	}
 	
