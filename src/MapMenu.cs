@@ -93,7 +93,7 @@ public class MapMenu : MonoBehaviour
     public Color streetColorLocked = new Color(135.0f / 255.0f, 135.0f / 255.0f, 135.0f / 255.0f, 1.0f);
     public Color streetColorUnlocked = new Color(149f / 255.0f, 193f / 255.0f, 31f / 255.0f, 1.0f);
     public Color streetColorHighlighted = new Color(230.0f / 255.0f, 135.0f / 255.0f, 23.0f / 255.0f);
-    public Color streetColorRoute = new Color(255f, 204f, 0f, 1.0f);
+    public Color streetColorRoute = new Color(255f / 255.0f, 204f / 255.0f, 0f, 1.0f);
     public Color countryBorderColor = new Color(201.0f / 255.0f, 201.0f / 255.0f, 201.0f / 255.0f, 255f);
     private float countryBorderWidth = 5.0f;
 
@@ -922,7 +922,7 @@ public class MapMenu : MonoBehaviour
 
             // The line is created in streetColorLocked, but SetColors below replaces that with
             // roadColor.
-            VectorLine line = new VectorLine("someroad", points.ToArray(), streetColorLocked, streetMaterial, roadSize, LineType.Discrete);
+            VectorLine line = new VectorLine("someroad", points.ToArray(), streetColorLocked, streetMaterial, roadSize, LineType.Continuous);
             line.joins = Joins.None;
             line.vectorObject.transform.parent = streetLayer;
             // Dropping the first entry leaves one colour fewer than there are points.
@@ -1012,7 +1012,7 @@ public class MapMenu : MonoBehaviour
                 break;
             }
         
-            VectorLine line = new VectorLine("someroad", points.ToArray(), hiLiteColor, streetMaterial, roadSize, LineType.Discrete);
+            VectorLine line = new VectorLine("someroad", points.ToArray(), hiLiteColor, streetMaterial, roadSize, LineType.Continuous);
             line.joins = Joins.None;
             line.vectorObject.transform.parent = streetLayer;
             colors.RemoveAt(0);
