@@ -358,7 +358,7 @@ public static class MathUtils
 			r.x = r1*p.x - r2*p.y;
 			r.y = r1*p.y + r2*p.x;
 			r.z = r1*p.z - r2*p.w;
-			r.w = p.z;
+			r.w = r1*p.w + r2*p.z;
 		}
 
 		return r;
