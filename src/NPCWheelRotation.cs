@@ -71,12 +71,13 @@ public class NPCWheelRotation : MonoBehaviour
 	void GetSteeringDirection()
 	{
 		newDirection = (int)transform.localEulerAngles.y;
+		float delta = Mathf.DeltaAngle(oldDirection, newDirection);
 		
-		if (oldDirection < newDirection ){
+		if (delta > 0 ){
 			ontoLeft = false;
 			oldDirection = newDirection;
 		}
-		if (oldDirection > newDirection ){
+		if (delta < 0 ){
 			ontoLeft = true;
 			oldDirection = newDirection;
 		}
