@@ -216,6 +216,7 @@ public class NTNodeDatabase
             mNodeCollection[clone.connections[i]].ReplaceConnection(_nodeInfo.ID, clone.ID);
         }
 
+        RemoveNode(_nodeInfo);
         AddNode(clone);
     }
 
