@@ -170,6 +170,11 @@ public class NTNodeDatabaseManager : MonoBehaviour
             for (int j = 0; j < ntni.connections.Length; j++)
             {
                 NTNodeInfo connection = mDB.GetNode(ntni.connections[j]);
+                if (connection == null)
+                {
+                    Debug.Log("Error loading node: " + ntni.connections[j] + " because it is not in the database. Connection done from node: " + ntni.ID);
+                    continue;
+                }
 
                 NTRoadInfo roadfound = new NTRoadInfo();
                 roadfound.Start = ntni;
@@ -252,8 +257,8 @@ public class NTNodeDatabaseManager : MonoBehaviour
                     Nodesindexes.Add(new Pair<int, NTNodeInfo>((nodesSpline.Count + 1), nd));
                     //no road node for spline..
                     nodesSpline.Add(nd.position);
+                    prevPoint = nd.position;
                 }
-                prevPoint = nd.position;
             }
             dbr.SplineNodeIndexes = Nodesindexes.ToArray();
             dbr.spline = new Spline(nodesSpline.ToArray(), true);
