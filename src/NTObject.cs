@@ -87,7 +87,7 @@ public class NTObject : MonoBehaviour {
 				if(!node.attachingNode){
 					if( node.roadData == null || node.roadData.Count != node.goconnections.Count){
 						foreach(var go in node.goconnections){
-							if(node.roadData.Find (x =>x.connectionNode == go) == null){
+							if(node.roadData == null || node.roadData.Find (x =>x.connectionNode == go) == null){
 								_fixedNode = node;
 								NTObjectNode objData = go.GetComponent<NTObjectNode>();
 								if(objData != null){
