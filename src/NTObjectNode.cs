@@ -40,7 +40,7 @@ public class NTObjectNode : MonoBehaviour {
 
 	public void GenerateRoadInfo(NTObjectNode _other) {
 		if (roadData == null) roadData = new List<NTNodeDatabaseManager.NTObjectRoadData>();
-		if (roadData.Find(x => x.connectionNode.name == _other.name) == null) {
+		if (roadData.Find(x => x.connectionNode == _other) == null) {
 			NTNodeDatabaseManager.NTObjectRoadData mRoadData = new NTNodeDatabaseManager.NTObjectRoadData();
 			mRoadData.connectionNode = _other;
 			mRoadData.nLanes = 1;
@@ -66,6 +66,7 @@ public class NTObjectNode : MonoBehaviour {
 			_node1.goconnections.Add (_node2.gameObject);
 
 		tContained = false;
+		if (_node2.goconnections == null) _node2.goconnections = new List<GameObject>();
 		if(_node2.goconnections != null)
 			for (int i = 0; !tContained && i < _node2.goconnections.Count; i++)
 			if (_node2.goconnections [i].GetComponent<NTObjectNode> () == _node1)
