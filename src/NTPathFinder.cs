@@ -21,7 +21,7 @@ public static class NTPathFinder
 			
 			if (Roads.Length == 1) //Only one road, so it's just straightforward interpolation
 			{
-				return Vector3.Lerp(_orig, _target, distClamped / DistanceCalculated);
+				return Vector3.Lerp(_orig, _target, DistanceCalculated > 0 ? distClamped / DistanceCalculated : 0);
 			}
 			else if (Roads.Length > 1)
 			{	
