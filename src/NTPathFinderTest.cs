@@ -150,7 +150,8 @@ public class NTPathFinderTest : MonoBehaviour
 		{
 
 			CalculateDistOnce = false;
-			DistanceResult = mPath.Interpolate(DistanceInput, Source.position, Destiny.position);
+			if(mPath != null)
+				DistanceResult = mPath.Interpolate(DistanceInput, Source.position, Destiny.position);
 
 
 		}
