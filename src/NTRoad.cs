@@ -46,7 +46,7 @@ public class NTRoad : MonoBehaviour {
 
 		DestroyImmediate (NodesParentTransform.gameObject);
 		
-		mNodeList = null;
+		mNodeList = new List<NTRoadNode>();
 		NodesParentTransform = null;
 		CachedTrans = null;
 	}
@@ -314,6 +314,7 @@ public class NTRoad : MonoBehaviour {
 				var _intersection = _node.attachedTo.GetConnectedObjectNode();
 				if(_intersection == null){
 					Debug.LogError("Crossing is only one node?!?!?!");
+					continue;
 				}
 				
 				var itDir = (_node.attachedTo.transform.position - _intersection.transform.position).normalized;
