@@ -89,7 +89,7 @@ public class NTRoadInfo
         }
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return Road.Index * 2 + (Direction ? 1 : 0);
         }
         public override bool Equals(object obj)
         {
@@ -154,12 +154,13 @@ public class NTRoadInfo
     internal int IndexOf(NTNodeInfo Source)
     {
         int i = Nodes.Length - 1;
-        while (i > 0)
+        while (i >= 0)
         {
-            if (Nodes[i--].Equals(Source))
+            if (Nodes[i].Equals(Source))
             {
                 break;
             }
+            i--;
         }
 
         return i;
@@ -257,8 +258,9 @@ public class NTRoadInfo
 
         float bestDistance = LANE_WIDTH*LANE_WIDTH;
 
-        float distFromExit = isLeft ? maxDistance2 - distance2 : distance2 + maxDistance2;
-        lane = Mathf.Clamp(Mathf.FloorToInt(distFromExit / bestDistance), 0, nLanes-1);
+        float distance = Mathf.Sqrt(distance2);
+        float distFromExit = isLeft ? Width / 2 - distance : distance + Width / 2;
+        lane = Mathf.Clamp(Mathf.FloorToInt(distFromExit / LANE_WIDTH), 0, nLanes-1);
 
         float epsilon = EPSILON_CORNER_FACTOR / spline.Size;
         extraDistance = Mathf.Clamp( distance2 - bestDistance*(nLanes/2f), 0, Single.MaxValue);
