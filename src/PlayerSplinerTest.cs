@@ -89,9 +89,10 @@ public class PlayerSplinerTest : MonoBehaviour {
 	private void UpdateRoadProjection()
 	{
 
-		mMainPointData.UpdateProjection(mMainPointTransform.position);
+		if(mMainPointTransform != null)
+			mMainPointData.UpdateProjection(mMainPointTransform.position);
 
-		for(int i = 0; i < mExtraTransforms.Length; i++)
+		for(int i = 0; i < Mathf.Min(mExtraTransforms.Length, mExtraPoints.Length); i++)
 		{
 
 			mExtraPoints[i].UpdateProjection(mExtraTransforms[i].position);
@@ -121,6 +122,7 @@ public class PlayerSplinerTest : MonoBehaviour {
 				for(int i = 0; i < mExtraTransforms.Length; i++)
 				{
 
+					Gizmos.color = Color.yellow;
 					Gizmos.DrawSphere(mExtraTransforms[i].position + offsetUp, 0.25f);
 					
 					if(mExtraPoints[i].IsInsideOfRoad)
