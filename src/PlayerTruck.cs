@@ -95,6 +95,12 @@ public class PlayerTruck : SplineProjector
         camController = FindObjectOfType<CameraController>();
     }
 
+    private void OnDestroy()
+    {
+        GameManager.OnAttachTrailer -= OnAttachTrailer;
+        GameManager.OnDetachTrailer -= OnDetachTrailer;
+    }
+
     private void OnAttachTrailer()
     {
         Debug.Log("Attached!");
@@ -210,7 +216,10 @@ public class PlayerTruck : SplineProjector
                 }
             }
 
-            searchT = nextObject.TPosition + (1e-08f * ((mCurrentDirection) ? 1 : -1));
+            float step = 1e-08f * ((mCurrentDirection) ? 1 : -1);
+            while (nextObject.TPosition + step == nextObject.TPosition)
+                step *= 2;
+            searchT = nextObject.TPosition + step;
         }
 
         if (foundTrafficObject != null)
@@ -505,7 +514,7 @@ public class PlayerTruck : SplineProjector
         // If in Tutorial: show Tempomat notification as soon as GPS is close to the Target
         if (DataManager.Instance.playerData.tutorialState != PlayerData.TutorialState.COMPLETE)
         {
-            bool jobAccepted = DataManager.Instance.playerData.currentJob.jobState == JobData.JobState.ACCEPTED;
+            bool jobAccepted = DataManager.Instance.playerData.currentJob != null && DataManager.Instance.playerData.currentJob.jobState == JobData.JobState.ACCEPTED;
 
             if (fullDistance * Props.GPS_KM_FACTOR < 41 && !NotificationsDrivingmode.tutorialNotifications.Contains(NotificationsDrivingmode.TutorialNotifications.TEMPOMAT) && !jobAccepted)
             {
@@ -771,7 +780,7 @@ public class PlayerTruck : SplineProjector
             Gizmos.DrawSphere(secondNode.position + offset, radius);            
         }
 
-        if (mMainPointData != null)
+        if (mMainPointData != null && mMainPointData.mCurrentRoad != null)
         {
             Vector3 spline_auto = mMainPointData.mCurrentRoad.spline.Interp(mMainPointData.T, EasingType.Linear, true, true);
 
