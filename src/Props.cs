@@ -83,7 +83,7 @@ public static class Props
   public static readonly int GD_LOW_MONEY_THRESHOLD = 500;
 
 	public static float MILES_PER_KM = 0.621f;
-	public static float KM_PER_MILES = 1.621f;
+	public static float KM_PER_MILES = 1.609f;
 	public static float GPS_KM_FACTOR = 0.028f;
 	public static float METERS_PER_SPEED = 21.39f;
   public static float NEW_JOB_RADIUS_FACTOR = 0.02f;
