@@ -31,7 +31,7 @@ public class RateUsLogic
                 dManager.playerData.rateUsLast = 0;
                 dManager.playerData.rateUsVersion = 0;
                 ratingActive = true;
-                CheckForPopUp();
+                return CheckForPopUp();
             }
         }
         else
