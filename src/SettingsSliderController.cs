@@ -105,7 +105,7 @@ public class SettingsSliderController : MonoBehaviour {
 		Vector3 position;
 		Vector3 myPosition = Progress.transform.position;
 
-		if (mouseMode)
+		if (mouseMode || Input.touchCount == 0)
 		{
 
 			position = Input.mousePosition;
