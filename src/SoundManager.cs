@@ -354,7 +354,7 @@ public class SoundManager : MonoBehaviour {
 		Init();
 		// Respect storage of clips
 		foreach(AudioClip clip in Instance.clips) {
-			if(clip != null && clip.name == name) {
+			if(clip != null && clip.name == name.Substring(name.LastIndexOf('/') + 1)) {
 				return clip;
 			}
 		}
@@ -404,7 +404,7 @@ public class SoundManager : MonoBehaviour {
 					}
 					
 					if(deleteClip) {
-						AudioClip clip = GetAddClip(clipName);
+						AudioClip clip = clips.Contains(alloc.audio.clip) ? alloc.audio.clip : null;
 						
 						// It will never delete a clip, if it still references it
 						// Only Memory in unused audiosources will get cleaned up
