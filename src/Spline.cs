@@ -118,6 +118,7 @@ public partial class Spline
             t = Mathf.Clamp01(t + 0.01f);
             currPos = Interp(t, EasingType.Linear);
         }
+        distance += (prevpos - currPos).magnitude;
 
         return distance;
     }
@@ -208,7 +209,7 @@ public partial class Spline
     public int GetPassedByNodeIndex(float _t, float _dir)
     {
         // _dir only picks the lookup; zero counts as backward.
-        return _dir > 0 ? GetPreviousNodeIndex(_t) : GetNextNodeIndex(_t);
+        return _dir > 0 ? GetNextNodeIndex(_t) : GetPreviousNodeIndex(_t);
 
     }
 
@@ -279,9 +280,9 @@ public partial class Spline
     /** Gets the closest node on the path to a queried point*/
     public int GetNearestPoint(Vector3 _position)
     {
-        int bestRule = 0;
-        // Node 1's distance is the starting bound, but bestRule starts at 0. The result is
-        // therefore 0 when no node from index 2 to Length - 2 is strictly closer than node 1. The
+        int bestRule = 1;
+        // Node 1's distance is the starting bound, and bestRule starts at 1. The result is
+        // therefore 1 when no node from index 2 to Length - 2 is strictly closer than node 1. The
         // outermost nodes are never tested.
         float bestRuleSqrDist = (_position - mNodes[1].position).sqrMagnitude;
 
@@ -412,13 +413,13 @@ public partial class Spline
     public float ParametrizationApproximation(Vector3 testPoint, float minT = 0, float maxT = 1, int samples = 100)
     {
         // Scans exhaustively through Interp with no early exit, so it works for every node count
-        // and costs samples + 1 evaluations.
+        // and costs at most samples + 1 evaluations.
         float increment = 1f / samples;
-        float t = 0f;
-        float bestT = 0f;
+        float t = minT;
+        float bestT = minT;
         float bestTSqrDist = float.MaxValue;
 
-        while (t <= 1f)
+        while (t <= maxT)
         {
             Vector3 result = Interp(t, EasingType.Linear);
             float sqrDist = (result - testPoint).sqrMagnitude;
