@@ -434,7 +434,7 @@ public class SplineCarAIController : MonoBehaviour
         if (TimePausedAfterBlock > 0f)
         {
             TimePausedAfterBlock -= dt;
-            TargetSpeed = targetSpeed;
+            maxSpeed = Mathf.Min(maxSpeed, targetSpeed);
         }
 
         // Handle Acceleration/Deceleration
