@@ -258,7 +258,7 @@ public partial class Spline
 
     public Vector3 Velocity(float t, EasingType ease = EasingType.Linear, bool easeIn = true, bool easeOut = true)
     {
-        t = Ease(t, EasingType.Linear);
+        t = Ease(t, ease, easeIn, easeOut);
 
         // For five or more nodes this returns the Catmull-Rom derivative with respect to the
         // segment's local parameter.
@@ -267,9 +267,9 @@ public partial class Spline
             case 0:
                 return Vector3.zero;
             case 1:
-                return mNodes[0].position;
+                return Vector3.zero;
             case 2:
-                return Vector3.Lerp(mNodes[0].position, mNodes[1].position, t);
+                return mNodes[1].position - mNodes[0].position;
             case 3:
                 return QuadBez.Velocity(mNodes[0].position, mNodes[2].position, mNodes[1].position, t);
             case 4:
@@ -320,7 +320,7 @@ public partial class Spline
             {
                 if (_colouredIntervals)
                 {
-                    Gizmos.color = Props.COLOR_GRADIENT[Mathf.Clamp(Mathf.FloorToInt(i * Props.COLOR_GRADIENT.Length), 0, Props.COLOR_GRADIENT.Length - 1)];
+                    Gizmos.color = Props.COLOR_GRADIENT[Mathf.Clamp(Mathf.FloorToInt((float)i / (mNodes.Length - 1) * Props.COLOR_GRADIENT.Length), 0, Props.COLOR_GRADIENT.Length - 1)];
                 }
                 Gizmos.DrawLine(mNodes[i].position + _offset.Value, mNodes[i + 1].position + _offset.Value);
             }
@@ -397,7 +397,7 @@ public partial class Spline
         {
             //Iterative approach
             int length = pts.Length - 3;
-            // Walks segments from node 1, adding pts[i - 1].normalizedT to simulatedTime as each
+            // Walks segments from node 1, adding pts[i].normalizedTDistance to simulatedTime as each
             // segment's width, until t falls inside a segment. That segment is then evaluated with
             // tt as its local parameter.
             int i = 1;
@@ -407,12 +407,12 @@ public partial class Spline
             do
             {
                 double maxSimulatedTime = simulatedTime;
-                double minSimulatedTime = simulatedTime + pts[i - 1].normalizedT;
+                double minSimulatedTime = simulatedTime + pts[i].normalizedTDistance;
                 tt = (t - maxSimulatedTime) / (minSimulatedTime - maxSimulatedTime);
 
                 if (tt < 0 || tt > 1)
                 {
-                    simulatedTime += pts[i - 1].normalizedT;
+                    simulatedTime += pts[i].normalizedTDistance;
                     i++;
                 }
                 else
