@@ -85,7 +85,7 @@ public class SplineLaneTester : MonoBehaviour
             distTravelled = (actual - aPrev).magnitude;
             totalDist += distTravelled;
 
-            if (startPathPos > _endPathPos)
+            if (startPathPos > _endPathPos || (i > 0 && startPathPos >= 1f))
             {
                 break;
             }
