@@ -68,9 +68,9 @@ public class SplineProjector : MonoBehaviour
                 Gizmos.color = mMainPointData.IsInsideOfRoad ? Color.magenta : Color.blue;
                 Gizmos.DrawLine(mMainPointTransform.position + offset, mMainPointData.ProjectedPosition + offset);
 
-                Gizmos.color = Color.yellow;
                 for (int i = 0; i < mExtraTransforms.Length; ++i)
                 {
+                    Gizmos.color = Color.yellow;
                     Gizmos.DrawSphere(mExtraTransforms[i].position + offset, 0.25f);
                     if(mExtraPoints[i].IsInsideOfRoad)
                     { 
