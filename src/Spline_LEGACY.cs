@@ -185,7 +185,7 @@ public partial class Spline
 
     public static Vector3 Velocity(Path pts, float t, EasingType ease = EasingType.Linear, bool easeIn = true, bool easeOut = true)
     {
-        t = Ease(t, EasingType.Linear);
+        t = Ease(t, ease, easeIn, easeOut);
 
         if (pts.Length == 0)
         {
@@ -193,11 +193,11 @@ public partial class Spline
         }
         if (pts.Length == 1)
         {
-            return pts[0];
+            return Vector3.zero;
         }
         if (pts.Length == 2)
         {
-            return Vector3.Lerp(pts[0], pts[1], t);
+            return pts[1] - pts[0];
         }
         if (pts.Length == 3)
         {
