@@ -55,6 +55,7 @@ public class SteeringSlider : MonoBehaviour
 			{
 				if (fingerID == touch.fingerId) 
 				{
+					currentTouch = touch;
 					break;
 				}
 			}
@@ -93,6 +94,11 @@ public class SteeringSlider : MonoBehaviour
 	
 	void UpdateSliderReset()
 	{
+		Vector3 temp = sliderButton.transform.localPosition;
+		temp.x = Mathf.MoveTowards(temp.x, 0, sliderButtonResetSpeed);
+		sliderButton.transform.localPosition = temp;
+		steering = temp.x / sliderButtonMaxOffset;
+		steering *= Mathf.Abs(steering);
 		if (sliderButton.transform.localPosition.x == 0 && state == State.Resetting)
 			state = State.Idle;
 		
