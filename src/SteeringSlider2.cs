@@ -53,7 +53,7 @@ public class SteeringSlider2 : MonoBehaviour {
 
 		int touchCount = Input.touchCount;
 		Vector3 curVec;
-		if(mouseMode){
+		if(mouseMode || touchCount == 0){
 			curVec = Input.mousePosition;
 		}else {
 			curVec = Input.GetTouch(0).position;
@@ -65,9 +65,9 @@ public class SteeringSlider2 : MonoBehaviour {
 		if(xPos > _leftBound.position.x && xPos < _rightBound.position.x){
 			sliderButton.transform.position = nPos;
 		}else {
-			if(sliderButton.transform.localPosition.x > 0.01f){
+			if(xPos >= _rightBound.position.x){
 				sliderButton.transform.position = _rightBound.transform.position;
-			}else if(sliderButton.transform.localPosition.x < -0.01f){
+			}else if(xPos <= _leftBound.position.x){
 				sliderButton.transform.position = _leftBound.transform.position;
 			}
 		}
