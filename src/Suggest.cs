@@ -5,6 +5,11 @@ public class Suggest
     public string[] SuggestCompanyPrefixKeys;
     public string[] SuggestCompanyAffixKeys;
 
+    public Suggest()
+    {
+        Start();
+    }
+
     void Start()
     {
         SuggestCompanyAffixKeys = new string[] { string.Empty, "GmbH", "CoKG" };
