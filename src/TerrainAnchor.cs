@@ -45,8 +45,8 @@ public class TerrainAnchor : MonoBehaviour {
 	/// the handler twice.
 	/// </summary>
 	public void SetTerrainMonitor (TerrainMonitor terrainMonitor) {
-		if (this.terrainMonitor != null) {
-			this.terrainMonitor.OnTerrainUpdated -= UpdateAnchor;
+		if (cachedTerrainMonitor != null) {
+			cachedTerrainMonitor.OnTerrainUpdated -= UpdateAnchor;
 		}
 		
 		this.terrainMonitor = terrainMonitor;
