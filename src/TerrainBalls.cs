@@ -66,7 +66,7 @@ public class TerrainBalls : MonoBehaviour {
 			
 			balls[ballIdx].rigidbody.velocity = new Vector3(Random.Range(-veloRange, veloRange), Random.Range(-veloRange, veloRange), Random.Range(-veloRange, veloRange));
 			balls[ballIdx].transform.localScale = new Vector3(size, size, size);
-			balls[ballIdx].transform.localPosition = position;
+			balls[ballIdx].transform.position = position;
 			ballIdx++;
 			ballIdx %= Mathf.Min(MAX_BALLS, balls.Length);
 		}
