@@ -191,7 +191,7 @@ public class TerrainManager : MonoBehaviour
 					
 					Camera c = cameraTransform.gameObject.GetComponent<Camera>();
 
-					string msg = "TerrainManager camera: " + cameraTransform.position.x + " " + cameraTransform.position.y + " " + cameraTransform.position.z + " current: " + currentTile.TileX + "_" +  currentTile.TileY;
+					string msg = "TerrainManager camera: " + cameraTransform.position.x + " " + cameraTransform.position.y + " " + cameraTransform.position.z + " current: " + (currentTile != null ? currentTile.TileX + "_" +  currentTile.TileY : "none");
 					msg += " cachedTiles: " + TilesToString(ref cachedTiles);
 					msg += " camera main name: " + Camera.main.gameObject.name;
 					msg += " camera name: " + cameraTransform.gameObject.name;
@@ -392,7 +392,7 @@ public class TerrainManager : MonoBehaviour
 		
 		visibleTiles.AddRange(nonVisibleTiles);
 
-		if (maxShowableTiles < 7)
+		if (maxShowableTiles < visibleTiles.Count)
 			visibleTiles.RemoveRange(maxShowableTiles, visibleTiles.Count - maxShowableTiles);
 
 		return visibleTiles;
