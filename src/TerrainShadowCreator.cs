@@ -93,6 +93,7 @@ public class TerrainShadowCreator : MonoBehaviour {
 		//Only when you want to write a shadow map this function is called.
 		
 		float initialOpacity = map [xPos, yPos, targetTextureIndex];
+		float otherScale = initialOpacity < 1f ? 1f / (1 - initialOpacity) : 0f;
 		
 		// initialOpacity is read before the loop because the target layer is overwritten during
 		// the loop while the other layers still need its old value.
@@ -108,14 +109,14 @@ public class TerrainShadowCreator : MonoBehaviour {
 			{
 				if (c == targetTextureIndex) 
 				{
-					map [xPos, yPos, c] += opacity;
+					map [xPos, yPos, c] = Mathf.Min(map [xPos, yPos, c] + opacity, 1f);
 				} 
 				else 
 				{
 					// Example: the target is 0.2, one other layer is 0.8, and opacity is 0.3. The
 					// target becomes 0.5 and the other layer 0.8 / 0.8 * 0.5 = 0.5, so the weights
 					// still sum to 1.
-					map [xPos, yPos, c] = map [xPos, yPos, c] / (1 - initialOpacity) * (1 - opacity - initialOpacity);
+					map [xPos, yPos, c] = map [xPos, yPos, c] * otherScale * Mathf.Max(1 - opacity - initialOpacity, 0f);
 				}
 			}
 			else 
@@ -128,7 +129,7 @@ public class TerrainShadowCreator : MonoBehaviour {
 				{
 					// Example: the target is 0.2, the other layer is 0.8, and opacity is 0.3. The
 					// target becomes 0.3 and the other layer 0.8 / 0.8 * 0.7 = 0.7.
-					map [xPos, yPos, c] = map [xPos, yPos, c] / (1 - initialOpacity) * (1 - opacity);
+					map [xPos, yPos, c] = map [xPos, yPos, c] * otherScale * (1 - opacity);
 				}
 			}
 		}
@@ -210,9 +211,10 @@ public class TerrainShadowCreator : MonoBehaviour {
 				if (180-Vector3.Angle(lightNormal, triangleNormal) >= angleTolerance) {
 
 					for(int c = 0; c < terDat.alphamapLayers; c++) {
-						// j is passed as the first map index and i as the second, matching
+						// i is passed as the first map index and j as the second, matching
 						// GetAlphamaps' layout of row, column, layer.
-						SetOpacity(terrain, map, indexOfShadowTexture, shadowOpacity, j, i, addInsteadOfSetOpacity);
+						if (c == indexOfShadowTexture)
+							SetOpacity(terrain, map, indexOfShadowTexture, shadowOpacity, i, j, addInsteadOfSetOpacity);
 					}
 				}
             }
