@@ -50,9 +50,9 @@ public class TiltSensitivitySlider : MonoBehaviour
 
 	private bool inputInbound{
 		get{
-			if(mouseMode && isClicking)
+			if(mouseMode)
 			{
-				if(mouseWorldPosition.x < rightLimit.transform.position.x && mouseWorldPosition.x > leftLimit.transform.position.x)
+				if(isClicking && mouseWorldPosition.x < rightLimit.transform.position.x && mouseWorldPosition.x > leftLimit.transform.position.x)
 				{
 					return true;
 				}
@@ -128,6 +128,7 @@ public class TiltSensitivitySlider : MonoBehaviour
 	public void OnFingerDown()
 	{
 		isDragging = true;
+		mouseMode = Input.touchCount == 0;
 		StartCoroutine("CStartSetSlider");
 		ColliderToScreenSize(true);
 	}
