@@ -71,7 +71,7 @@ public class TimedTextStack : MonoBehaviour
 		if (this.mMessageStack != null)
 		{
 			this.mMessageStack.Enqueue(new StackMessage(_text));
-			if (this.mMessageStack.Count == 1)
+			if (this.mMessageStack.Count == 1 && this.mCurrentTimer <= 0.0f)
 			{
 				//the only message, just show it
 				this.ShowNextText();
