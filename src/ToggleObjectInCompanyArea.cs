@@ -15,8 +15,18 @@ public class ToggleObjectInCompanyArea : MonoBehaviour {
 		// There is no unsubscribe on disable. That is why Activate can still reach this object
 		// after Deactivate has disabled it.
 		if(companyArea != null) {
+			companyArea.OnTruckEnter -= Deactivate;
+			companyArea.OnTruckLeave -= Activate;
 			companyArea.OnTruckEnter += Deactivate;
 			companyArea.OnTruckLeave += Activate;
+		}
+	}
+	
+	void OnDestroy()
+	{
+		if(companyArea != null) {
+			companyArea.OnTruckEnter -= Deactivate;
+			companyArea.OnTruckLeave -= Activate;
 		}
 	}
 	
