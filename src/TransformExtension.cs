@@ -75,6 +75,6 @@ public static class TransformExtension
     {
         _transform.localScale = Vector3.one;
         _transform.localPosition = Vector3.zero;
-        _transform.rotation = Quaternion.identity;
+        _transform.localRotation = Quaternion.identity;
     }
 }
