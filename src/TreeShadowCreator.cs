@@ -96,6 +96,7 @@ public class TreeShadowCreator : MonoBehaviour {
 				if (!hit.collider.name.Contains("terrain"))
 					continue;
 
+				var shadowCountBefore = shadowPositions.Count;
 				foreach(var bigShadow in bigShadows){
 					if (meshRenderer.name.Contains(bigShadow)){
 						shadowPositions.Add(new TreeShadowInfo((int)(localPos.z/scaleFactor), (int)(localPos.x/scaleFactor), TreeShadowType.Big));
@@ -104,14 +105,14 @@ public class TreeShadowCreator : MonoBehaviour {
 				}
 
 				foreach(var mediumShadow in mediumShadows){
-					if (meshRenderer.name.Contains(mediumShadow)){
+					if (shadowPositions.Count == shadowCountBefore && meshRenderer.name.Contains(mediumShadow)){
 						shadowPositions.Add(new TreeShadowInfo((int)(localPos.z/scaleFactor), (int)(localPos.x/scaleFactor), TreeShadowType.Medium));
 						break;
 					}
 				}
 
 				foreach(var smallShadow in smallShadows){
-					if (meshRenderer.name.Contains(smallShadow)){
+					if (shadowPositions.Count == shadowCountBefore && meshRenderer.name.Contains(smallShadow)){
 						shadowPositions.Add(new TreeShadowInfo((int)(localPos.z/scaleFactor), (int)(localPos.x/scaleFactor), TreeShadowType.Small));
 						break;
 					}
@@ -141,8 +142,8 @@ public class TreeShadowCreator : MonoBehaviour {
 			int minY = Mathf.Clamp(shadowPosition.y-halfwidth,0,data.alphamapHeight-1);
 			int maxX = Mathf.Clamp(shadowPosition.x+halfwidth,0,data.alphamapWidth-1);
 			int maxY = Mathf.Clamp(shadowPosition.y+halfwidth,0,data.alphamapHeight-1);
-			for (int x = minX; x < maxX; x++){
-				for (int y = minY; y < maxY; y++){
+			for (int x = minX; x <= maxX; x++){
+				for (int y = minY; y <= maxY; y++){
 					int dx = Mathf.Abs(shadowPosition.x - x);
 					int dy = Mathf.Abs(shadowPosition.y - y);
 					float shadowOpacity = shadowFallOffs[Mathf.Max(dx,dy)];
@@ -156,19 +157,20 @@ public class TreeShadowCreator : MonoBehaviour {
 
 	public void SetOpacity(Terrain ter, float[, ,] map, int targetTextureIndex, float opacity, int xPos, int yPos, bool addValue = true){
 		var swapvalue = map[xPos,yPos,targetTextureIndex];
+		float otherScale = swapvalue < 1f ? 1f / (1-swapvalue) : 0f;
 		
 		for (int i = 0; i < ter.terrainData.alphamapLayers; i++){
 			if (addValue){
 				if (i == targetTextureIndex){
-					map[xPos,yPos,i] += opacity;
+					map[xPos,yPos,i] = Mathf.Min(map[xPos,yPos,i] + opacity, 1f);
 				}else{
-					map[xPos,yPos,i] = map[xPos,yPos,i] / (1-swapvalue) * (1-opacity-swapvalue);
+					map[xPos,yPos,i] = map[xPos,yPos,i] * otherScale * Mathf.Max(1-opacity-swapvalue, 0f);
 				}
 			}else{
 				if(i == targetTextureIndex){
 					map[xPos,yPos,i] = opacity;
 				}else{
-					map[xPos,yPos,i] = map[xPos,yPos,i] / (1-swapvalue) * (1-opacity);
+					map[xPos,yPos,i] = map[xPos,yPos,i] * otherScale * (1-opacity);
 				}
 			}
 		}
