@@ -47,6 +47,7 @@ public class TruckGameLogic : MonoBehaviour
 			if (mIgnoreThisFrame)
 			{
 				mIgnoreThisFrame = false;
+				mCurrentPos = mTrans.position;
 			}
 			else
 			{
