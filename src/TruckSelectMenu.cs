@@ -115,6 +115,7 @@ public class TruckSelectMenu : MenuBase
 		if(oldTruck.gameObject)
 			oldTruck.gameObject.SetActive(false);
 
+		currentTruck	= index;
 		TruckInfo truck	= trucks[currentTruck];
 		if(truck.gameObject == null) {
 			truck.gameObject = InstantiateTruck(truck.truckData.previewResource);
