@@ -67,6 +67,10 @@ public class TruckSpawner : MonoBehaviour
 	public void SpawnNewTruck(int _truckDataID){
 		DataManager.Instance.playerData.selectedTruck = TruckData.Get(_truckDataID);
 
+		if (truck != null) Destroy(truck);
+		if (trailer != null) Destroy(trailer);
+		trailer = null;
+
 		truckSpawned = false;
 		truckPositioned = false;
 
@@ -231,7 +235,7 @@ public class TruckSpawner : MonoBehaviour
 			GameObject prefab = Resources.Load("Trailers/" + prefabName) as GameObject;
 			if (prefab == null) {
 				Debug.LogError("Can't load trailer prefab: " + prefabName + "!");
-			}
+			} else {
 			Vector3 pos = truck.transform.position - truck.transform.forward * 5f;
 			trailer = (GameObject)Instantiate(prefab, pos, truck.transform.rotation);
 			trailer.transform.parent = transform;
@@ -242,13 +246,14 @@ public class TruckSpawner : MonoBehaviour
 			AttachableTrailer attachTrailerScript = trailer.GetComponent<AttachableTrailer>();
 			attachTrailerScript.jobData = data;
 			truck.GetComponent<TrailerController>().AttachTrailer(attachTrailerScript, false, true);
+			}
 		}
 
 		TruckGameLogic truckLogic = truck.GetComponent<TruckGameLogic>();
 		if (truckLogic == null) {
 			Debug.LogError("No TruckGameLogic in truck prefab!", truck);
 		}
-		truckLogic.EnableDistanceCounter();
+		if (truckLogic != null) truckLogic.EnableDistanceCounter();
 	}
 
 
@@ -269,7 +274,7 @@ public class TruckSpawner : MonoBehaviour
 		float start = Time.timeSinceLevelLoad;
 		
 		while (Time.timeSinceLevelLoad < start + time) {
-			truck.transform.position = position + Vector3.up * groundOffest;
+			truck.transform.position = position;
 			if (trailer != null) {
 				trailer.transform.position = position - truck.transform.forward * 5f;
 			}

@@ -29,7 +29,7 @@ public class DrivingTests
 		DrivingScene d = Drive();
 		Transform marker = CompanyArea.Get(0).truckMarker;
 		Assert.Equal("PlayerTruck_truck_f8", d.Truck.name);
-		Assert.Equal(new Vector3(marker.position.x, 1f, marker.position.z), d.Truck.transform.position);
+		Assert.Equal(new Vector3(marker.position.x, 0.5f, marker.position.z), d.Truck.transform.position);
 
 		Drivetrain drivetrain = d.Truck.GetComponent<Drivetrain>();
 		drivetrain.velo = 20f;
@@ -81,7 +81,7 @@ public class DrivingTests
 		p.isInGarage = false;
 		p.truckPosition = new Vector3(2100, 0, 2325);
 		DrivingScene d = new DrivingScene(0).Run();
-		Assert.Equal(new Vector3(2100, 1, 2325), d.Truck.transform.position);
+		Assert.Equal(new Vector3(2100, 0.5f, 2325), d.Truck.transform.position);
 	}
 
 	// J23: cruise control pulls up to the chosen speed, leaves a dead zone above it, brakes beyond that, and a pedal
