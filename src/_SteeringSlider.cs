@@ -137,6 +137,7 @@ public class _SteeringSlider : MonoBehaviour
 			{
 				sliderTouch = currentTouch;
 				SetDirection(currentTouch.position);
+				break;
 			}
 		}
 
