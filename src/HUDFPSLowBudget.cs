@@ -142,9 +142,8 @@ public class HUDFPSLowBudget : MonoBehaviour
 
 		Vector3 mousePos;
 
-		// With mouseMode at its default of false, the first touch is used. Input.GetTouch(0) needs
-		// at least one active touch.
-		if (mouseMode) {
+		// Without mouseMode the first touch is used, and the mouse when no touch is active.
+		if (mouseMode || Input.touchCount == 0) {
 			mousePos = Input.mousePosition;
 		} else {
 			mousePos = Input.GetTouch (0).position;
