@@ -442,12 +442,12 @@ public static class NotificationsDrivingmode
 
     private static int GetResetToCompanyCosts(CityData city)
     {
-        Vector3 vector3 = GameManager.Instance.Truck.transform.position;
+        Vector3 truckPosition = GameManager.Instance.Truck.transform.position;
         Vector2 position = city.position;
-        float num1 = Vector2.Distance(new Vector2(vector3.x, vector3.z), position) * Props.GPS_KM_FACTOR;
-        int num2 = Mathf.RoundToInt(num1 * Props.GD_FINE_RESET_FACTOR) * DataManager.Instance.playerData.level;
-        NotificationsDrivingmode.storedResetCosts = num2;
-        return num2;
+        float distance = Vector2.Distance(new Vector2(truckPosition.x, truckPosition.z), position) * Props.GPS_KM_FACTOR;
+        int costs = Mathf.RoundToInt(distance * Props.GD_FINE_RESET_FACTOR) * DataManager.Instance.playerData.level;
+        NotificationsDrivingmode.storedResetCosts = costs;
+        return costs;
     }
 
     private static void OnResetToCompany()
