@@ -460,8 +460,8 @@ public class TruckTrailerDetailMenu : MenuBase
 
 			AnalyticsIntegration.PushTransaction(activeItem.truckData.name, "Truck Shop");
 
-			int num = (int)UnbiasedTime.Instance.Now().Subtract(new DateTime(1970, 1, 1)).TotalSeconds - DataManager.Instance.playerData.dateCreated;
-			AnalyticsIntegration.PushEvent("Truck Acquisitions", activeItem.truckData.vendor + " - " + activeItem.truckData.name, AnalyticsIntegration.ResolveNiceTime((long)num), 0);
+			int secondsSinceCreated = (int)UnbiasedTime.Instance.Now().Subtract(new DateTime(1970, 1, 1)).TotalSeconds - DataManager.Instance.playerData.dateCreated;
+			AnalyticsIntegration.PushEvent("Truck Acquisitions", activeItem.truckData.vendor + " - " + activeItem.truckData.name, AnalyticsIntegration.ResolveNiceTime(secondsSinceCreated), 0);
 		}
 		else
 		{
@@ -471,8 +471,8 @@ public class TruckTrailerDetailMenu : MenuBase
 
 			AnalyticsIntegration.PushTransaction(activeItem.trailerData.name, "Truck Shop");
 
-			int num2 = (int)UnbiasedTime.Instance.Now().Subtract(new DateTime(1970, 1, 1)).TotalSeconds - DataManager.Instance.playerData.dateCreated;
-			AnalyticsIntegration.PushEvent("Trailer Acquisitions", activeItem.trailerData.name, AnalyticsIntegration.ResolveNiceTime((long)num2), 0);
+			int secondsSinceCreated = (int)UnbiasedTime.Instance.Now().Subtract(new DateTime(1970, 1, 1)).TotalSeconds - DataManager.Instance.playerData.dateCreated;
+			AnalyticsIntegration.PushEvent("Trailer Acquisitions", activeItem.trailerData.name, AnalyticsIntegration.ResolveNiceTime(secondsSinceCreated), 0);
 		}
 
 		DataManager.Instance.SaveCurrentGame(false);
