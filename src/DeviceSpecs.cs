@@ -28,9 +28,9 @@ public class DeviceSpecs
 	public static void AdaptResolution(int androidHalfResDpiThreshold, int androidWidthThreshold, int androidHeightThreshold)
 	{
 		Debug.Log("Native Resolution: " + Screen.width + "x" + Screen.height);
-		int num = DataManager.Instance.settings.resolutionMaxX;
-		int num2 = DataManager.Instance.settings.resolutionMaxY;
-		if (Screen.dpi >= (float)androidHalfResDpiThreshold && num > androidWidthThreshold && num2 > androidHeightThreshold)
+		int resolutionMaxX = DataManager.Instance.settings.resolutionMaxX;
+		int resolutionMaxY = DataManager.Instance.settings.resolutionMaxY;
+		if (Screen.dpi >= androidHalfResDpiThreshold && resolutionMaxX > androidWidthThreshold && resolutionMaxY > androidHeightThreshold)
 		{
 			DeviceSpecs.SetResolutionFromPreset(SettingData.Resolution.Medium);
 			DataManager.Instance.settings.resolution = SettingData.Resolution.Medium;
@@ -47,8 +47,8 @@ public class DeviceSpecs
 		DataManager instance = DataManager.Instance;
 		int resolutionMaxX = instance.settings.resolutionMaxX;
 		int resolutionMaxY = instance.settings.resolutionMaxY;
-		float num = (float)((int)resolution) * 0.01f;
-		Screen.SetResolution((int)((float)resolutionMaxX * num), (int)((float)resolutionMaxY * num), true);
+		float scale = (int)resolution * 0.01f;
+		Screen.SetResolution((int)(resolutionMaxX * scale), (int)(resolutionMaxY * scale), true);
 		Debug.Log("Resolution scaled to: " + Screen.width + "x" + Screen.height);
 	}
 
