@@ -56,13 +56,13 @@ public class MenuTitle : MenuBase
 		{
 			this.textInfo.gameObject.SetActive(false);
 		}
-		bool flag = false;
+		bool anyProfile = false;
 		for (int j = 0; j < this.profileButtons.Length; j++)
 		{
-			string a = DataManager.Instance.CheckForProfileName(this.profileButtons[j].Button.ProfileNumber);
-			flag |= (a != string.Empty);
+			string profileName = DataManager.Instance.CheckForProfileName(this.profileButtons[j].Button.ProfileNumber);
+			anyProfile |= (profileName != string.Empty);
 		}
-		if (!flag)
+		if (!anyProfile)
 		{
 			this.menuLicense.gameObject.SetActive(true);
 		}
