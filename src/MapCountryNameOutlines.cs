@@ -18,21 +18,21 @@ public class MapCountryNameOutlines : MonoBehaviour
 	{
 		foreach (Transform transform in base.transform)
 		{
-			GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(transform.gameObject);
-			if (gameObject.GetComponent<tk2dTextMesh>() != null)
+			GameObject nameCopy = (GameObject)UnityEngine.Object.Instantiate(transform.gameObject);
+			if (nameCopy.GetComponent<tk2dTextMesh>() != null)
 			{
 				for (int i = 0; i < 4; i++)
 				{
-					GameObject gameObject2 = (GameObject)UnityEngine.Object.Instantiate(gameObject);
-					gameObject2.transform.parent = transform;
-					gameObject2.transform.localScale = Vector3.one;
-					gameObject2.transform.localPosition = this.PositionOutlineTextMesh(i);
-					tk2dTextMesh component = gameObject2.GetComponent<tk2dTextMesh>();
-					component.color = this.outlineColor;
-					component.scale += new Vector3(this.tk2dScaleDelta, this.tk2dScaleDelta, 0f);
+					GameObject outline = (GameObject)UnityEngine.Object.Instantiate(nameCopy);
+					outline.transform.parent = transform;
+					outline.transform.localScale = Vector3.one;
+					outline.transform.localPosition = this.PositionOutlineTextMesh(i);
+					tk2dTextMesh outlineText = outline.GetComponent<tk2dTextMesh>();
+					outlineText.color = this.outlineColor;
+					outlineText.scale += new Vector3(this.tk2dScaleDelta, this.tk2dScaleDelta, 0f);
 				}
 			}
-			UnityEngine.Object.Destroy(gameObject);
+			UnityEngine.Object.Destroy(nameCopy);
 		}
 	}
 
