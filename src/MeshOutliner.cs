@@ -37,24 +37,23 @@ public static class MeshOutliner
 		MeshOutliner.edges = new List<MeshOutliner.Edge>();
 		for (int i = 0; i < MeshOutliner.triangles.Length; i += 3)
 		{
-			MeshOutliner.Edge[] array = new MeshOutliner.Edge[]
+			MeshOutliner.Edge[] triangleEdges = new MeshOutliner.Edge[]
 			{
 				new MeshOutliner.Edge(MeshOutliner.triangles[i], MeshOutliner.triangles[i + 1], false),
 				new MeshOutliner.Edge(MeshOutliner.triangles[i], MeshOutliner.triangles[i + 2], false),
 				new MeshOutliner.Edge(MeshOutliner.triangles[i + 1], MeshOutliner.triangles[i + 2], false)
 			};
-			MeshOutliner.Edge[] array2 = array;
-			for (int j = 0; j < array2.Length; j++)
+			for (int j = 0; j < triangleEdges.Length; j++)
 			{
-				MeshOutliner.Edge e = array2[j];
-				int num = MeshOutliner.edges.FindIndex((MeshOutliner.Edge x) => x.v1 == e.v1 && x.v2 == e.v2);
-				if (num == -1)
+				MeshOutliner.Edge e = triangleEdges[j];
+				int sharedIndex = MeshOutliner.edges.FindIndex((MeshOutliner.Edge x) => x.v1 == e.v1 && x.v2 == e.v2);
+				if (sharedIndex == -1)
 				{
 					MeshOutliner.edges.Add(e);
 				}
 				else
 				{
-					MeshOutliner.edges[num].inside = true;
+					MeshOutliner.edges[sharedIndex].inside = true;
 				}
 			}
 		}
@@ -83,20 +82,20 @@ public static class MeshOutliner
 	private static void FindOutline(MeshOutliner.Edge e)
 	{
 		MeshOutliner.edges.Remove(e);
-		int num = -1;
+		int nextIndex = -1;
 		if (!MeshOutliner.cachedVerts.Contains(e.v1))
 		{
 			MeshOutliner.cachedVerts.Add(e.v1);
-			num = MeshOutliner.edges.FindIndex((MeshOutliner.Edge x) => x.v1 == e.v1 || x.v2 == e.v1);
+			nextIndex = MeshOutliner.edges.FindIndex((MeshOutliner.Edge x) => x.v1 == e.v1 || x.v2 == e.v1);
 		}
 		else if (!MeshOutliner.cachedVerts.Contains(e.v2))
 		{
 			MeshOutliner.cachedVerts.Add(e.v2);
-			num = MeshOutliner.edges.FindIndex((MeshOutliner.Edge x) => x.v1 == e.v2 || x.v2 == e.v2);
+			nextIndex = MeshOutliner.edges.FindIndex((MeshOutliner.Edge x) => x.v1 == e.v2 || x.v2 == e.v2);
 		}
-		if (num != -1)
+		if (nextIndex != -1)
 		{
-			MeshOutliner.FindOutline(MeshOutliner.edges[num]);
+			MeshOutliner.FindOutline(MeshOutliner.edges[nextIndex]);
 		}
 	}
 }
