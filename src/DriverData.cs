@@ -74,7 +74,6 @@ public class DriverData
 	private float accidentDist = 0f;
 	public DriverStatus currentStatus;
 	private float realtimeLastUpdate = 0f;
-	private float offlineSecsUsed = 0f;
 
 	public int RepairCost { get { return Props.GD_DRIVER_REPAIR_COST * currentJob.experienceLevel; } }
 
@@ -207,11 +206,7 @@ public class DriverData
 				CalculatePosition();
 				DriveOffline();
 				if(currentJob.jobState == JobData.JobState.STARTED)
-				{
-					offlineSecsUsed = distance / (DriverSpeed/Props.GPS_KM_FACTOR/3600);
-					DriveOffline();
-					offlineSecsUsed = 0f;
-				}
+					DriveOffline(distance / (DriverSpeed/Props.GPS_KM_FACTOR/3600));
 				break;
 			case JobData.JobState.STARTED:
 				currentRoute = NTPathFinder.ComputePath(NTNodeDatabaseManager.Inst.DB.GetNode(routeStartNodeID), NTNodeDatabaseManager.Inst.DB.GetNode(currentJob.destinationCity.nodeID));
@@ -271,8 +266,8 @@ public class DriverData
 		}
 	}
 
-	/// <summary>Drive for X offline seconds</summary>
-	private void DriveOffline()
+	/// <summary>Drive for X offline seconds, less the seconds already driven on an earlier leg</summary>
+	private void DriveOffline(float offlineSecsUsed = 0f)
 	{
 		float duration = (int)UnbiasedTime.Instance.Now().Subtract(new DateTime(1970, 1, 1)).TotalSeconds - DataManager.Instance.timespamp - offlineSecsUsed;
 		Debug.LogWarning("DriveOffline(): offlineSecs = "+duration);
