@@ -67,8 +67,7 @@ public class NTObjectNode : MonoBehaviour {
 
 		tContained = false;
 		if (_node2.goconnections == null) _node2.goconnections = new List<GameObject>();
-		if(_node2.goconnections != null)
-			for (int i = 0; !tContained && i < _node2.goconnections.Count; i++)
+		for (int i = 0; !tContained && i < _node2.goconnections.Count; i++)
 			if (_node2.goconnections [i].GetComponent<NTObjectNode> () == _node1)
 				tContained = true;
 		if (!tContained)
