@@ -12,7 +12,6 @@ public class DisableMapElementonZoom : MonoBehaviour
 	private void Start()
 	{
 		this.mapMenu = UnityEngine.Object.FindObjectOfType<MapMenu>();
-		this.shownScale = base.transform.localScale;
 	}
 
 	private void Update()
