@@ -353,8 +353,9 @@ public class SoundManager : MonoBehaviour {
 	public static AudioClip GetAddClip(string name) {
 		Init();
 		// Respect storage of clips
+		string clipName = name.Substring(name.LastIndexOf('/') + 1);
 		foreach(AudioClip clip in Instance.clips) {
-			if(clip != null && clip.name == name.Substring(name.LastIndexOf('/') + 1)) {
+			if(clip != null && clip.name == clipName) {
 				return clip;
 			}
 		}
