@@ -41,7 +41,6 @@ public class AccidentDetector : MonoBehaviour
 					{
 						if(mFineController != null)
 							mFineController.TriggerFine( FineController.FINE_TYPE.CARGODAMAGED );
-						DataManager.Instance.playerData.currentJob.accidents++;
 					}
 					else
 					{

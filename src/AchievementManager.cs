@@ -184,7 +184,7 @@ public class AchievementManager
         CheckTimeWithoutAccident();
 
         CheckDrivenKilometers(DataManager.Instance.playerData.DrivenKilometers);
-        CheckMaxSpeed(achievementLocalData[(int)ID.DRIVEN_MAX_SPEED_150].currentValue);
+        CheckMaxSpeed(0);
 
         CheckJob();
 

@@ -272,7 +272,7 @@ public class GameManager : MonoBehaviour {
 
 		if(currentGameState == GameState.TUTORIAL_DETACH) {
 			NotificationsDrivingmode.TutorialSuccessNotification();
-		} else {
+		} else if(jobData.jobState == JobData.JobState.COMPLETED) {
 			NotificationsDrivingmode.JobCompleteNotification();
 		}
 

@@ -259,13 +259,14 @@ public class SoundManager : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Sources without a clip, such as dummy ones, come back untouched, and sources never
-	/// registered through AddSound give null. The volume is set on every call, but a source that is
+	/// Unregistered sources without a clip, such as dummy ones, come back untouched, and other
+	/// sources never registered through AddSound give null. A registered source whose clip the
+	/// cleaner dropped loads it again. The volume is set on every call, but a source that is
 	/// already playing is not restarted, so delay only matters when it starts.
 	/// </summary>
 	public static AudioSource PlaySound(AudioSource target, float volume = 1.0f, bool repeat = false, float delay = 0.0f) {
 		// Ignore dummys
-		if(target.clip == null) return target;
+		if(target.clip == null && GetAlloc(target) == null) return target;
 
 		Init();
 

@@ -15,7 +15,8 @@ public class DrivingServicesTests
 	}
 
 	// J31: ambient sound plays on the general channel and effects on the SFX channel, each scaled by its volume setting;
-	// moving the effects slider in the settings rescales the playing effects and leaves the rest.
+	// moving the effects slider in the settings rescales the playing effects and leaves the rest. An effect stopped long
+	// enough for its clip to be cleaned up plays again.
 	[Fact]
 	public void SoundChannelsFollowVolumeSettingsAndTheSettingsSlider()
 	{
@@ -56,6 +57,11 @@ public class DrivingServicesTests
 		Assert.Equal("25%", slider.progressLabel.text);
 		Assert.Equal(0.125f, chicken.myAudio.volume, 4);
 		Assert.Equal(0.5f, ambient.myAudio.volume, 4);
+
+		chicken.myAudio.Stop();
+		TestGame.Frames(200);
+		SoundManager.PlaySound(chicken.myAudio);
+		Assert.True(chicken.myAudio.isPlaying);
 	}
 
 	// The first scene's font switcher and language check on a device with the given locale, then a text mesh of a

@@ -254,7 +254,8 @@ public class DrivingTests
 	}
 
 	// J25: a trailer standing across the truck is not offered for hitching, and a cargo zone of another city than
-	// the destination does not offer to drop it.
+	// the destination does not offer to drop it. Dropped in the destination's cargo zone after the truck left the
+	// company area, the job is neither completed nor shown as completed.
 	[Fact]
 	public void TheTrailerIsHitchedAndDroppedOnlyWhereTheJobSays()
 	{
@@ -262,7 +263,7 @@ public class DrivingTests
 		TestGame.Start();
 		DrivingScene.Profile();
 		JobData job = TakeJob(0, 2, JobData.JobState.ACCEPTED);
-		DrivingScene d = new DrivingScene(0, 1).Run();
+		DrivingScene d = new DrivingScene(0, 1, 2).Run();
 		PopupGenericMenu popup = d.Menus.genericPopup;
 		TestGame.Click(popup.buttonCenter);
 		GameObject truck = d.Truck;
@@ -285,6 +286,17 @@ public class DrivingTests
 		CompanyArea.Get(1).transform.Find("CargoZone").SendMessage("OnTriggerEnter", trailer.cargoCollider);
 		Assert.False(button.activeSelf);
 		Assert.Equal(JobData.JobState.STARTED, job.jobState);
+
+		CompanyArea.Get(1).SendMessage("OnTriggerExit", truck.collider);
+		truck.transform.position = new Vector3(7200, 1, 2100);
+		CompanyArea.Get(2).SendMessage("OnTriggerEnter", truck.collider);
+		TestGame.Click(popup.buttonCenter);
+		CompanyArea.Get(2).transform.Find("CargoZone").SendMessage("OnTriggerEnter", trailer.cargoCollider);
+		CompanyArea.Get(2).SendMessage("OnTriggerExit", truck.collider);
+		string shown = popup.headlineLabel.text;
+		TestGame.Click(d.Hud.detachTrailerButton);
+		Assert.Equal(JobData.JobState.STARTED, job.jobState);
+		Assert.Equal(shown, popup.headlineLabel.text);
 	}
 
 	// Moves the truck along a lane of the road (positions the physics would give), step by step from t0 to t1.
@@ -314,7 +326,7 @@ public class DrivingTests
 	}
 
 	// J26: passing a speed trap too fast, a red light, a crash, and a crash with cargo on board each take the fine
-	// FineController names and show its message.
+	// FineController names and show its message; the crash with cargo counts as one accident of the job.
 	[Fact]
 	public void FinesAreTakenAndShown()
 	{
@@ -347,7 +359,7 @@ public class DrivingTests
 		Crash(truck, 10f);
 		Assert.Equal(10000 - 650, p.money);
 		Assert.Equal("Cargo damaged: 0 $", message.text);
-		Assert.True(job.accidents > 0);
+		Assert.Equal(1, job.accidents);
 	}
 
 	// J26: at the speed limit, past a green light and in a light bump nothing is fined; the signs count as kept in

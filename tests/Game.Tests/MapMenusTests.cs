@@ -191,6 +191,7 @@ public class MapMenusTests
 	{
 		MenuManagerMain mm = Map();
 		DataManager.Instance.settings.useKilometer = false;
+		DataManager.Instance.SaveConfigurationSettings();
 		DataManager.Instance.playerData.DrivenKilometers = 100000; // metres, as the truck reports them
 		JobData job = new JobData(CityData.Get(0), CityData.Get(2), CargoData.Get(1), 500f, 0f, 1, JobData.JobState.NONE, 0f, 0, 0, 0f);
 		job.AcceptJob();
@@ -350,10 +351,10 @@ public class MapMenusTests
 		return DataManager.Instance.achievements.achievementLocalData[(int)id];
 	}
 
-	// J20: the achievement counters follow what the game reports (garages, money earned and spent, level, jobs) and,
-	// when the profile is loaded, what it holds (cities, kilometres, a job a driver delivered while the game was
-	// closed); they are saved with the profile and come back on loading it. A goal reached while not signed in waits,
-	// pending.
+	// J20: the achievement counters follow what the game reports (garages, money earned and spent, level, jobs, top
+	// speed in miles kept as km/h) and, when the profile is loaded, what it holds (cities, kilometres, a job a driver
+	// delivered while the game was closed); they are saved with the profile and come back on loading it. A goal reached
+	// while not signed in waits, pending.
 	[Fact]
 	public void AchievementCountersFollowTheGameAndComeBackWithTheProfile()
 	{
@@ -369,6 +370,9 @@ public class MapMenusTests
 		job.CompleteJob();
 		CityData.Get(3).unlocked = true;
 		DataManager.Instance.playerData.DrivenKilometers = 120000; // metres, as the truck reports them
+		DataManager.Instance.settings.useKilometer = false;
+		DataManager.Instance.SaveConfigurationSettings();
+		DataManager.Instance.achievements.CheckMaxSpeed(50); // mph, as the speedometer shows it
 		DriverData driver = DataManager.Instance.drivers[0];
 		driver.HireDriver(GarageData.GetHeadquarter());
 		driver.AssignJob(new JobData(CityData.Get(0), CityData.Get(1), CargoData.Get(1), 1f, 0f, 1, JobData.JobState.NONE));
@@ -389,6 +393,7 @@ public class MapMenusTests
 		Assert.Equal(2f, Counter(AchievementManager.ID.JOB_DONE_1).currentValue);
 		Assert.Equal(1f, Counter(AchievementManager.ID.UNLOCK_CITIES_100_PERCENT).currentValue);
 		Assert.Equal(120f, Counter(AchievementManager.ID.DRIVEN_KM_10000).currentValue);
+		Assert.Equal(50f * Props.KM_PER_MILES, Counter(AchievementManager.ID.DRIVEN_MAX_SPEED_150).currentValue, 2);
 		Assert.Equal(0f, Counter(AchievementManager.ID.DRIVEN_ACCIDENTS_1000).currentValue);
 		Assert.True(Counter(AchievementManager.ID.JOB_DONE_1).onlinePending);
 		Assert.False(Counter(AchievementManager.ID.JOB_DONE_1).achieved);
